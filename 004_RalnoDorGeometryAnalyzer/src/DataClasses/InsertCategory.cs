@@ -1,0 +1,17 @@
+namespace RalnoDor.GeometryAnalyzer.DataClasses
+{
+    public enum InsertCategory
+    {
+        Window,
+        Door,
+
+        Generic,
+        Opening,
+        Mixed,
+        System,
+        Other,
+        Undifiend
+    }
+
+    
+}

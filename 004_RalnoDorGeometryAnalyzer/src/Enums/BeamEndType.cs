@@ -1,0 +1,8 @@
+namespace RalnoDor.GeometryAnalyzer.Enums
+{
+    public enum BeamEndType
+    {
+        FreeEnd,
+        ConnectedEnd
+    }
+}

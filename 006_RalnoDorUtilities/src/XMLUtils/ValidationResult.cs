@@ -1,0 +1,11 @@
+namespace RalnoDor.Utilities.XMLUtils
+{
+    /// <summary>
+    /// Tells whether validating XML succeeded or failed.
+    /// </summary>
+    public enum ValidationResult
+    {
+        Success,
+        Failed
+    }
+}

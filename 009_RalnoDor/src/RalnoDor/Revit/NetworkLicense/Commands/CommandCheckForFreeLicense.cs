@@ -1,0 +1,45 @@
+using Autodesk.Revit;
+using Autodesk.Revit.Attributes;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+using RalnoDor.Revit.NetworkLicense.Core;
+
+namespace RalnoDor.Revit.NetworkLicense.Commands
+{
+    /// <summary>
+    /// Current Application
+    /// </summary>
+
+    [Regeneration(RegenerationOption.Manual)]
+    [Transaction(TransactionMode.Manual)]
+    public class CommandCheckForFreeLicense : IExternalCommand, IExternalCommandAvailability
+    {
+        public Result Execute(
+            ExternalCommandData commandData,
+            ref string message,
+            ElementSet elements)
+        {
+            // Delegates to Core with action "CommandCheckForFreeLicense"; the action string must
+            // match what Core expects.
+            Core.Core core = new Core.Core();
+            core.uiApp = commandData.Application;
+            core.message = message;
+            core.elements = elements;
+
+            core.action = "CommandCheckForFreeLicense";
+            core.actionParam = "";
+            core.Start();
+
+            // Core's message is handed back to Revit through the ref parameter.
+            message = core.message;
+            return core.Result;
+        }
+
+        public bool IsCommandAvailable(UIApplication applicationData, CategorySet selectedCategories)
+        {
+            // Always enabled, whatever the document or selection.
+            return true;
+        }
+
+    }
+}
