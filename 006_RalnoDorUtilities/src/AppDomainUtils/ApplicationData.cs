@@ -535,6 +535,34 @@ namespace RalnoDor.Utilities.AppDomainUtils
             return fileName;
         }
 
+        /// <summary>
+        /// Writes a licence file in the per-user folder, encrypted with the password; any existing file is replaced.
+        /// </summary>
+        public static void SerializeLicence(object oSerializationObject, string sFileName, string password)
+        {
+            Serializer.SerializeXml(oSerializationObject, GetFileName(sFileName, true), password);
+        }
+
+        /// <summary>
+        /// Reads a licence file of the per-user folder written by SerializeLicence. Returns null when the file is
+        /// absent; a file the password does not open throws. The machine name is not part of the key.
+        /// </summary>
+        public static object DeserializeLicenseXml(Type oSerializationClass, string sFileName, string password, string machineName)
+        {
+            string sFileNameFull = GetFileName(sFileName, false);
+            return System.IO.File.Exists(sFileNameFull) ? Serializer.DeserializeXml(oSerializationClass, sFileNameFull, password) : null;
+        }
+
+        public static void SerializeLicenseXmlWithPath(object oSerializationObject, string fullPath, string password)
+        {
+            Serializer.SerializeXml(oSerializationObject, fullPath, password);
+        }
+
+        public static object DeserializeLicenceFromPath(Type oSerializationClass, string fullPath, string password)
+        {
+            return Serializer.DeserializeXml(oSerializationClass, fullPath, password);
+        }
+
         #endregion SerializeDeserialize
 
         #region CheckPermissions

@@ -38,7 +38,7 @@ namespace RalnoDor.Revit.NetworkLicense.Applications
             // AppDomain culture settings
             Ac.Mui.Utils.Culture.ResetCurrentCultureToOriginal();
             // Culture is reset before the language is picked, with English as the fallback.
-            Ac.Mui.Localization.Language = global::RalnoDor.Revit.NetworkLicense.ExtentionFunctions.ConfigAppDomain.GetDesiredLanguage("en");
+            Ac.Mui.Localization.Language = global::RalnoDor.Utilities.AppDomainUtils.ConfigAppDomain.GetDesiredLanguage("en");
             #endregion
 
 

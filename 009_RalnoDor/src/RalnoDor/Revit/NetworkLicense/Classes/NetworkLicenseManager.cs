@@ -9,7 +9,7 @@ using Ac.Products;
 using RalnoDor.Revit.NetworkLicense.Applications;
 using RalnoDor.Revit.NetworkLicense.Interfaces;
 using RalnoDor.Revit.NetworkLicense.SerializableObjects;
-using RalnoDor.Revit.NetworkLicense.ExtentionFunctions;
+using RalnoDor.Utilities.AppDomainUtils;
 using RalnoDor.Revit.NetworkLicense.Forms;
 
 namespace RalnoDor.Revit.NetworkLicense.Classes
@@ -590,7 +590,7 @@ namespace RalnoDor.Revit.NetworkLicense.Classes
             /// </summary>
             /// <returns>The general licence.</returns>
             /// <param name="licensePath">License path.</param>
-            private GeneralLicense OpenGeneralLicence(string licensePath)
+            internal GeneralLicense OpenGeneralLicence(string licensePath)
             {
                 GeneralLicense result = new GeneralLicense();
                 if(Directory.Exists(Path.GetDirectoryName(licensePath)) && File.Exists(licensePath))

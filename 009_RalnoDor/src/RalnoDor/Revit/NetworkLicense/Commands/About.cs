@@ -2,7 +2,7 @@ using System.Text;
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
-using RalnoDor.Revit.NetworkLicense.ExtentionFunctions;
+using RalnoDor.Utilities.AppDomainUtils;
 using Ac.Products.Licence;
 using Ac.Mui.Utils;
 using Ac.Mui;

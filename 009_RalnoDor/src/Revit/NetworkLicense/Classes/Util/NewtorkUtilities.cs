@@ -6,7 +6,7 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Ac.Mui;
 
-namespace Revit.NetworkLicense.Classes.Util
+namespace RalnoDor.Revit.NetworkLicense.Classes.Util
 {
     public static class NewtorkUtilities
     {

@@ -8,7 +8,7 @@ using System.Runtime.InteropServices;
 using System.Text;
 using System.Windows.Forms;
 
-namespace Revit.NetworkLicense.Classes.Util
+namespace RalnoDor.Revit.NetworkLicense.Classes.Util
 {
     public static class MacAddressResolver
     {
