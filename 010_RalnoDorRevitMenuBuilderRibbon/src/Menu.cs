@@ -376,7 +376,7 @@ namespace RalnoDor.Revit.MenuBuilder.Ribbon
             result.ToolTip = GetTooltip(result, isItemNameEnteredManualy, pushMenuItem);
             result.LongDescription = GetLongDescription(result, isItemNameEnteredManualy, pushMenuItem);
 
-            result.Title = GetTitle(result.Name);
+            result.Title = string.IsNullOrEmpty(pushMenuItem.Title) ? GetTitle(result.Name) : pushMenuItem.Title;
 
             // A title missing under the manual name is looked up under the class name, with no
             // "Ribbon" key tried here. If that also misses, the '$' text is kept.
