@@ -11,14 +11,16 @@ using Xunit;
 namespace RalnoDor.Tests
 {
     /// <summary>
-    /// Each test starts with an empty per-user folder of its own product name and an empty licence folder, so no
-    /// licence is found.
+    /// Each test starts with an empty per-user folder under a product name of the test run's own and an empty licence
+    /// folder, so no licence is found.
     /// </summary>
     public abstract class AddInTestBase : IDisposable
     {
+        private static readonly string ProductName = "RalnoDor.Tests." + System.Diagnostics.Process.GetCurrentProcess().Id;
+
         protected AddInTestBase()
         {
-            ConfigAppDomain.SetValue("ApplicationData_ProductD81", "RalnoDor.Tests");
+            ConfigAppDomain.SetValue("ApplicationData_ProductD81", ProductName);
             DeletePerUserFolder();
             LicenceFolder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "RalnoDor.Tests", Guid.NewGuid().ToString())).FullName;
         }
@@ -34,7 +36,7 @@ namespace RalnoDor.Tests
         public void Dispose()
         {
             Directory.Delete(LicenceFolder, true);
-            ConfigAppDomain.SetValue("ApplicationData_ProductD81", "RalnoDor.Tests");
+            ConfigAppDomain.SetValue("ApplicationData_ProductD81", ProductName);
             DeletePerUserFolder();
         }
 
