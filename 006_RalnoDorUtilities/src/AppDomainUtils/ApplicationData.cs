@@ -237,16 +237,7 @@ namespace RalnoDor.Utilities.AppDomainUtils
             string commonPath_ApplicationData = Folder;
             if (!System.IO.Directory.Exists(commonPath_ApplicationData))
             {
-                string[] partsDirectory = FileName.Split('\\');
-                String prefix = Folder;
-                for (int i = 0; i < partsDirectory.Length; i++)
-                {
-                    prefix += "\\" + partsDirectory[i];
-                    if (!System.IO.Directory.Exists(prefix))
-                    {
-                        System.IO.Directory.CreateDirectory(prefix);
-                    }
-                }
+                System.IO.Directory.CreateDirectory(commonPath_ApplicationData);
             }
             String fileName = commonPath_ApplicationData + "\\" + FileName;
             if (System.IO.File.Exists(fileName))

@@ -1,0 +1,28 @@
+using System;
+using Autodesk.Revit.DB;
+
+namespace RalnoDor.Geometry
+{
+    /// <summary>
+    /// Angles between vectors.
+    /// </summary>
+    public static class AngleUtils
+    {
+        /// <summary>
+        /// The angle from one vector to the other, both seen on the plane of the normal, turning counterclockwise about
+        /// it: from 0 to 2π. With revert it is measured clockwise; with returnMinAngle the smaller of the two ways round
+        /// is given (0 to π); with lessZero an angle over π is given as negative (-π to π).
+        /// </summary>
+        public static double GetAngleOnPlane(XYZ vector, XYZ to, XYZ planeNormal, bool returnMinAngle = false, bool lessZero = false, bool revert = false)
+        {
+            var angle = vector.AngleOnPlaneTo(to, planeNormal);
+            if (revert && angle > 0)
+                angle = 2 * Math.PI - angle;
+            if (returnMinAngle)
+                angle = Math.Min(angle, 2 * Math.PI - angle);
+            if (lessZero && angle > Math.PI)
+                angle -= 2 * Math.PI;
+            return angle;
+        }
+    }
+}

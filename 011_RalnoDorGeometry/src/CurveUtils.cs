@@ -1,0 +1,102 @@
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB;
+
+namespace RalnoDor.Geometry
+{
+    /// <summary>
+    /// Points, comparisons and measures of curves.
+    /// </summary>
+    public static class CurveUtils
+    {
+        /// <summary>
+        /// The distance under which two points or lengths count as equal.
+        /// </summary>
+        public const double Tolerance = 0.0001;
+
+        public static XYZ GetEndPoint(Curve curve, int index)
+        {
+            return curve.GetEndPoint(index);
+        }
+
+        public static XYZ GetMiddlePointOfCurve(Curve curve)
+        {
+            return curve.Evaluate(0.5, true);
+        }
+
+        public static List<XYZ> GetCurvePoints(Curve curve, bool tessellate, bool removeDuplicates)
+        {
+            return GetPointsOfCurves(new List<Curve>() { curve }, tessellate, removeDuplicates);
+        }
+
+        /// <summary>
+        /// The points of the curves, curve after curve: the two ends of each, or with tessellate the points it is drawn
+        /// with; with tessellateArcs a curve other than a line is drawn with its points even without tessellate. With
+        /// addMiddlePoints each curve's middle point follows its points; with removeDuplicates a point is given once.
+        /// </summary>
+        public static List<XYZ> GetPointsOfCurves(IEnumerable<Curve> curves, bool tessellate = false, bool removeDuplicates = false, bool addMiddlePoints = false, bool tessellateArcs = false)
+        {
+            var points = new List<XYZ>();
+            foreach (var curve in curves)
+            {
+                points.AddRange(tessellate || (tessellateArcs && !(curve is Line))
+                    ? curve.Tessellate()
+                    : new List<XYZ>() { curve.GetEndPoint(0), curve.GetEndPoint(1) });
+                if (addMiddlePoints)
+                {
+                    points.Add(GetMiddlePointOfCurve(curve));
+                }
+            }
+
+            return removeDuplicates
+                ? points.Where((point, i) => !points.Take(i).Any(x => x.IsAlmostEqualTo(point, Tolerance))).ToList()
+                : points;
+        }
+
+        /// <summary>
+        /// Whether both curves are lines on one infinite line; commonPoint is then an end they share, or null where they
+        /// share none.
+        /// </summary>
+        public static bool IsCollinearCurves(Curve curve1, Curve curve2, ref XYZ commonPoint)
+        {
+            commonPoint = null;
+            if (!(curve1 is Line line1) || !(curve2 is Line line2))
+                return false;
+
+            var unbound = LineUtils.NewLineUnbound(line1.Origin, line1.Direction);
+            if (unbound.Distance(line2.GetEndPoint(0)) > Tolerance || unbound.Distance(line2.GetEndPoint(1)) > Tolerance)
+                return false;
+
+            var ends2 = new[] { line2.GetEndPoint(0), line2.GetEndPoint(1) };
+            commonPoint = new[] { line1.GetEndPoint(0), line1.GetEndPoint(1) }.FirstOrDefault(x => ends2.Any(y => y.IsAlmostEqualTo(x, Tolerance)));
+            return true;
+        }
+
+        /// <summary>
+        /// Curves are equal when they are of one kind and their ends and middle points are, in the same order.
+        /// </summary>
+        public static bool IsCurvesEqual(Curve curve1, Curve curve2, double tolerance)
+        {
+            return curve1.GetType() == curve2.GetType()
+                && curve1.GetEndPoint(0).IsAlmostEqualTo(curve2.GetEndPoint(0), tolerance)
+                && curve1.GetEndPoint(1).IsAlmostEqualTo(curve2.GetEndPoint(1), tolerance)
+                && GetMiddlePointOfCurve(curve1).IsAlmostEqualTo(GetMiddlePointOfCurve(curve2), tolerance);
+        }
+
+        /// <summary>
+        /// The unit tangent at an end of the arc, pointing the way the arc runs.
+        /// </summary>
+        public static XYZ GetArcTangetVectorAtEnd(Arc arc, int index)
+        {
+            return arc.ComputeDerivatives(index, true).BasisX.Normalize();
+        }
+
+        /// <summary>
+        /// False where either curve is missing.
+        /// </summary>
+        public static bool IsLengthOfCurvesEqual(Curve curve1, Curve curve2)
+        {
+            return curve1 != null && curve2 != null && System.Math.Abs(curve1.Length - curve2.Length) < Tolerance;
+        }
+    }
+}

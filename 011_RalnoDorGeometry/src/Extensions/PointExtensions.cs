@@ -1,0 +1,61 @@
+using Autodesk.Revit.DB;
+
+namespace RalnoDor.Geometry.Extensions
+{
+    /// <summary>
+    /// Helpers for XYZ values used as points.
+    /// </summary>
+    public static class PointExtensions
+    {
+        public static Line NewLine(this XYZ start, XYZ end)
+        {
+            return Line.CreateBound(start, end);
+        }
+
+        public static Plane NewPlane(this XYZ origin, XYZ normal)
+        {
+            return PlaneUtils.NewPlane(normal, origin);
+        }
+
+        public static Plane GetPlane(this XYZ origin, XYZ normal)
+        {
+            return origin.NewPlane(normal);
+        }
+
+        public static bool IsOnFace(this XYZ point, Face face, double treshold = CurveUtils.Tolerance)
+        {
+            return PointUtils.IsPointOnFaceByPointDoubleCompare(face, point, treshold);
+        }
+
+        /// <summary>
+        /// Whether the point is on the side of the plane its normal points to; with includeOnPlane a point on the plane
+        /// counts too.
+        /// </summary>
+        public static bool IsPointInFrontOfPlane(this XYZ point, Plane plane, bool includeOnPlane)
+        {
+            var side = PlaneUtils.PointSideOfPlane(plane, point);
+            return side > 0 || (includeOnPlane && side == 0);
+        }
+
+        /// <summary>
+        /// The closest point of the curve.
+        /// </summary>
+        public static XYZ GetOnCurve(this XYZ point, Curve curve)
+        {
+            return curve.Project(point).XYZPoint;
+        }
+
+        public static XYZ GetOnPlane(this XYZ point, Plane plane)
+        {
+            return ProjectionUtils.PointProjectionOnPlane(plane, point);
+        }
+
+        /// <summary>
+        /// The unit vector from this point to the other.
+        /// </summary>
+        public static XYZ GetVector(this XYZ from, XYZ to)
+        {
+            return (to - from).Normalize();
+        }
+    }
+}

@@ -1,0 +1,74 @@
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB;
+using RalnoDor.Geometry.Extensions;
+
+namespace RalnoDor.Geometry
+{
+    /// <summary>
+    /// Normals, centres, edges and points of faces, and the faces of elements.
+    /// </summary>
+    public static class FaceUtils
+    {
+        public static XYZ GetNormal(Face face)
+        {
+            return face.ComputeNormal(UV.Zero);
+        }
+
+        /// <summary>
+        /// The mean of the face's corners, moved by the transform where one is given.
+        /// </summary>
+        public static XYZ GetFaceCenter(Face face, Transform transform)
+        {
+            var points = GetPointsOfFaceEadges(face);
+            var center = points.Aggregate(XYZ.Zero, (sum, x) => sum + x) / points.Count;
+            return transform == null ? center : transform.OfPoint(center);
+        }
+
+        /// <summary>
+        /// A planar face's origin, else the point at UV zero, in the face's own coordinates.
+        /// </summary>
+        public static XYZ GetNotTransformedOrigin(Face face)
+        {
+            return face is PlanarFace planarFace ? planarFace.Origin : face.Evaluate(UV.Zero);
+        }
+
+        /// <summary>
+        /// The ends of the face's edges, each point once.
+        /// </summary>
+        public static List<XYZ> GetPointsOfFaceEadges(Face face)
+        {
+            return CurveUtils.GetPointsOfCurves(face.GetEdgesAsCurves(), false, true);
+        }
+
+        public static List<Edge> GetEdges(Face face)
+        {
+            return face.EdgeLoops.Cast<EdgeArray>().SelectMany(x => x.Cast<Edge>()).ToList();
+        }
+
+        /// <summary>
+        /// Whether every end of the face's edges lies on the main face.
+        /// </summary>
+        public static bool IsOnFaceByPointDoubleCompare(Face mainFace, Face face, double treshold)
+        {
+            return GetPointsOfFaceEadges(face).All(x => PointUtils.IsPointOnFaceByPointDoubleCompare(mainFace, x, treshold));
+        }
+
+        /// <summary>
+        /// The faces of the solids of the element's geometry; with skipEmptySolids, solids without faces are passed
+        /// over.
+        /// </summary>
+        public static IList<FaceAndTransfom> GetFacesAll(Element element, Options options, bool skipEmptySolids)
+        {
+            var geometry = element.get_Geometry(options);
+            if (geometry == null)
+                return new List<FaceAndTransfom>();
+
+            return geometry.OfType<Solid>()
+                .Where(x => !skipEmptySolids || x.Faces.Size > 0)
+                .SelectMany(SolidUtilities.GetSolidFaces)
+                .Select(x => new FaceAndTransfom() { Face = x, Element = element })
+                .ToList();
+        }
+    }
+}

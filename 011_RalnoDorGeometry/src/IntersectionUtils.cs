@@ -1,0 +1,57 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB;
+
+namespace RalnoDor.Geometry
+{
+    /// <summary>
+    /// Where curves, planes and faces meet.
+    /// </summary>
+    public static class IntersectionUtils
+    {
+        /// <summary>
+        /// Where a line meets the plane; with projection the line counts as endless, else only a point within its ends
+        /// counts. Null for a line parallel to the plane, and for curves other than lines.
+        /// </summary>
+        public static XYZ CurvePlaneIntersection(Curve curve, Plane plane, bool projection)
+        {
+            if (!(curve is Line line))
+                return null;
+
+            var along = line.Direction.DotProduct(plane.Normal);
+            if (Math.Abs(along) < 1e-9)
+                return null;
+
+            var point = line.Origin + line.Direction * ((plane.Origin - line.Origin).DotProduct(plane.Normal) / along);
+            return projection || !line.IsBound || line.Distance(point) < CurveUtils.Tolerance ? point : null;
+        }
+
+        /// <summary>
+        /// The endless line where two planes meet; null for parallel planes.
+        /// </summary>
+        public static Line PlanePlaneIntersection(Plane plane1, Plane plane2)
+        {
+            var direction = plane1.Normal.CrossProduct(plane2.Normal);
+            if (direction.IsZeroLength())
+                return null;
+
+            var cos = plane1.Normal.DotProduct(plane2.Normal);
+            var d1 = plane1.Normal.DotProduct(plane1.Origin);
+            var d2 = plane2.Normal.DotProduct(plane2.Origin);
+            var sin2 = 1 - cos * cos;
+            var point = plane1.Normal * ((d1 - d2 * cos) / sin2) + plane2.Normal * ((d2 - d1 * cos) / sin2);
+            return Line.CreateUnbound(point, direction);
+        }
+
+        /// <summary>
+        /// The points where the curve meets the face.
+        /// </summary>
+        public static List<XYZ> GetIntersections(Curve curve, Face face)
+        {
+            return face.Intersect(curve, out var results) == SetComparisonResult.Overlap
+                ? results.Cast<IntersectionResult>().Select(x => x.XYZPoint).ToList()
+                : new List<XYZ>();
+        }
+    }
+}

@@ -1,0 +1,36 @@
+using Autodesk.Revit.DB;
+
+namespace RalnoDor.Geometry
+{
+    /// <summary>
+    /// Creating, moving and comparing lines.
+    /// </summary>
+    public static class LineUtils
+    {
+        /// <summary>
+        /// Lines are equal when their ends are, in the same order.
+        /// </summary>
+        public static bool AreLinesEqual(Line line1, Line line2)
+        {
+            return line1.GetEndPoint(0).IsAlmostEqualTo(line2.GetEndPoint(0)) && line1.GetEndPoint(1).IsAlmostEqualTo(line2.GetEndPoint(1));
+        }
+
+        public static XYZ GetCenter(Line line)
+        {
+            return line.Evaluate(0.5, true);
+        }
+
+        /// <summary>
+        /// A copy of the line moved by the vector; the line itself stays.
+        /// </summary>
+        public static Line MoveLine(Line line, XYZ vector)
+        {
+            return (Line)line.CreateTransformed(Transform.CreateTranslation(vector));
+        }
+
+        public static Line NewLineUnbound(XYZ origin, XYZ direction)
+        {
+            return Line.CreateUnbound(origin, direction);
+        }
+    }
+}
