@@ -13,8 +13,6 @@ namespace RalnoDor.Tests.Geometry
     /// </summary>
     public class FaceTests
     {
-        private static void AssertPoint(XYZ expected, XYZ actual) => Assert.True(expected.IsAlmostEqualTo(actual, 1e-9), $"{actual} is not {expected}");
-
         [Fact]
         public void APlanarFaceHasItsNormalCentreEdgesAndPlane()
         {

@@ -4,6 +4,7 @@ using Autodesk.Revit.DB.Structure;
 using RalnoDor.Geometry;
 using RalnoDor.Geometry.Extensions;
 using Xunit;
+using static RalnoDor.Tests.Geometry.Shapes;
 
 namespace RalnoDor.Tests.Geometry
 {
@@ -13,8 +14,6 @@ namespace RalnoDor.Tests.Geometry
     public class LocationTests
     {
         private readonly Document _document = new Document();
-
-        private static void AssertPoint(XYZ expected, XYZ actual) => Assert.True(expected.IsAlmostEqualTo(actual, 1e-9), $"{actual} is not {expected}");
 
         private Wall NewWall(XYZ start, XYZ end, XYZ orientation = null)
         {

@@ -14,8 +14,6 @@ namespace RalnoDor.Tests.Geometry
     /// </summary>
     public class PlaneAndLineTests
     {
-        private static void AssertPoint(XYZ expected, XYZ actual) => Assert.True(expected.IsAlmostEqualTo(actual, 1e-9), $"{actual} is not {expected}");
-
         [Fact]
         public void APointIsMeasuredAndProjectedToAPlane()
         {

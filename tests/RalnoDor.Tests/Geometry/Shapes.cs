@@ -1,11 +1,12 @@
 using System.Collections.Generic;
 using System.Linq;
 using Autodesk.Revit.DB;
+using Xunit;
 
 namespace RalnoDor.Tests.Geometry
 {
     /// <summary>
-    /// Planar faces to test with, as the host's geometry would hand them over.
+    /// Planar faces to test with, as the host's geometry would hand them over, and a point comparison.
     /// </summary>
     public static class Shapes
     {
@@ -27,5 +28,7 @@ namespace RalnoDor.Tests.Geometry
         public static PlanarFace Front() => Face(new XYZ(0, 0, 0), new XYZ(1, 0, 0), new XYZ(1, 0, 1), new XYZ(0, 0, 1));
 
         public static Plane PlaneZ(double z = 0) => Plane.CreateByNormalAndOrigin(XYZ.BasisZ, new XYZ(0, 0, z));
+
+        public static void AssertPoint(XYZ expected, XYZ actual) => Assert.True(expected.IsAlmostEqualTo(actual, 1e-9), $"{actual} is not {expected}");
     }
 }
