@@ -14,6 +14,11 @@ using RalnoDor.Revit.ExcelReader;
 using RalnoDor.Revit.ExcelReader.Servises.ExcelTextUtils;
 using RalnoDor.Revit.ExcelReader.Servises.ExcelSizeConverter;
 using DataTable = System.Data.DataTable;
+using EReaderPack = OfficeOpenXml.ExcelPackage;
+using EReaderWsheet = OfficeOpenXml.ExcelWorksheet;
+using EReaderRow = OfficeOpenXml.ExcelRow;
+using EReaderCol = OfficeOpenXml.ExcelColumn;
+using EReaderRange = OfficeOpenXml.ExcelRange;
 
 namespace RalnoDor.Revit.ExcelReader
 {
