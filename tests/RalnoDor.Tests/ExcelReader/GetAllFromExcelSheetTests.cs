@@ -140,6 +140,20 @@ namespace RalnoDor.Tests.ExcelReader
             Assert.Equal(new[] { "A1", "B1", "", "", "E1" }, rows.Values.Select(x => (string)x["centeredFirstAddress"]));
         }
 
+        [Theory]
+        [InlineData(true, false, "Thin", "None")]
+        [InlineData(false, true, "None", "Thin")]
+        public void EachDiagonalHasTheDiagonalStyleOnlyWhenDrawn(bool up, bool down, string expectedUp, string expectedDown)
+        {
+            var cell = Read(ws =>
+            {
+                ws.Cells["A1"].Style.Border.Diagonal.Style = ExcelBorderStyle.Thin;
+                ws.Cells["A1"].Style.Border.DiagonalUp = up;
+                ws.Cells["A1"].Style.Border.DiagonalDown = down;
+            })["A1"];
+            Assert.Equal(new[] { expectedUp, expectedDown }, new[] { (string)cell["bstyleDU"], (string)cell["bstyleDD"] });
+        }
+
         // As Excel writes them: a theme lists dark 1, light 1, dark 2, light 2, then the accents; a fill names a colour
         // of it by index (light 1, dark 1, light 2, dark 2, accents) and a tint.
         private const string Theme = "<a:theme xmlns:a=\"http://schemas.openxmlformats.org/drawingml/2006/main\" name=\"Office\"><a:themeElements>"

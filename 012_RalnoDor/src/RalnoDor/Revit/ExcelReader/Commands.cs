@@ -557,8 +557,8 @@ namespace RalnoDor.Revit.ExcelReader
                                         string bst = c.Style.Border.Top.Style.ToString();
                                         string bsl = c.Style.Border.Left.Style.ToString();
                                         string bsr = c.Style.Border.Right.Style.ToString();
-                                        string bsd = c.Style.Border.Diagonal.Style.ToString();
-                                        string bsdd = c.Style.Border.Diagonal.Style.ToString();
+                                        string bsd = ExcekReaderConstants.lineStyleName_None;
+                                        string bsdd = ExcekReaderConstants.lineStyleName_None;
                                         string brb = c.Style.Border.Bottom.Color.Rgb;
                                         string brl = c.Style.Border.Left.Color.Rgb;
                                         string brr = c.Style.Border.Right.Color.Rgb;
@@ -569,8 +569,8 @@ namespace RalnoDor.Revit.ExcelReader
                                         string ha = c.Style.HorizontalAlignment.ToString();
                                         int indent = (c.Style.Indent < 0 ? 0 : c.Style.Indent);
 
-                                        // Both diagonal styles start from the same diagonal style;
-                                        // the flag checks reassign the same value.
+                                        // Each diagonal takes the diagonal style only when its
+                                        // direction is drawn.
                                         if (c.Style.Border.DiagonalDown)
                                         {
                                             bsdd = c.Style.Border.Diagonal.Style.ToString();
