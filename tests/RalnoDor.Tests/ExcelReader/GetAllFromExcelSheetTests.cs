@@ -140,6 +140,27 @@ namespace RalnoDor.Tests.ExcelReader
             Assert.Equal(new[] { "A1", "B1", "", "", "E1" }, rows.Values.Select(x => (string)x["centeredFirstAddress"]));
         }
 
+        [Fact]
+        public void AnEmptyLeftOrTopBorderTakesTheRightOrBottomBorderOfTheCellBeside()
+        {
+            // A1 has a right and a bottom border, but B1 and A2 are blank: C1 and C2 are not beside A1.
+            var rows = Read(ws =>
+            {
+                ws.Cells["A1"].Value = "a";
+                Border(ws.Cells["A1"], "R", ExcelBorderStyle.Thin);
+                Border(ws.Cells["A1"], "B", ExcelBorderStyle.Medium);
+                ws.Cells["C1"].Value = "c";
+                ws.Cells["B2"].Value = "e";
+                Border(ws.Cells["B2"], "B", ExcelBorderStyle.Dashed);
+                ws.Cells["C2"].Value = "f";
+                ws.Cells["A3"].Value = "g";
+                Border(ws.Cells["A3"], "R", ExcelBorderStyle.Double);
+                ws.Cells["B3"].Value = "h";
+            });
+            Assert.Equal(new[] { "C1 None None", "B2 None None", "C2 None None", "B3 Double Dashed" },
+                new[] { "C1", "B2", "C2", "B3" }.Select(x => $"{x} {rows[x]["bstyleL"]} {rows[x]["bstyleT"]}"));
+        }
+
         [Theory]
         [InlineData(true, false, "Thin", "None")]
         [InlineData(false, true, "None", "Thin")]

@@ -257,9 +257,6 @@ namespace RalnoDor.Revit.ExcelReader
                 // layout.
                 double topSum = 0;
                 int mergedCellsCount = ws.MergedCells.Count;
-                // Number of columns in the used range, later used to find neighbour cells by row
-                // index.
-                int cellCols = excelCol - startCol + 1;
 
                 for (int row = startRow; row <= excelRow; row++)
                 {
@@ -597,24 +594,25 @@ namespace RalnoDor.Revit.ExcelReader
                         topSum += myCellHeight;
                     }
                 }
-                // An empty left or top border takes the neighbour's right or bottom style, found
-                // by index, so a shared edge is drawn once from either side.
+                // An empty left or top border takes the right or bottom style of the cell beside it,
+                // found by sheet row and column, so a shared edge is drawn once from either side.
+                var rowsByCell = myTable.Rows.Cast<DataRow>().ToDictionary(x => x[ExcekReaderConstants.ColumnName_Row] + "," + x[ExcekReaderConstants.ColumnName_Col]);
                 for (int i = 0; i < myTable.Rows.Count; i++)
                 {
+                    int cellRow = int.Parse(myTable.Rows[i][ExcekReaderConstants.ColumnName_Row].ToString());
+                    int cellCol = int.Parse(myTable.Rows[i][ExcekReaderConstants.ColumnName_Col].ToString());
                     if (myTable.Rows[i][ExcekReaderConstants.ColumnName_BStyleL].ToString() == ExcekReaderConstants.lineStyleName_None)
                     {
-                        // The index arithmetic assumes cellCols table rows per sheet row; skipped
-                        // or hidden cells shift this mapping.
-                        if (i % cellCols != 0)
+                        if (rowsByCell.TryGetValue(cellRow + "," + (cellCol - 1), out DataRow leftCell))
                         {
-                            myTable.Rows[i][ExcekReaderConstants.ColumnName_BStyleL] = myTable.Rows[i - 1][ExcekReaderConstants.ColumnName_BStyleR].ToString();
+                            myTable.Rows[i][ExcekReaderConstants.ColumnName_BStyleL] = leftCell[ExcekReaderConstants.ColumnName_BStyleR].ToString();
                         }
                     }
                     if (myTable.Rows[i][ExcekReaderConstants.ColumnName_BStyleT].ToString() == ExcekReaderConstants.lineStyleName_None)
                     {
-                        if (i >= cellCols)
+                        if (rowsByCell.TryGetValue((cellRow - 1) + "," + cellCol, out DataRow topCell))
                         {
-                            myTable.Rows[i][ExcekReaderConstants.ColumnName_BStyleT] = myTable.Rows[i - cellCols][ExcekReaderConstants.ColumnName_BStyleB].ToString();
+                            myTable.Rows[i][ExcekReaderConstants.ColumnName_BStyleT] = topCell[ExcekReaderConstants.ColumnName_BStyleB].ToString();
                         }
                     }
                 }
