@@ -102,8 +102,8 @@ namespace RalnoDor.Tests.ExcelReader
             {
                 package.Workbook.Worksheets.Add("Sheet").Cells["A1"].Value = "x";
                 var table = Commands.GetAllFromExcelSheet(package, "Other");
-                Assert.Equal(0, table.Columns.Count);
-                Assert.Equal(0, table.Rows.Count);
+                Assert.Empty(table.Columns);
+                Assert.Empty(table.Rows);
             }
         }
 
