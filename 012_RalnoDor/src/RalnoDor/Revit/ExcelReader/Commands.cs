@@ -14,6 +14,11 @@ using RalnoDor.Revit.ExcelReader;
 using RalnoDor.Revit.ExcelReader.Servises.ExcelTextUtils;
 using RalnoDor.Revit.ExcelReader.Servises.ExcelSizeConverter;
 using DataTable = System.Data.DataTable;
+using EReaderPack = OfficeOpenXml.ExcelPackage;
+using EReaderWsheet = OfficeOpenXml.ExcelWorksheet;
+using EReaderRow = OfficeOpenXml.ExcelRow;
+using EReaderCol = OfficeOpenXml.ExcelColumn;
+using EReaderRange = OfficeOpenXml.ExcelRange;
 
 namespace RalnoDor.Revit.ExcelReader
 {
@@ -252,9 +257,6 @@ namespace RalnoDor.Revit.ExcelReader
                 // layout.
                 double topSum = 0;
                 int mergedCellsCount = ws.MergedCells.Count;
-                // Number of columns in the used range, later used to find neighbour cells by row
-                // index.
-                int cellCols = excelCol - startCol + 1;
 
                 for (int row = startRow; row <= excelRow; row++)
                 {
@@ -552,8 +554,8 @@ namespace RalnoDor.Revit.ExcelReader
                                         string bst = c.Style.Border.Top.Style.ToString();
                                         string bsl = c.Style.Border.Left.Style.ToString();
                                         string bsr = c.Style.Border.Right.Style.ToString();
-                                        string bsd = c.Style.Border.Diagonal.Style.ToString();
-                                        string bsdd = c.Style.Border.Diagonal.Style.ToString();
+                                        string bsd = ExcekReaderConstants.lineStyleName_None;
+                                        string bsdd = ExcekReaderConstants.lineStyleName_None;
                                         string brb = c.Style.Border.Bottom.Color.Rgb;
                                         string brl = c.Style.Border.Left.Color.Rgb;
                                         string brr = c.Style.Border.Right.Color.Rgb;
@@ -564,8 +566,8 @@ namespace RalnoDor.Revit.ExcelReader
                                         string ha = c.Style.HorizontalAlignment.ToString();
                                         int indent = (c.Style.Indent < 0 ? 0 : c.Style.Indent);
 
-                                        // Both diagonal styles start from the same diagonal style;
-                                        // the flag checks reassign the same value.
+                                        // Each diagonal takes the diagonal style only when its
+                                        // direction is drawn.
                                         if (c.Style.Border.DiagonalDown)
                                         {
                                             bsdd = c.Style.Border.Diagonal.Style.ToString();
@@ -592,24 +594,25 @@ namespace RalnoDor.Revit.ExcelReader
                         topSum += myCellHeight;
                     }
                 }
-                // An empty left or top border takes the neighbour's right or bottom style, found
-                // by index, so a shared edge is drawn once from either side.
+                // An empty left or top border takes the right or bottom style of the cell beside it,
+                // found by sheet row and column, so a shared edge is drawn once from either side.
+                var rowsByCell = myTable.Rows.Cast<DataRow>().ToDictionary(x => x[ExcekReaderConstants.ColumnName_Row] + "," + x[ExcekReaderConstants.ColumnName_Col]);
                 for (int i = 0; i < myTable.Rows.Count; i++)
                 {
+                    int cellRow = int.Parse(myTable.Rows[i][ExcekReaderConstants.ColumnName_Row].ToString());
+                    int cellCol = int.Parse(myTable.Rows[i][ExcekReaderConstants.ColumnName_Col].ToString());
                     if (myTable.Rows[i][ExcekReaderConstants.ColumnName_BStyleL].ToString() == ExcekReaderConstants.lineStyleName_None)
                     {
-                        // The index arithmetic assumes cellCols table rows per sheet row; skipped
-                        // or hidden cells shift this mapping.
-                        if (i % cellCols != 0)
+                        if (rowsByCell.TryGetValue(cellRow + "," + (cellCol - 1), out DataRow leftCell))
                         {
-                            myTable.Rows[i][ExcekReaderConstants.ColumnName_BStyleL] = myTable.Rows[i - 1][ExcekReaderConstants.ColumnName_BStyleR].ToString();
+                            myTable.Rows[i][ExcekReaderConstants.ColumnName_BStyleL] = leftCell[ExcekReaderConstants.ColumnName_BStyleR].ToString();
                         }
                     }
                     if (myTable.Rows[i][ExcekReaderConstants.ColumnName_BStyleT].ToString() == ExcekReaderConstants.lineStyleName_None)
                     {
-                        if (i >= cellCols)
+                        if (rowsByCell.TryGetValue((cellRow - 1) + "," + cellCol, out DataRow topCell))
                         {
-                            myTable.Rows[i][ExcekReaderConstants.ColumnName_BStyleT] = myTable.Rows[i - cellCols][ExcekReaderConstants.ColumnName_BStyleB].ToString();
+                            myTable.Rows[i][ExcekReaderConstants.ColumnName_BStyleT] = topCell[ExcekReaderConstants.ColumnName_BStyleB].ToString();
                         }
                     }
                 }
