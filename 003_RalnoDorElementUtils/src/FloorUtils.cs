@@ -534,7 +534,7 @@ namespace RalnoDor.ElementUtils
                                     // In a link, the face is found by testing the picked point
                                     // against each candidate face with a 0.0001 tolerance, rather
                                     // than through GetGeometryObjectFromReference.
-                                    selectedFace = pf.Find(x => x.IsPointOnFace(gPT, 0.0001));
+                                    selectedFace = pf.Find(x => PointUtils.IsPointOnFaceByPointDoubleCompare(x, gPT, 0.0001));
                                 }
                             }
                             catch
@@ -606,7 +606,7 @@ namespace RalnoDor.ElementUtils
             if (floor == null || holeSymbol == null || holePoint == null || bottomToTop == null || leftToRight == null)
                 return null;
 
-            foreach (Autodesk.Revit.DB.Element element in floor.GetInserts())
+            foreach (Autodesk.Revit.DB.Element element in HostUtils.GetInserts(floor))
             {
                 Autodesk.Revit.DB.FamilyInstance hole = element as Autodesk.Revit.DB.FamilyInstance;
                 if (hole != null)

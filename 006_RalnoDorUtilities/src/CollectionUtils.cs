@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Generic;
 
 namespace RalnoDor.Utilities
 {
@@ -7,9 +8,14 @@ namespace RalnoDor.Utilities
     /// </summary>
     public static class CollectionUtils
     {
-        public static bool IsNullOrEmptyIList(IList list)
+        public static bool IsNullOrEmptyIList(this IList list)
         {
             return list == null || list.Count == 0;
+        }
+
+        public static bool IsNullOrEmpty<T>(ICollection<T> collection)
+        {
+            return collection == null || collection.Count == 0;
         }
     }
 }

@@ -34,7 +34,7 @@ namespace RalnoDor.Geometry
         /// with; with tessellateArcs a curve other than a line is drawn with its points even without tessellate. With
         /// addMiddlePoints each curve's middle point follows its points; with removeDuplicates a point is given once.
         /// </summary>
-        public static List<XYZ> GetPointsOfCurves(IEnumerable<Curve> curves, bool tessellate = false, bool removeDuplicates = false, bool addMiddlePoints = false, bool tessellateArcs = false)
+        public static List<XYZ> GetPointsOfCurves(this IEnumerable<Curve> curves, bool tessellate = false, bool removeDuplicates = false, bool addMiddlePoints = false, bool tessellateArcs = false)
         {
             var points = new List<XYZ>();
             foreach (var curve in curves)
@@ -81,6 +81,27 @@ namespace RalnoDor.Geometry
                 && curve1.GetEndPoint(0).IsAlmostEqualTo(curve2.GetEndPoint(0), tolerance)
                 && curve1.GetEndPoint(1).IsAlmostEqualTo(curve2.GetEndPoint(1), tolerance)
                 && GetMiddlePointOfCurve(curve1).IsAlmostEqualTo(GetMiddlePointOfCurve(curve2), tolerance);
+        }
+
+        /// <summary>
+        /// Curves equal in either direction: of one kind, with the same ends in any order and the same middle point.
+        /// </summary>
+        public static bool IsCurvesEqualAnyDirection(this Curve curve1, Curve curve2, double tolerance)
+        {
+            return IsCurvesEqual(curve1, curve2, tolerance)
+                || (curve1.GetType() == curve2.GetType()
+                    && curve1.GetEndPoint(0).IsAlmostEqualTo(curve2.GetEndPoint(1), tolerance)
+                    && curve1.GetEndPoint(1).IsAlmostEqualTo(curve2.GetEndPoint(0), tolerance)
+                    && GetMiddlePointOfCurve(curve1).IsAlmostEqualTo(GetMiddlePointOfCurve(curve2), tolerance));
+        }
+
+        /// <summary>
+        /// The other curves with an end on an end of the curve.
+        /// </summary>
+        public static List<Curve> GetConnectedCurvesOnEndsOfCurve(this List<Curve> curves, Curve curve, double tolerance)
+        {
+            var ends = new[] { curve.GetEndPoint(0), curve.GetEndPoint(1) };
+            return curves.Where(x => x != curve && new[] { x.GetEndPoint(0), x.GetEndPoint(1) }.Any(p => ends.Any(e => e.IsAlmostEqualTo(p, tolerance)))).ToList();
         }
 
         /// <summary>

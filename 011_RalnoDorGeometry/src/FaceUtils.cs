@@ -41,6 +41,31 @@ namespace RalnoDor.Geometry
             return CurveUtils.GetPointsOfCurves(face.GetEdgesAsCurves(), false, true);
         }
 
+        /// <summary>
+        /// Faces are equal when each lies on the other.
+        /// </summary>
+        public static bool IsFacesEqual(this Face face1, Face face2)
+        {
+            return IsOnFaceByPointDoubleCompare(face1, face2, CurveUtils.Tolerance) && IsOnFaceByPointDoubleCompare(face2, face1, CurveUtils.Tolerance);
+        }
+
+        /// <summary>
+        /// A point of the face: the first end of its edges.
+        /// </summary>
+        public static XYZ GetAnyPointOnFace(Face face)
+        {
+            return GetPointsOfFaceEadges(face).FirstOrDefault();
+        }
+
+        /// <summary>
+        /// The face a reference points to, with its element; the face is null where the reference is to none.
+        /// </summary>
+        public static FaceAndTransfom GetFaceFromReference(Reference reference, Document document)
+        {
+            var face = reference.GetFaceFromReference(document);
+            return face == null ? null : new FaceAndTransfom() { Face = face, Element = document.GetElement(reference) };
+        }
+
         public static List<Edge> GetEdges(Face face)
         {
             return face.EdgeLoops.Cast<EdgeArray>().SelectMany(x => x.Cast<Edge>()).ToList();

@@ -28,6 +28,22 @@ namespace RalnoDor.Geometry
         }
 
         /// <summary>
+        /// Whether the curves, seen on the plane, cross, touch or overlap.
+        /// </summary>
+        public static bool IsCurvesIntersectingInAnyWayOnPlane(Curve curve1, Curve curve2, Plane plane)
+        {
+            var projected1 = ProjectionUtils.CurveProjectionOnPlane(curve1, plane);
+            var projected2 = ProjectionUtils.CurveProjectionOnPlane(curve2, plane);
+            XYZ commonPoint = null;
+            if (CurveUtils.IsCollinearCurves(projected1, projected2, ref commonPoint))
+            {
+                return new[] { projected2.GetEndPoint(0), projected2.GetEndPoint(1) }.Any(x => projected1.Distance(x) < CurveUtils.Tolerance)
+                    || new[] { projected1.GetEndPoint(0), projected1.GetEndPoint(1) }.Any(x => projected2.Distance(x) < CurveUtils.Tolerance);
+            }
+            return projected1.Intersect(projected2, out _) != SetComparisonResult.Disjoint;
+        }
+
+        /// <summary>
         /// The endless line where two planes meet; null for parallel planes.
         /// </summary>
         public static Line PlanePlaneIntersection(Plane plane1, Plane plane2)

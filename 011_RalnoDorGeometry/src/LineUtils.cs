@@ -28,6 +28,19 @@ namespace RalnoDor.Geometry
             return (Line)line.CreateTransformed(Transform.CreateTranslation(vector));
         }
 
+        public static Line NewLineBound(XYZ start, XYZ end)
+        {
+            return Line.CreateBound(start, end);
+        }
+
+        /// <summary>
+        /// The line seen in plan: its ends at Z = 0.
+        /// </summary>
+        public static Line GetHorizontalLineZ0(this Line line)
+        {
+            return NewLineBound(line.GetEndPoint(0).GetXYZWithZ(0), line.GetEndPoint(1).GetXYZWithZ(0));
+        }
+
         public static Line NewLineUnbound(XYZ origin, XYZ direction)
         {
             return Line.CreateUnbound(origin, direction);

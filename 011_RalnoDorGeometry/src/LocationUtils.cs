@@ -425,7 +425,7 @@ namespace RalnoDor.Geometry
         /// <summary>
         /// Return the ElementLocationCurve Vector.
         /// </summary>
-        public static XYZ GetVectorOfElementLocationCurve(Element element)
+        public static XYZ GetVectorOfElementLocationCurve(this Element element)
         {
             try
             {
@@ -461,7 +461,7 @@ namespace RalnoDor.Geometry
         /// <summary>
         /// Return the Middle point of element.
         /// </summary>
-        public static XYZ GelLocationMiddlePoint(Element element)
+        public static XYZ GelLocationMiddlePoint(this Element element)
         {
             try
             {

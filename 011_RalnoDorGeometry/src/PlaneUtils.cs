@@ -16,6 +16,15 @@ namespace RalnoDor.Geometry
         }
 
         /// <summary>
+        /// The plane through the origin that holds both vectors, its X axis along the first.
+        /// </summary>
+        public static Plane NewPlane(XYZ vector1, XYZ vector2, XYZ origin)
+        {
+            var normal = vector1.CrossProduct(vector2);
+            return Plane.CreateByOriginAndBasis(origin, vector1, normal.CrossProduct(vector1));
+        }
+
+        /// <summary>
         /// The distance from the plane, positive on the side its normal points to.
         /// </summary>
         private static double GetSignedDistance(Plane plane, XYZ point)

@@ -1,3 +1,4 @@
+using System;
 using Autodesk.Revit.DB;
 
 namespace RalnoDor.Geometry
@@ -13,6 +14,32 @@ namespace RalnoDor.Geometry
         public static XYZ GetVectorOfCurve(Curve curve)
         {
             return (curve.GetEndPoint(1) - curve.GetEndPoint(0)).Normalize();
+        }
+
+        /// <summary>
+        /// Whether the vector points to the side of the other: their dot product is over the tolerance.
+        /// </summary>
+        public static bool IsVectorPointingToSide(XYZ vector, XYZ side, double tolerance)
+        {
+            return vector.DotProduct(side) > tolerance;
+        }
+
+        /// <summary>
+        /// Whether the vectors point the same way, the angle between them at most the tolerance (radians).
+        /// </summary>
+        public static bool IsVectorsEqual(this XYZ vector1, XYZ vector2, double tolerance)
+        {
+            return vector1.AngleTo(vector2) <= tolerance;
+        }
+
+        /// <summary>
+        /// The vector seen on the plane of the normal, or null where nothing of it is left there.
+        /// </summary>
+        public static XYZ VectorProjectionOnPlane(this XYZ vector, XYZ normal)
+        {
+            var n = normal.Normalize();
+            var projection = vector - n * vector.DotProduct(n);
+            return projection.IsZeroLength() ? null : projection;
         }
     }
 }

@@ -25,6 +25,23 @@ namespace Ac.Mui
             return key != null && _texts.TryGetValue(key, out var text) ? text : key;
         }
 
+        /// <summary>
+        /// The text of a key, or the default text where the key has none.
+        /// </summary>
+        public static string GetString(string key, string defaultText)
+        {
+            var text = GetString(key);
+            return text == key ? defaultText : text;
+        }
+
+        /// <summary>
+        /// The text of a key with its "{0}"... filled in by the values.
+        /// </summary>
+        public static string GetString(string key, string[] values)
+        {
+            return string.Format(GetString(key), values);
+        }
+
         private static Dictionary<string, string> ReadTexts(string folder)
         {
             var texts = new Dictionary<string, string>();

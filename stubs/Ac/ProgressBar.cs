@@ -5,9 +5,47 @@ namespace Ac.ProgressBar
     {
         public static bool CancelButtonVisible { get; private set; } = true;
 
+        public static bool IsShown { get; private set; }
+
+        public static string Title { get; private set; }
+
+        public static string Status { get; private set; }
+
+        public static int Steps { get; private set; }
+
+        public static int Step { get; private set; }
+
         public static void HideCancelButton()
         {
             CancelButtonVisible = false;
+        }
+
+        public static void Show(string title, bool showCancelButton)
+        {
+            Title = title;
+            CancelButtonVisible = showCancelButton;
+            IsShown = true;
+        }
+
+        public static void ProgressInit(int steps)
+        {
+            Steps = steps;
+            Step = 0;
+        }
+
+        public static void SetStatus(string status)
+        {
+            Status = status;
+        }
+
+        public static void ProgressNext()
+        {
+            Step++;
+        }
+
+        public static void Hide(bool close = false)
+        {
+            IsShown = false;
         }
     }
 }

@@ -4,6 +4,14 @@ using System.Collections.Generic;
 namespace Autodesk.Revit.ApplicationServices
 {
     /// <summary>
+    /// The host application as a document sees it.
+    /// </summary>
+    public class Application
+    {
+        public Creation.Application Create { get; } = new Creation.Application();
+    }
+
+    /// <summary>
     /// The host application as an add-in sees it at startup; it keeps the library paths by name.
     /// </summary>
     public class ControlledApplication
@@ -22,5 +30,13 @@ namespace Autodesk.Revit.ApplicationServices
         {
             _libraryPaths = new Dictionary<string, string>(paths);
         }
+    }
+}
+
+namespace Autodesk.Revit.Creation
+{
+    public class Application
+    {
+        public DB.Options NewGeometryOptions() => new DB.Options();
     }
 }

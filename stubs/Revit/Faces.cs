@@ -1,5 +1,6 @@
-// Stand-in of the Revit API (Autodesk.Revit.DB geometry objects): faces, edges, solids and an element's geometry. Planar
-// faces compute for real; work that needs the host's geometry kernel (face intersections, solid creation) throws.
+// Stand-in of the Revit API (Autodesk.Revit.DB geometry objects): faces, edges, solids, meshes, instances and an
+// element's geometry. Planar faces and the solids they bound compute for real; work that needs the host's geometry kernel
+// (face intersections, solid creation, curved solids' volumes) throws.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -64,6 +65,13 @@ namespace Autodesk.Revit.DB
         public abstract EdgeArrayArray EdgeLoops { get; }
 
         public abstract XYZ Evaluate(UV params_);
+
+        public virtual double Area => throw new NotSupportedException("The area of a curved face needs the host's geometry kernel.");
+
+        /// <summary>
+        /// Set where the face is handed to an element.
+        /// </summary>
+        public Reference Reference { get; internal set; }
 
         public abstract XYZ ComputeNormal(UV point);
 
@@ -141,6 +149,18 @@ namespace Autodesk.Revit.DB
 
         public override XYZ ComputeNormal(UV point) => FaceNormal;
 
+        /// <summary>
+        /// The outer loop's area less the inner loops'.
+        /// </summary>
+        public override double Area
+        {
+            get
+            {
+                var loops = GetEdgesAsCurveLoops().Select(Points).Select(x => Math.Abs(Enumerable.Range(0, x.Count).Aggregate(XYZ.Zero, (sum, i) => sum + x[i].CrossProduct(x[(i + 1) % x.Count])).DotProduct(FaceNormal)) / 2).ToList();
+                return loops[0] - loops.Skip(1).Sum();
+            }
+        }
+
         public override IntersectionResult Project(XYZ point)
         {
             var distance = (point - Origin).DotProduct(FaceNormal);
@@ -216,8 +236,27 @@ namespace Autodesk.Revit.DB
         }
     }
 
+    /// <summary>
+    /// A face of a curved surface with no closed form here; it stands for faces the host reads from free-form geometry.
+    /// </summary>
+    public class HermiteFace : Face
+    {
+        public override EdgeArrayArray EdgeLoops => new EdgeArrayArray(new EdgeArray[0]);
+
+        public override XYZ Evaluate(UV params_) => throw new NotSupportedException("Evaluating a free-form face needs the host's geometry kernel.");
+
+        public override XYZ ComputeNormal(UV point) => throw new NotSupportedException("Evaluating a free-form face needs the host's geometry kernel.");
+
+        public override IntersectionResult Project(XYZ point) => throw new NotSupportedException("Projecting onto a free-form face needs the host's geometry kernel.");
+    }
+
     public class FaceArray : IEnumerable
     {
+        public FaceArray()
+        {
+            Faces = new List<Face>();
+        }
+
         internal FaceArray(IEnumerable<Face> faces)
         {
             Faces = faces.ToList();
@@ -227,7 +266,26 @@ namespace Autodesk.Revit.DB
 
         public int Size => Faces.Count;
 
+        public void Append(Face face) => Faces.Add(face);
+
+        public FaceArrayIterator ForwardIterator() => new FaceArrayIterator(Faces);
+
         public IEnumerator GetEnumerator() => Faces.GetEnumerator();
+    }
+
+    public class FaceArrayIterator
+    {
+        private readonly List<Face> _faces;
+        private int _index = -1;
+
+        internal FaceArrayIterator(List<Face> faces)
+        {
+            _faces = faces;
+        }
+
+        public object Current => _faces[_index];
+
+        public bool MoveNext() => ++_index < _faces.Count;
     }
 
     public class Solid : GeometryObject
@@ -241,6 +299,57 @@ namespace Autodesk.Revit.DB
         }
 
         public FaceArray Faces { get; }
+
+        /// <summary>
+        /// Computed from planar faces bounding the solid, their normals pointing out; curved faces need the host's
+        /// geometry kernel.
+        /// </summary>
+        public double Volume
+        {
+            get
+            {
+                if (Faces.Faces.Any(x => !(x is PlanarFace)))
+                    throw new NotSupportedException("The volume of a solid with curved faces needs the host's geometry kernel.");
+                return Faces.Faces.Cast<PlanarFace>().Sum(x => x.Origin.DotProduct(x.FaceNormal) * x.Area) / 3;
+            }
+        }
+    }
+
+    public class Mesh : GeometryObject
+    {
+        /// <summary>
+        /// Host side.
+        /// </summary>
+        public Mesh(IEnumerable<XYZ> vertices)
+        {
+            Vertices = vertices.ToList();
+        }
+
+        public IList<XYZ> Vertices { get; }
+    }
+
+    /// <summary>
+    /// A family's geometry placed by a transform.
+    /// </summary>
+    public class GeometryInstance : GeometryObject
+    {
+        private readonly GeometryElement _symbolGeometry;
+
+        /// <summary>
+        /// Host side.
+        /// </summary>
+        public GeometryInstance(ElementType symbol, GeometryElement symbolGeometry, Transform transform)
+        {
+            Symbol = symbol;
+            _symbolGeometry = symbolGeometry;
+            Transform = transform;
+        }
+
+        public ElementType Symbol { get; }
+
+        public Transform Transform { get; }
+
+        public GeometryElement GetSymbolGeometry() => _symbolGeometry;
     }
 
     public static class GeometryCreationUtilities
@@ -265,6 +374,45 @@ namespace Autodesk.Revit.DB
 
         public IEnumerator<GeometryObject> GetEnumerator() => _objects.GetEnumerator();
 
+        /// <summary>
+        /// The solids of the geometry and of its instances, each with the transform that places it (null at the top).
+        /// </summary>
+        internal static IEnumerable<Tuple<Transform, Solid>> Solids(GeometryElement geometry, Transform transform)
+        {
+            foreach (var item in geometry ?? Enumerable.Empty<GeometryObject>())
+            {
+                if (item is Solid solid)
+                    yield return Tuple.Create(transform, solid);
+                else if (item is GeometryInstance instance)
+                {
+                    foreach (var inner in Solids(instance.GetSymbolGeometry(), transform == null ? instance.Transform : transform.Multiply(instance.Transform)))
+                        yield return inner;
+                }
+            }
+        }
+
+        /// <summary>
+        /// The points of the geometry's edges, curves and meshes, placed by their instances' transforms.
+        /// </summary>
+        internal static IEnumerable<XYZ> Points(GeometryElement geometry)
+        {
+            return Points(geometry, Transform.Identity);
+        }
+
+        private static IEnumerable<XYZ> Points(GeometryElement geometry, Transform transform)
+        {
+            foreach (var item in geometry ?? Enumerable.Empty<GeometryObject>())
+            {
+                var points = item is Solid solid ? solid.Faces.Faces.SelectMany(f => f.EdgeLoops.Loops.SelectMany(l => l.Edges.SelectMany(e => e.AsCurve().Tessellate())))
+                    : item is Curve curve ? curve.Tessellate()
+                    : item is Mesh mesh ? mesh.Vertices
+                    : item is GeometryInstance instance ? Points(instance.GetSymbolGeometry(), transform.Multiply(instance.Transform))
+                    : Enumerable.Empty<XYZ>();
+                foreach (var point in points)
+                    yield return item is GeometryInstance ? point : transform.OfPoint(point);
+            }
+        }
+
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
@@ -282,6 +430,8 @@ namespace Autodesk.Revit.DB
 
         public ViewDetailLevel DetailLevel { get; set; }
 
+        public bool IncludeNonVisibleObjects { get; set; }
+
         public View View { get; set; }
     }
 
@@ -296,11 +446,35 @@ namespace Autodesk.Revit.DB
         public Reference(Element element, GeometryObject geometryObject = null)
         {
             ElementId = element.Id;
+            Document = element.Document;
             GeometryObject = geometryObject;
         }
 
         public ElementId ElementId { get; }
 
+        /// <summary>
+        /// Host side: the element of the linked document, where the reference points into a link.
+        /// </summary>
+        public ElementId LinkedElementId { get; set; } = ElementId.InvalidElementId;
+
+        /// <summary>
+        /// Host side: the point picked on the element.
+        /// </summary>
+        public XYZ GlobalPoint { get; set; }
+
         internal GeometryObject GeometryObject { get; }
+
+        internal Document Document { get; }
+
+        internal int Index { get; set; } = -1;
+
+        /// <summary>
+        /// The element's unique id, with the index of the geometry object where the reference is to one.
+        /// </summary>
+        public string ConvertToStableRepresentation(Document document)
+        {
+            var element = document.GetElement(ElementId) ?? throw new Exceptions.ArgumentException("The reference is not to an element of the document.");
+            return Index < 0 ? element.UniqueId : element.UniqueId + ":" + Index;
+        }
     }
 }

@@ -152,6 +152,31 @@ namespace Autodesk.Revit.DB
             return transform;
         }
 
+        public static Transform CreateRotation(XYZ axis, double angle) => CreateRotationAtPoint(axis, angle, XYZ.Zero);
+
+        public bool IsIdentity => Origin.IsZeroLength() && BasisX.IsAlmostEqualTo(XYZ.BasisX) && BasisY.IsAlmostEqualTo(XYZ.BasisY) && BasisZ.IsAlmostEqualTo(XYZ.BasisZ);
+
+        /// <summary>
+        /// The map back; throws where the bases are not independent.
+        /// </summary>
+        public Transform Inverse
+        {
+            get
+            {
+                var determinant = BasisX.DotProduct(BasisY.CrossProduct(BasisZ));
+                if (Math.Abs(determinant) < 1e-12)
+                    throw new InvalidOperationException("The transform cannot be inverted.");
+                var rowX = BasisY.CrossProduct(BasisZ) / determinant;
+                var rowY = BasisZ.CrossProduct(BasisX) / determinant;
+                var rowZ = BasisX.CrossProduct(BasisY) / determinant;
+                var inverse = new Transform() { BasisX = new XYZ(rowX.X, rowY.X, rowZ.X), BasisY = new XYZ(rowX.Y, rowY.Y, rowZ.Y), BasisZ = new XYZ(rowX.Z, rowY.Z, rowZ.Z), Origin = XYZ.Zero };
+                inverse.Origin = inverse.OfVector(Origin).Negate();
+                return inverse;
+            }
+        }
+
+        public static Transform operator *(Transform left, Transform right) => left.Multiply(right);
+
         public XYZ OfPoint(XYZ point) => Origin + OfVector(point);
 
         public XYZ OfVector(XYZ vector) => BasisX * vector.X + BasisY * vector.Y + BasisZ * vector.Z;
@@ -467,6 +492,21 @@ namespace Autodesk.Revit.DB
         {
             return new Arc(transform.OfPoint(Center), Radius, transform.OfVector(XDirection), transform.OfVector(YDirection), StartParameter, EndParameter) { IsBound = IsBound };
         }
+    }
+
+    public class CurveArray : IEnumerable
+    {
+        private readonly List<Curve> _curves = new List<Curve>();
+
+        public int Size => _curves.Count;
+
+        public bool IsEmpty => _curves.Count == 0;
+
+        public void Append(Curve curve) => _curves.Add(curve);
+
+        public Curve get_Item(int index) => _curves[index];
+
+        public IEnumerator GetEnumerator() => _curves.GetEnumerator();
     }
 
     /// <summary>

@@ -1,5 +1,6 @@
-// Stand-in of the Revit API (Autodesk.Revit.UI): the add-in's entry points, the application objects the host hands in
-// and the commands' context. Members marked "host side" are what the host stand-in calls; an add-in does not.
+// Stand-in of the Revit API (Autodesk.Revit.UI): the add-in's entry points, the application objects the host hands in,
+// the commands' context, the open document and what the user selects and picks. Members marked "host side" are what the
+// host stand-in calls; an add-in does not.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -38,6 +39,31 @@ namespace Autodesk.Revit.UI
     /// </summary>
     public class UIApplication
     {
+        /// <summary>
+        /// Host side: the document open in the active view.
+        /// </summary>
+        public UIDocument ActiveUIDocument { get; set; }
+    }
+
+    /// <summary>
+    /// An open document with its selection.
+    /// </summary>
+    public class UIDocument
+    {
+        /// <summary>
+        /// Host side.
+        /// </summary>
+        public UIDocument(UIApplication application, Document document)
+        {
+            Application = application;
+            Document = document;
+        }
+
+        public UIApplication Application { get; }
+
+        public Document Document { get; }
+
+        public Selection.Selection Selection { get; } = new Selection.Selection();
     }
 
     public class ExternalCommandData
@@ -160,10 +186,57 @@ namespace Autodesk.Revit.UI.Events
 
 namespace Autodesk.Revit.UI.Selection
 {
+    public enum ObjectType
+    {
+        Nothing = 0,
+        Element = 1,
+        PointOnElement = 2,
+        Edge = 3,
+        Face = 4,
+        LinkedElement = 5
+    }
+
+    public interface ISelectionFilter
+    {
+        bool AllowElement(Element elem);
+
+        bool AllowReference(Reference reference, XYZ position);
+    }
+
     /// <summary>
-    /// The elements the user has selected.
+    /// The elements the user has selected, and what the user picks when asked.
     /// </summary>
     public class Selection
     {
+        private List<ElementId> _elementIds = new List<ElementId>();
+
+        /// <summary>
+        /// Host side: what the user picks, in turn, when asked to pick.
+        /// </summary>
+        public Queue<Reference> UserPicks { get; } = new Queue<Reference>();
+
+        public ICollection<ElementId> GetElementIds() => _elementIds.ToList();
+
+        public void SetElementIds(ICollection<ElementId> elementIds)
+        {
+            _elementIds = elementIds.ToList();
+        }
+
+        /// <summary>
+        /// The user's next pick that the filter allows: an element, or with a point a reference too; the filter refuses
+        /// the others. With nothing more picked, the user has cancelled.
+        /// </summary>
+        public Reference PickObject(ObjectType objectType, ISelectionFilter selectionFilter, string statusPrompt)
+        {
+            while (UserPicks.Count > 0)
+            {
+                var pick = UserPicks.Dequeue();
+                var document = pick.Document;
+                if (selectionFilter.AllowElement(document.GetElement(pick))
+                    && (objectType == ObjectType.Element || selectionFilter.AllowReference(pick, pick.GlobalPoint)))
+                    return pick;
+            }
+            throw new Autodesk.Revit.Exceptions.OperationCanceledException("The user cancelled the pick.");
+        }
     }
 }

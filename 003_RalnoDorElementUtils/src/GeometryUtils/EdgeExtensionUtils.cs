@@ -10,7 +10,7 @@ namespace RalnoDor.ElementUtils.GeometryUtils
         /// Reads geometry as seen in the given view. The predicate is passed on to decide which
         /// nested elements are looked into.
         /// </summary>
-        public static List<Curve> GetEdgesAsCurves(Element el, View v, Predicate<Element> recursivePredicate = null)
+        public static List<Curve> GetEdgesAsCurves(this Element el, View v, Predicate<Element> recursivePredicate = null)
         {
             List<Curve> curvesResult = new List<Curve>();
             var op = new Options();
@@ -18,7 +18,7 @@ namespace RalnoDor.ElementUtils.GeometryUtils
             curvesResult = GetEdgesAsCurves(el, op, recursivePredicate);
             return curvesResult;
         }
-        public static List<Curve> GetEdgesAsCurves(Element el)
+        public static List<Curve> GetEdgesAsCurves(this Element el)
         {
             List<Curve> curvesResult = new List<Curve>();
             curvesResult = GetEdgesAsCurves(el, new Options(), null);
@@ -28,7 +28,7 @@ namespace RalnoDor.ElementUtils.GeometryUtils
         /// Returns every edge of every face. Edges shared by two faces therefore show up twice,
         /// once from each face. A failure part way through returns the curves gathered so far.
         /// </summary>
-        public static List<Curve> GetEdgesAsCurves(Element el, Options opt, Predicate<Element> recursivePredicate = null)
+        public static List<Curve> GetEdgesAsCurves(this Element el, Options opt, Predicate<Element> recursivePredicate = null)
         {
             List<Curve> curvesResult = new List<Curve>();
             try
@@ -61,7 +61,7 @@ namespace RalnoDor.ElementUtils.GeometryUtils
         /// Returns the face's edges as they are, with no transform applied, so the curves stay in
         /// the face's own coordinates.
         /// </summary>
-        public static List<Curve> GetEdgesAsCurves(Face face)
+        public static List<Curve> GetEdgesAsCurves(this Face face)
         {
             List<Curve> curvesResult = new List<Curve>();
             try

@@ -24,7 +24,7 @@ namespace RalnoDor.ElementUtils.GridUtils
                 XYZ randomVector = GetGridCurveDirection(grid);
                 if (randomVector is not null)
                 {
-                    planeResult = PlaneUtils.NewPlane(randomVector, normal, CurveUtils.GetEndPoint(CurveUtils.GetGridCurve(grid), 0));
+                    planeResult = PlaneUtils.NewPlane(randomVector, normal, CurveUtils.GetEndPoint(LocationUtils.GetGridCurve(grid), 0));
                 }
             }
             catch { }
@@ -60,7 +60,7 @@ namespace RalnoDor.ElementUtils.GridUtils
             XYZ planeResult = null;
             try
             {
-                var gridCurve = CurveUtils.GetGridCurve(grid);
+                var gridCurve = LocationUtils.GetGridCurve(grid);
                 return VectorUtils.GetVectorOfCurve(gridCurve);
             }
             catch { }
@@ -79,7 +79,7 @@ namespace RalnoDor.ElementUtils.GridUtils
                 // Evaluate with normalized false takes a raw curve parameter, so 0 is the start
                 // point only while the line's parameter range starts at 0.
                 XYZ commonPoint = sortLine.Evaluate(0, false);
-                sortedGrids = gridPlanes.Select(gridPlane => new { gridPlane, intersection = IntersectionUtils.LinePlaneIntersection(gridPlane.GridsPlane, sortLine)})
+                sortedGrids = gridPlanes.Select(gridPlane => new { gridPlane, intersection = IntersectionUtils.CurvePlaneIntersection(sortLine, gridPlane.GridsPlane, true)})
                     .Where(b=>b.intersection is not null)
                     .Select(b => new { b, distance = Math.Abs(commonPoint.DistanceTo(b.intersection)) })
                     .OrderBy(b => b.distance)

@@ -1,0 +1,36 @@
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB;
+
+namespace RalnoDor.ElementUtils
+{
+    /// <summary>
+    /// Documents and their links.
+    /// </summary>
+    public static class DocumentUtils
+    {
+        public static bool IsDocumentsEqual(Document document1, Document document2)
+        {
+            return ReferenceEquals(document1, document2);
+        }
+
+        /// <summary>
+        /// Deletes the element and returns the ids of all elements deleted with it.
+        /// </summary>
+        public static ICollection<ElementId> DeleteElement(this Document document, ElementId id)
+        {
+            return document.Delete(id);
+        }
+
+        /// <summary>
+        /// The document and the documents linked into it.
+        /// </summary>
+        public static List<Document> GetAllDocuments(this Document document)
+        {
+            var documents = new List<Document>() { document };
+            documents.AddRange(new FilteredElementCollector(document).OfClass(typeof(RevitLinkInstance)).Cast<RevitLinkInstance>()
+                .Select(x => x.GetLinkDocument()).Where(x => x != null && !documents.Contains(x)).Distinct());
+            return documents;
+        }
+    }
+}

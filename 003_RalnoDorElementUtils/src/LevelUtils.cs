@@ -1,0 +1,21 @@
+using System.Linq;
+using Autodesk.Revit.DB;
+
+namespace RalnoDor.ElementUtils
+{
+    public static class LevelUtils
+    {
+        /// <summary>
+        /// The element's level; with fromAssemblyMembers, an assembly's lowest member level. Null where there is none.
+        /// </summary>
+        public static Level GetLevel(this Element element, bool fromAssemblyMembers)
+        {
+            if (fromAssemblyMembers)
+            {
+                return new FilteredElementCollector(element.Document).Where(x => x.AssemblyInstanceId == element.Id)
+                    .Select(x => x.GetLevel(false)).Where(x => x != null).OrderBy(x => x.Elevation).FirstOrDefault();
+            }
+            return element.Document.GetElement(element.LevelId) as Level;
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Structure;
+
+namespace RalnoDor.ElementUtils
+{
+    public static class RebarUtils
+    {
+        /// <summary>
+        /// The element the bars are in, or null.
+        /// </summary>
+        public static Element GetHost(Rebar rebar)
+        {
+            return rebar.Document.GetElement(rebar.GetHostId());
+        }
+    }
+}

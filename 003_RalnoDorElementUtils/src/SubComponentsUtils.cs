@@ -1,0 +1,28 @@
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB;
+
+namespace RalnoDor.ElementUtils
+{
+    public static class SubComponentsUtils
+    {
+        /// <summary>
+        /// Adds the innermost instances nested in the element, each once; with addSelfIfNone, an element with none
+        /// nested is added itself.
+        /// </summary>
+        public static void GetAllLowestLevelSubcomonents(Element element, ref List<Element> subcomponents, bool addSelfIfNone)
+        {
+            var nested = (element as FamilyInstance)?.GetSubComponentIds().Select(x => element.Document.GetElement(x)).Where(x => x != null).ToList() ?? new List<Element>();
+            if (nested.Count == 0)
+            {
+                if (addSelfIfNone && !subcomponents.Any(x => x.Id == element.Id))
+                    subcomponents.Add(element);
+                return;
+            }
+            foreach (var subcomponent in nested)
+            {
+                GetAllLowestLevelSubcomonents(subcomponent, ref subcomponents, true);
+            }
+        }
+    }
+}

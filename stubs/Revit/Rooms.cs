@@ -1,0 +1,91 @@
+// Stand-in of the Revit API (rooms and spaces, Autodesk.Revit.DB.Architecture and .Mechanical): a room or space holds
+// the volume above its boundary on its level, up to its height.
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Autodesk.Revit.DB
+{
+    public abstract class SpatialElement : Element
+    {
+        private readonly List<Curve> _boundary;
+
+        /// <summary>
+        /// Host side: the element on the level, inside the closed boundary, up to the height above the level.
+        /// </summary>
+        protected SpatialElement(Level level, CurveLoop boundary, double height)
+        {
+            Level = level;
+            _boundary = boundary.ToList();
+            UnboundedHeight = height;
+            LevelId = level.Id;
+        }
+
+        public Level Level { get; }
+
+        public double UnboundedHeight { get; }
+
+        /// <summary>
+        /// Host side: the number.
+        /// </summary>
+        public string Number { get; set; }
+
+        protected bool IsPointInside(XYZ point)
+        {
+            if (point.Z < Level.Elevation - 1e-9 || point.Z > Level.Elevation + UnboundedHeight + 1e-9)
+                return false;
+            var polygon = _boundary.SelectMany(x => x.Tessellate().Take(x.Tessellate().Count - 1)).ToList();
+            var inside = false;
+            for (int i = 0, j = polygon.Count - 1; i < polygon.Count; j = i++)
+            {
+                if ((polygon[i].Y > point.Y) != (polygon[j].Y > point.Y)
+                    && point.X < (polygon[j].X - polygon[i].X) * (point.Y - polygon[i].Y) / (polygon[j].Y - polygon[i].Y) + polygon[i].X)
+                    inside = !inside;
+            }
+            return inside;
+        }
+    }
+}
+
+namespace Autodesk.Revit.DB.Architecture
+{
+    public class Room : SpatialElement
+    {
+        /// <summary>
+        /// Host side.
+        /// </summary>
+        public Room(Level level, CurveLoop boundary, double height) : base(level, boundary, height)
+        {
+        }
+
+        public bool IsPointInRoom(XYZ point) => IsPointInside(point);
+    }
+}
+
+namespace Autodesk.Revit.DB.Mechanical
+{
+    public class Zone : Element
+    {
+    }
+
+    public class Space : SpatialElement
+    {
+        /// <summary>
+        /// Host side.
+        /// </summary>
+        public Space(Level level, CurveLoop boundary, double height) : base(level, boundary, height)
+        {
+        }
+
+        /// <summary>
+        /// Host side.
+        /// </summary>
+        public Zone Zone { get; set; }
+
+        /// <summary>
+        /// Host side: the phase the space is in.
+        /// </summary>
+        public Phase Phase { get; set; }
+
+        public bool IsPointInSpace(XYZ point) => IsPointInside(point);
+    }
+}
