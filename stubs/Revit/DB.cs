@@ -332,7 +332,11 @@ namespace Autodesk.Revit.DB
     {
         private readonly List<Element> _elements = new List<Element>();
         private readonly Stack<List<Action>> _undo = new Stack<List<Action>>();
-        private int _nextId = 1;
+
+        /// <summary>
+        /// Ids are counted across documents, as the host's ids of a project and its links seldom meet.
+        /// </summary>
+        private static int _nextId = 1;
 
         public Document()
         {
