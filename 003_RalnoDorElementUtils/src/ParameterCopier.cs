@@ -170,7 +170,7 @@ namespace RalnoDor.ElementUtils
                     && parameterTo.StorageType == paremeterFrom.StorageType
                     && (!isType || copyTypeParametersAlso))
                 {
-                    paremeterFrom.SetParameterValue(parameterTo);
+                    parameterTo.SetParameterValue(paremeterFrom);
                 }
             }
         }
