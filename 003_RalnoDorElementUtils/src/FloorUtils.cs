@@ -328,7 +328,7 @@ namespace RalnoDor.ElementUtils
                 // If we rotate the X axis with said angle, the lefttoright vector will be be on positive Vectical direction of coordinate.
                 Transform transform2 = Transform.CreateRotationAtPoint(transform.Inverse.OfVector(leftToRight).Normalize(), angle2, XYZ.Zero);
                 if (transform2.Inverse.OfVector(bottomTopAfterFirstRotation).Normalize().IsVectorsEqual(XYZ.BasisZ, degreeDif) == false)
-                    transform2 = Transform.CreateRotationAtPoint(leftToRight, -angle2, XYZ.Zero);
+                    transform2 = Transform.CreateRotationAtPoint(transform.Inverse.OfVector(leftToRight).Normalize(), -angle2, XYZ.Zero);
 
                 // The result is the product of the first and second rotations. A failure returns
                 // Identity, which is indistinguishable from vectors that are already aligned.
@@ -715,7 +715,7 @@ namespace RalnoDor.ElementUtils
                 // If we rotate the X axis with said angle, the lefttoright vector will be be on positive Vectical direction of coordinate.
                 Transform transform2 = Transform.CreateRotationAtPoint(transform.Inverse.OfVector(leftToRightDir).Normalize(), angle2, XYZ.Zero);
                 if (transform2.Inverse.OfVector(bottomTopAfterFirstRotation).Normalize().IsVectorsEqual(XYZ.BasisZ, degreeDif) == false)
-                    transform2 = Transform.CreateRotationAtPoint(leftToRightDir, -angle2, XYZ.Zero);
+                    transform2 = Transform.CreateRotationAtPoint(transform.Inverse.OfVector(leftToRightDir).Normalize(), -angle2, XYZ.Zero);
 
                 transform2 = transform * transform2;
 
