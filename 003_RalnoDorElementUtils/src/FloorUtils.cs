@@ -328,7 +328,7 @@ namespace RalnoDor.ElementUtils
                 // If we rotate the X axis with said angle, the lefttoright vector will be be on positive Vectical direction of coordinate.
                 Transform transform2 = Transform.CreateRotationAtPoint(transform.Inverse.OfVector(leftToRight).Normalize(), angle2, XYZ.Zero);
                 if (transform2.Inverse.OfVector(bottomTopAfterFirstRotation).Normalize().IsVectorsEqual(XYZ.BasisZ, degreeDif) == false)
-                    transform2 = Transform.CreateRotationAtPoint(leftToRight, -angle2, XYZ.Zero);
+                    transform2 = Transform.CreateRotationAtPoint(transform.Inverse.OfVector(leftToRight).Normalize(), -angle2, XYZ.Zero);
 
                 // The result is the product of the first and second rotations. A failure returns
                 // Identity, which is indistinguishable from vectors that are already aligned.
@@ -534,7 +534,7 @@ namespace RalnoDor.ElementUtils
                                     // In a link, the face is found by testing the picked point
                                     // against each candidate face with a 0.0001 tolerance, rather
                                     // than through GetGeometryObjectFromReference.
-                                    selectedFace = pf.Find(x => x.IsPointOnFace(gPT, 0.0001));
+                                    selectedFace = pf.Find(x => PointUtils.IsPointOnFaceByPointDoubleCompare(x, gPT, 0.0001));
                                 }
                             }
                             catch
@@ -606,7 +606,7 @@ namespace RalnoDor.ElementUtils
             if (floor == null || holeSymbol == null || holePoint == null || bottomToTop == null || leftToRight == null)
                 return null;
 
-            foreach (Autodesk.Revit.DB.Element element in floor.GetInserts())
+            foreach (Autodesk.Revit.DB.Element element in HostUtils.GetInserts(floor))
             {
                 Autodesk.Revit.DB.FamilyInstance hole = element as Autodesk.Revit.DB.FamilyInstance;
                 if (hole != null)
@@ -715,7 +715,7 @@ namespace RalnoDor.ElementUtils
                 // If we rotate the X axis with said angle, the lefttoright vector will be be on positive Vectical direction of coordinate.
                 Transform transform2 = Transform.CreateRotationAtPoint(transform.Inverse.OfVector(leftToRightDir).Normalize(), angle2, XYZ.Zero);
                 if (transform2.Inverse.OfVector(bottomTopAfterFirstRotation).Normalize().IsVectorsEqual(XYZ.BasisZ, degreeDif) == false)
-                    transform2 = Transform.CreateRotationAtPoint(leftToRightDir, -angle2, XYZ.Zero);
+                    transform2 = Transform.CreateRotationAtPoint(transform.Inverse.OfVector(leftToRightDir).Normalize(), -angle2, XYZ.Zero);
 
                 transform2 = transform * transform2;
 
