@@ -7,6 +7,11 @@ namespace RalnoDor.Utilities
     /// </summary>
     public static class InputOutputUtilities
     {
+        public static bool FileExists(string path)
+        {
+            return File.Exists(path);
+        }
+
         public static bool DirectoryExists(string path)
         {
             return Directory.Exists(path);

@@ -44,6 +44,24 @@ namespace RalnoDor.Utilities.SerializationUtils
             }
         }
 
+        /// <summary>
+        /// Reads an object from XML text; with catchExceptions, text that cannot be read gives null.
+        /// </summary>
+        public static object DeserializeXml(string xmlText, Type oSerializationClass, bool catchExceptions)
+        {
+            try
+            {
+                using (var reader = new StringReader(xmlText))
+                {
+                    return new XmlSerializer(oSerializationClass).Deserialize(reader);
+                }
+            }
+            catch when (catchExceptions)
+            {
+                return null;
+            }
+        }
+
         #endregion
 
         #region Encrypted XML

@@ -212,7 +212,7 @@ namespace RalnoDor.Repository.Repositories.Implementations
             {
                 // Reads straight from disk, bypassing the cached list, using "<name>.xml" under
                 // GetPath; e.g. "Walls" reads "Walls.xml".
-                result = (T)AppDomainUtils.ApplicationData.DeserializeXmlFromPath(typeof(T), Path.Combine(GetPath(), name + ".xml"), false);
+                result = (T)Utilities.AppDomainUtils.ApplicationData.DeserializeXmlFromPath(typeof(T), Path.Combine(GetPath(), name + ".xml"), false);
             }
             catch
             {

@@ -36,9 +36,8 @@ namespace RalnoDor.Repository.Repositories.Implementations
 
         public void Delete(T configuration)
         {
-            // Appends ".xml" to RepositoryFullPath, while Get and Save use RepositoryFullPath
-            // unchanged, so they can target different files.
-            var fullPathToFile = RepositoryFullPath + ".xml";
+            // The same file that Get and Save use.
+            var fullPathToFile = RepositoryFullPath;
 
             if (File.Exists(fullPathToFile))
             {

@@ -53,9 +53,7 @@ namespace RalnoDor.Repository.Data.Xml.Implemantations
         public void SerializeItem(T item, string fullPath)
         {
             var path = fullPath;
-            // Creates the parent of RepositoryPath, not of fullPath, so writing to another folder
-            // can fail; that failure is swallowed by the catch.
-            CreateDirectoryIfNotExist(RepositoryPath);
+            CreateDirectoryIfNotExist(path);
 
             try
             {

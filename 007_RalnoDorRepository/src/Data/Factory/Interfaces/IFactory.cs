@@ -1,0 +1,10 @@
+namespace RalnoDor.Repository.Data.Factory.Interfaces
+{
+    /// <summary>
+    /// Makes a new object.
+    /// </summary>
+    public interface IFactory<T>
+    {
+        T Construct();
+    }
+}
