@@ -27,9 +27,17 @@ namespace RalnoDor.ElementUtils
             return documents.Select(x => GetElement(x, id)).FirstOrDefault(x => x != null);
         }
 
-        public static List<Element> GetElementsOfCategory(Document document, BuiltInCategory category)
+        public static List<Element> GetElementsOfCategory(this Document document, BuiltInCategory category)
         {
             return new FilteredElementCollector(document).OfCategory(category).ToElements().ToList();
+        }
+
+        /// <summary>
+        /// The elements of the class (walls, family instances, ...).
+        /// </summary>
+        public static List<Element> GetElementsOfCategoryClass(Document document, System.Type type)
+        {
+            return new FilteredElementCollector(document).OfClass(type).ToElements().ToList();
         }
 
         public static List<T> GetElements<T>(Document document) where T : Element

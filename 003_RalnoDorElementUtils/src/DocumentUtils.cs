@@ -32,5 +32,13 @@ namespace RalnoDor.ElementUtils
                 .Select(x => x.GetLinkDocument()).Where(x => x != null && !documents.Contains(x)).Distinct());
             return documents;
         }
+
+        /// <summary>
+        /// The first view type of the family of views (drafting, floor plan, ...); null where the document has none.
+        /// </summary>
+        public static ViewFamilyType GetViewFamilyType(this Document document, ViewFamily viewFamily)
+        {
+            return new FilteredElementCollector(document).OfClass(typeof(ViewFamilyType)).Cast<ViewFamilyType>().FirstOrDefault(x => x.ViewFamily == viewFamily);
+        }
     }
 }

@@ -91,12 +91,76 @@ namespace RalnoDor.ElementUtils
         /// </summary>
         public static int GetParameterValueAsInteger(Element element, BuiltInParameter builtInParameter, int defaultValue)
         {
-            var parameter = element.GetParameter(builtInParameter);
+            return GetParameterValueAsInteger(element.GetParameter(builtInParameter), defaultValue);
+        }
+
+        /// <summary>
+        /// The value of an integer or element id parameter; the default where there is none.
+        /// </summary>
+        public static int GetParameterValueAsInteger(Parameter parameter, int defaultValue = 0)
+        {
             if (parameter?.StorageType == StorageType.Integer)
                 return parameter.AsInteger();
             if (parameter?.StorageType == StorageType.ElementId)
                 return parameter.AsElementId().IntegerValue;
             return defaultValue;
+        }
+
+        /// <summary>
+        /// The value as stored: a double, int, string or ElementId; null where there is no parameter.
+        /// </summary>
+        public static object GetParameterValue(Parameter parameter)
+        {
+            switch (parameter?.StorageType)
+            {
+                case StorageType.Double: return parameter.AsDouble();
+                case StorageType.Integer: return parameter.AsInteger();
+                case StorageType.String: return parameter.AsString();
+                case StorageType.ElementId: return parameter.AsElementId();
+                default: return null;
+            }
+        }
+
+        /// <summary>
+        /// The value as text (an element id as its number); the default where there is none.
+        /// </summary>
+        public static string GetParameterValueAsStringNotNullable(Parameter parameter, string defaultValue = "")
+        {
+            return GetParameterValue(parameter)?.ToString() ?? defaultValue;
+        }
+
+        /// <summary>
+        /// The value as the host shows it (a length in the document's units, an element by its name); the default
+        /// where there is none.
+        /// </summary>
+        public static string GetParameterValueAsValueStringNotNullable(Parameter parameter, string defaultValue = "")
+        {
+            return parameter?.AsValueString() ?? defaultValue;
+        }
+
+        /// <summary>
+        /// The value of a double parameter, 0 where there is none.
+        /// </summary>
+        public static double GetParameterValueAsDoubleNotNullable(Parameter parameter)
+        {
+            return parameter?.AsDouble() ?? 0;
+        }
+
+        /// <summary>
+        /// The element an element id parameter points to; null where it points to none.
+        /// </summary>
+        public static Element GetParameterValueAsElement(Document document, Parameter parameter)
+        {
+            return parameter?.StorageType == StorageType.ElementId ? document.GetElement(parameter.AsElementId()) : null;
+        }
+
+        /// <summary>
+        /// The built-in id of the parameter (the host gives built-in parameters negative ids); INVALID for a project
+        /// or shared parameter.
+        /// </summary>
+        public static BuiltInParameter GetBuiltInParameterEnum(Parameter parameter)
+        {
+            return parameter.Id.IntegerValue < 0 ? (BuiltInParameter)parameter.Id.IntegerValue : BuiltInParameter.INVALID;
         }
 
         /// <summary>

@@ -55,6 +55,7 @@ namespace Autodesk.Revit.DB
         OST_StackedWalls = -2000012,
         OST_Windows = -2000014,
         OST_Doors = -2000023,
+        OST_Roofs = -2000035,
         OST_Floors = -2000032,
         OST_Lines = -2000051,
         OST_Cornices = -2000058,
@@ -63,6 +64,7 @@ namespace Autodesk.Revit.DB
         OST_Levels = -2000240,
         OST_Parts = -2000269,
         OST_StructuralFraming = -2001320,
+        OST_StructConnections = -2001330,
         OST_ProjectBasePoint = -2001271,
         OST_RvtLinks = -2001352,
         OST_MEPSpaces = -2003600,
@@ -87,6 +89,14 @@ namespace Autodesk.Revit.DB
         public ElementId Id { get; }
 
         public string Name { get; }
+
+        /// <summary>
+        /// The category of the id among those of the document's elements; null where none has it.
+        /// </summary>
+        public static Category GetCategory(Document document, ElementId categoryId)
+        {
+            return document.Elements.Select(x => x.Category).FirstOrDefault(x => x?.Id == categoryId);
+        }
     }
 
     public class Location
@@ -148,6 +158,11 @@ namespace Autodesk.Revit.DB
         /// Host side: the assembly the element belongs to.
         /// </summary>
         public ElementId AssemblyInstanceId { get; set; } = ElementId.InvalidElementId;
+
+        /// <summary>
+        /// Host side: the group the element belongs to.
+        /// </summary>
+        public ElementId GroupId { get; set; } = ElementId.InvalidElementId;
 
         /// <summary>
         /// Host side: the element whose deletion deletes this one too (a sketch line with its floor).
@@ -217,6 +232,43 @@ namespace Autodesk.Revit.DB
         /// Host side.
         /// </summary>
         public ViewDetailLevel DetailLevel { get; set; } = ViewDetailLevel.Coarse;
+
+        public int Scale { get; set; } = 100;
+    }
+
+    public enum ViewFamily
+    {
+        FloorPlan = 109,
+        Section = 113,
+        Drafting = 118
+    }
+
+    public class ViewFamilyType : ElementType
+    {
+        /// <summary>
+        /// Host side: the family of views of the type.
+        /// </summary>
+        public ViewFamily ViewFamily { get; set; }
+    }
+
+    public class ViewDrafting : View
+    {
+        /// <summary>
+        /// A new drafting view of the type; needs an open transaction.
+        /// </summary>
+        public static ViewDrafting Create(Document document, ElementId viewFamilyTypeId)
+        {
+            if (!document.IsModifiable)
+                throw new Exceptions.ModificationOutsideTransactionException("A view is created in a transaction only.");
+            var type = document.GetElement(viewFamilyTypeId) as ViewFamilyType;
+            if (type?.ViewFamily != ViewFamily.Drafting)
+                throw new Exceptions.ArgumentException("The type is not a drafting view type.");
+            return document.AddElement(new ViewDrafting() { Name = "Drafting " + (new FilteredElementCollector(document).OfClass(typeof(ViewDrafting)).GetElementCount() + 1), TypeId = type.Id });
+        }
+
+        internal ElementId TypeId { get; set; }
+
+        public override ElementId GetTypeId() => TypeId;
     }
 
     public class Wall : HostObject
@@ -349,6 +401,15 @@ namespace Autodesk.Revit.DB
         public ApplicationServices.Application Application { get; } = new ApplicationServices.Application();
 
         public ProjectLocation ActiveProjectLocation { get; }
+
+        private Units _units = new Units(UnitSystem.Metric);
+
+        /// <summary>
+        /// The units values are shown in; a new document shows metric units.
+        /// </summary>
+        public Units GetUnits() => _units;
+
+        public void SetUnits(Units units) => _units = units;
 
         /// <summary>
         /// The documents of this stand-in are projects.
@@ -557,6 +618,18 @@ namespace Autodesk.Revit.Creation
 
 namespace Autodesk.Revit.DB.Structure
 {
+    public enum StructuralMaterialType
+    {
+        Undefined = 0,
+        Steel = 1,
+        Concrete = 2,
+        Wood = 3,
+        Other = 4,
+        PrecastConcrete = 5,
+        Generic = 6,
+        Aluminum = 7
+    }
+
     public enum MultiplanarOption
     {
         IncludeOnlyPlanarCurves = 0,

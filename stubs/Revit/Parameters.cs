@@ -37,7 +37,12 @@ namespace Autodesk.Revit.DB
         RBS_CABLETRAY_HEIGHT_PARAM = -1140112,
         RBS_CONDUIT_OUTER_DIAM_PARAM = -1140120,
         RBS_PIPE_OUTER_DIAMETER = -1140236,
-        RBS_PIPE_SLOPE = -1140238
+        RBS_PIPE_SLOPE = -1140238,
+        ID_PARAM = -1002100,
+        ELEM_FAMILY_PARAM = -1002110,
+        SYMBOL_FAMILY_NAME_PARAM = -1002003,
+        ELEM_CATEGORY_PARAM = -1140362,
+        FAMILY_STRUCT_MATERIAL_TYPE = -1013101
     }
 
     /// <summary>
@@ -45,6 +50,10 @@ namespace Autodesk.Revit.DB
     /// </summary>
     public class ForgeTypeId : IEquatable<ForgeTypeId>
     {
+        public ForgeTypeId() : this(string.Empty)
+        {
+        }
+
         public ForgeTypeId(string typeId)
         {
             TypeId = typeId ?? string.Empty;
@@ -183,7 +192,19 @@ namespace Autodesk.Revit.DB
 
         public ElementId AsElementId() => _value as ElementId ?? ElementId.InvalidElementId;
 
-        public string AsValueString() => _value is double d ? d.ToString(System.Globalization.CultureInfo.InvariantCulture) : _value?.ToString();
+        /// <summary>
+        /// The value as the host shows it: a measurable value in the document's units, an element id by the name of
+        /// its element.
+        /// </summary>
+        public string AsValueString()
+        {
+            var document = Element?.Document;
+            if (_value is double d)
+                return document != null && UnitUtils.IsMeasurableSpec(Definition.GetDataType()) ? UnitFormatUtils.Format(document.GetUnits(), Definition.GetDataType(), d, false) : d.ToString(System.Globalization.CultureInfo.InvariantCulture);
+            if (_value is ElementId id)
+                return document?.GetElement(id)?.Name;
+            return _value?.ToString();
+        }
 
         public bool Set(double value) => SetValue(StorageType.Double, value);
 
@@ -254,12 +275,28 @@ namespace Autodesk.Revit.DB
             { BuiltInParameter.RBS_CABLETRAY_HEIGHT_PARAM, "Height" },
             { BuiltInParameter.RBS_CONDUIT_OUTER_DIAM_PARAM, "Outside Diameter" },
             { BuiltInParameter.RBS_PIPE_OUTER_DIAMETER, "Outside Diameter" },
-            { BuiltInParameter.RBS_PIPE_SLOPE, "Slope" }
+            { BuiltInParameter.RBS_PIPE_SLOPE, "Slope" },
+            { BuiltInParameter.ID_PARAM, "Id" },
+            { BuiltInParameter.ELEM_FAMILY_PARAM, "Family" },
+            { BuiltInParameter.SYMBOL_FAMILY_NAME_PARAM, "Family Name" },
+            { BuiltInParameter.ELEM_CATEGORY_PARAM, "Category" },
+            { BuiltInParameter.FAMILY_STRUCT_MATERIAL_TYPE, "Material for Model Behavior" }
+        };
+
+        private static readonly Dictionary<string, string> SpecLabels = new Dictionary<string, string>()
+        {
+            { SpecTypeId.Length.TypeId, "Length" },
+            { SpecTypeId.Number.TypeId, "Number" }
         };
 
         public static string GetLabelFor(BuiltInParameter builtInParameter)
         {
             return Labels.TryGetValue(builtInParameter, out var label) ? label : builtInParameter.ToString();
+        }
+
+        public static string GetLabelForSpec(ForgeTypeId specTypeId)
+        {
+            return SpecLabels.TryGetValue(specTypeId.TypeId, out var label) ? label : throw new Exceptions.ArgumentException($"'{specTypeId}' is not a spec.");
         }
     }
 }
