@@ -238,8 +238,6 @@ namespace Autodesk.Revit.DB
 
     public enum ViewFamily
     {
-        FloorPlan = 109,
-        Section = 113,
         Drafting = 118
     }
 
@@ -402,14 +400,12 @@ namespace Autodesk.Revit.DB
 
         public ProjectLocation ActiveProjectLocation { get; }
 
-        private Units _units = new Units(UnitSystem.Metric);
+        private readonly Units _units = new Units(UnitSystem.Metric);
 
         /// <summary>
         /// The units values are shown in; a new document shows metric units.
         /// </summary>
         public Units GetUnits() => _units;
-
-        public void SetUnits(Units units) => _units = units;
 
         /// <summary>
         /// The documents of this stand-in are projects.
@@ -624,10 +620,7 @@ namespace Autodesk.Revit.DB.Structure
         Steel = 1,
         Concrete = 2,
         Wood = 3,
-        Other = 4,
-        PrecastConcrete = 5,
-        Generic = 6,
-        Aluminum = 7
+        Other = 4
     }
 
     public enum MultiplanarOption

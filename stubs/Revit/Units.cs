@@ -34,7 +34,7 @@ namespace Autodesk.Revit.DB
         /// <summary>
         /// The step values are rounded to, such as 0.01.
         /// </summary>
-        public double Accuracy { get; set; }
+        public double Accuracy { get; }
 
         public ForgeTypeId GetUnitTypeId() => _unitTypeId;
     }
@@ -55,12 +55,6 @@ namespace Autodesk.Revit.DB
         public FormatOptions GetFormatOptions(ForgeTypeId specTypeId)
         {
             return _formats.TryGetValue(specTypeId, out var options) ? options : throw new Exceptions.ArgumentException($"'{specTypeId}' is not a measurable spec.");
-        }
-
-        public void SetFormatOptions(ForgeTypeId specTypeId, FormatOptions options)
-        {
-            GetFormatOptions(specTypeId);
-            _formats[specTypeId] = options;
         }
     }
 
