@@ -137,7 +137,7 @@ namespace RalnoDor.Tests.NetworkLicense
         {
             Hellper.Client.ServerAddress = "localhost";
             Assert.Equal(Result.Failed, Run(new cCheckOutLicence(), out var message));
-            Assert.Equal("The licence server 'localhost' refused to check out a licence of TOOLS 4 BIM 2022.", message);
+            Assert.Equal($"The licence server 'localhost' refused to check out a licence of {Sp.Agent.SpProduct.Name} {Sp.Agent.SpProduct.Version}.", message);
         }
 
         [Fact]
@@ -146,7 +146,7 @@ namespace RalnoDor.Tests.NetworkLicense
             using (var dialogs = new DialogCloser())
             {
                 Assert.Equal(Result.Succeeded, Run(new About(), out _));
-                Assert.StartsWith("Network License: TOOLS 4 BIM 2022\n\nNetwork licence tools:", dialogs.Dialogs.Single());
+                Assert.StartsWith($"Network License: {Sp.Agent.SpProduct.Name} {Sp.Agent.SpProduct.Version}\n\nNetwork licence tools:", dialogs.Dialogs.Single());
             }
             Assert.Equal("http://www.help-portal.example/network-licence/e-help-1101-100824/", ConfigAppDomain.GetHelpUrl());
         }

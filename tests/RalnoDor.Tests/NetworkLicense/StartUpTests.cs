@@ -22,7 +22,7 @@ namespace RalnoDor.Tests.NetworkLicense
     {
         private static string[] GetMenuIds()
         {
-            var dropDown = (RibbonListButton)ComponentManager.Ribbon.FindTab("TOOLS 4 BIM").Panels.Single().Source.Items.Single();
+            var dropDown = (RibbonListButton)ComponentManager.Ribbon.FindTab(Sp.Agent.SpProduct.Name).Panels.Single().Source.Items.Single();
             return dropDown.Items.Select(x => x.Id.Split('.').Last()).ToArray();
         }
 
@@ -40,7 +40,7 @@ namespace RalnoDor.Tests.NetworkLicense
             var application = new UIControlledApplication();
             Assert.Equal(Result.Succeeded, new StartUp().OnStartup(application));
 
-            var panel = application.GetRibbonPanels("TOOLS 4 BIM").Single();
+            var panel = application.GetRibbonPanels(Sp.Agent.SpProduct.Name).Single();
             Assert.Equal("Network License", panel.Name);
             var dropDown = (PulldownButton)panel.GetItems().Single();
             Assert.Equal("Network License", dropDown.ItemText);

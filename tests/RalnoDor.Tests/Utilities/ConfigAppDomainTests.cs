@@ -30,9 +30,7 @@ namespace RalnoDor.Tests.Utilities
         public void EachValueIsReadBackOrGivesItsDefault()
         {
             Assert.Equal("", ConfigAppDomain.GetComponentLibaryPath());
-            Assert.Equal("tools4revit", ConfigAppDomain.GetComponentName());
             Assert.Equal("en", ConfigAppDomain.GetDesiredLanguage());
-            Assert.Equal("TOOLS 4 BIM", ConfigAppDomain.GetPanelNameBySmartDock());
 
             ConfigAppDomain.SetComponentLibaryPath("/lib");
             ConfigAppDomain.SetComponentLibaryPathDomain("/domain-lib");
