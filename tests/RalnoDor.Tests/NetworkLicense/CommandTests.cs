@@ -85,6 +85,20 @@ namespace RalnoDor.Tests.NetworkLicense
         }
 
         [Fact]
+        public void AFileThatIsNoLicenceIsReportedAsNotOpened()
+        {
+            SetLicenceFolder();
+            File.WriteAllBytes(Path.Combine(LicenceFolder, "License.lic"), new byte[] { 1, 2, 3 });
+            using (var dialogs = new DialogCloser())
+            {
+                Assert.Equal(Result.Succeeded, Run(new CommandCheckForFreeLicense(), out _));
+                Assert.Equal(Result.Failed, Run(new CommandGetLicense(), out _));
+                Assert.Equal(new[] { "Network License: The licence file License.lic could not be opened.", "Network License: The licence was not retrieved: The licence file License.lic could not be opened." }, dialogs.Dialogs);
+            }
+            Assert.False(NetworkLicenseManager.OpenUserLicense().Taken);
+        }
+
+        [Fact]
         public void ReleaseLicenseWithoutASeatSaysThereIsNone()
         {
             SetLicenceFolder();

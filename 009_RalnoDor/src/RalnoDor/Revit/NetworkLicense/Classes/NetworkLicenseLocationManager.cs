@@ -57,8 +57,8 @@ namespace RalnoDor.Revit.NetworkLicense.Classes
         }
 
         /// <summary>
-        /// True when the general licence file is there; otherwise the message says what is missing: the path, the
-        /// network, the folder or the file.
+        /// True when the general licence file is there, and the message is then what a caller that could not open it
+        /// reports; otherwise the message says what is missing: the path, the network, the folder or the file.
         /// </summary>
         public static bool CheckLicensePath(string licensePath, out string message)
         {
@@ -84,6 +84,7 @@ namespace RalnoDor.Revit.NetworkLicense.Classes
                 return false;
             }
 
+            message = string.Format(Localization.GetString("messageLicenceFileCouldNotBeOpened"), Path.GetFileName(licensePath));
             return true;
         }
 
