@@ -16,8 +16,7 @@ namespace RalnoDor.Revit.ExcelReader.Servises.ExcelTextUtils
             using (var bitmap = new Bitmap(1, 1))
             using (var graphics = Graphics.FromImage(bitmap))
             {
-                graphics.PageUnit = GraphicsUnit.Point;
-                return graphics.MeasureString(text, font, PointF.Empty, StringFormat.GenericTypographic).Width;
+                return graphics.MeasureString(text, font, PointF.Empty, StringFormat.GenericTypographic).Width * 72 / graphics.DpiX;
             }
         }
     }
