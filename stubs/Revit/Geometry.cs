@@ -473,7 +473,17 @@ namespace Autodesk.Revit.DB
 
         protected override XYZ TangentAt(double parameter) => XDirection * -Math.Sin(parameter) + YDirection * Math.Cos(parameter);
 
-        protected override double ClosestParameter(XYZ point) => XDirection.AngleOnPlaneTo(point - Center, Normal);
+        protected override double ClosestParameter(XYZ point)
+        {
+            var parameter = XDirection.AngleOnPlaneTo(point - Center, Normal);
+            if (!IsBound || (parameter >= StartParameter && parameter <= EndParameter))
+                return parameter;
+
+            // Off the arc: the angle is taken beside the nearer end, where the bound clamps it.
+            var beyondEnd = (parameter - EndParameter + 2 * Math.PI) % (2 * Math.PI);
+            var beforeStart = (StartParameter - parameter + 2 * Math.PI) % (2 * Math.PI);
+            return beyondEnd < beforeStart ? EndParameter + beyondEnd : StartParameter - beforeStart;
+        }
 
         public override void MakeUnbound()
         {
