@@ -1,11 +1,13 @@
 // Stand-in of the host program's part that loads an add-in: reads the manifest, starts the add-in's application class,
 // prints the ribbon it built, runs the commands of the buttons named on the command line ("Idling" raises the Idling
-// event instead), and shuts the add-in down.
+// event instead; "Button=answer" answers the button's dialog as a person would), and shuts the add-in down.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Windows.Forms;
 using System.Xml.Linq;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
@@ -16,7 +18,8 @@ namespace RevitHost
     public static class Program
     {
         /// <summary>
-        /// Arguments: the manifest (default: RalnoDor.addin beside the host), then button names.
+        /// Arguments: the manifest (default: RalnoDor.addin beside the host), then button names, each with the answer to its
+        /// dialog after "=" where one is to be given.
         /// </summary>
         [STAThread]
         public static int Main(string[] args)
@@ -27,12 +30,15 @@ namespace RevitHost
             var application = (IExternalApplication)Activator.CreateInstance(Assembly.LoadFrom(assemblyPath).GetType((string)addIn.Element("FullClassName"), true));
             var uiApplication = new UIControlledApplication();
 
-            using (new DialogCloser())
+            string answer = null;
+            using (new DialogCloser(form => Answer(form, answer)))
             {
                 Console.WriteLine($"OnStartup: {application.OnStartup(uiApplication)}");
                 PrintRibbon(uiApplication);
-                foreach (var name in args.Where(x => x != manifest))
+                foreach (var argument in args.Where(x => x != manifest))
                 {
+                    var name = argument.Split('=')[0];
+                    answer = argument.Length > name.Length ? argument.Substring(name.Length + 1) : null;
                     if (name == "Idling")
                     {
                         Console.WriteLine("Idling");
@@ -46,6 +52,38 @@ namespace RevitHost
                 Console.WriteLine($"OnShutdown: {application.OnShutdown(uiApplication)}");
             }
             return 0;
+        }
+
+        /// <summary>
+        /// Fills the dialog's editable fields in their order with the answer's comma-separated values and clicks its OK;
+        /// false where there is no answer to give.
+        /// </summary>
+        private static bool Answer(Form form, string answer)
+        {
+            var fields = form.Controls.Cast<Control>().Where(x => x is TextBox || x is NumericUpDown || x is CheckBox).ToList();
+            if (answer == null || fields.Count == 0 || form.AcceptButton == null)
+            {
+                return false;
+            }
+
+            var values = answer.Split(new[] { ',' }, fields.Count);
+            for (var i = 0; i < values.Length; i++)
+            {
+                if (fields[i] is CheckBox checkBox)
+                {
+                    checkBox.Checked = bool.Parse(values[i]);
+                }
+                else if (fields[i] is NumericUpDown numericUpDown)
+                {
+                    numericUpDown.Value = decimal.Parse(values[i], CultureInfo.InvariantCulture);
+                }
+                else
+                {
+                    fields[i].Text = values[i];
+                }
+            }
+            form.AcceptButton.PerformClick();
+            return true;
         }
 
         private static void PrintRibbon(UIControlledApplication uiApplication)
