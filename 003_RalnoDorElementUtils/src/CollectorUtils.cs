@@ -14,6 +14,11 @@ namespace RalnoDor.ElementUtils
             return id == null ? null : document.GetElement(id);
         }
 
+        public static Element GetElement(Document document, int id)
+        {
+            return GetElement(document, new ElementId(id));
+        }
+
         /// <summary>
         /// The element of the reference in the first of the documents that holds it.
         /// </summary>
@@ -30,6 +35,11 @@ namespace RalnoDor.ElementUtils
         public static List<Element> GetElementsOfCategory(this Document document, BuiltInCategory category)
         {
             return new FilteredElementCollector(document).OfCategory(category).ToElements().ToList();
+        }
+
+        public static List<Element> GetElementsOfCategory(Document document, Category category)
+        {
+            return new FilteredElementCollector(document).OfCategoryId(category.Id).ToElements().ToList();
         }
 
         /// <summary>

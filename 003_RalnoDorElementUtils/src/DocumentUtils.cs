@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
 
 namespace RalnoDor.ElementUtils
 {
@@ -12,6 +13,14 @@ namespace RalnoDor.ElementUtils
         public static bool IsDocumentsEqual(Document document1, Document document2)
         {
             return ReferenceEquals(document1, document2);
+        }
+
+        /// <summary>
+        /// Whether the document is the one open in the active view.
+        /// </summary>
+        public static bool IsActiveUIDocument(this UIApplication application, Document document)
+        {
+            return application.ActiveUIDocument != null && IsDocumentsEqual(application.ActiveUIDocument.Document, document);
         }
 
         /// <summary>

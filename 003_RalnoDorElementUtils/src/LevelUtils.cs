@@ -17,5 +17,21 @@ namespace RalnoDor.ElementUtils
             }
             return element.Document.GetElement(element.LevelId) as Level;
         }
+
+        /// <summary>
+        /// The level the element stands on; null where it has none.
+        /// </summary>
+        public static Level Level(Element element)
+        {
+            return element.GetLevel(false);
+        }
+
+        /// <summary>
+        /// The next level up in the level's document; null where there is none, or no level is given.
+        /// </summary>
+        public static Level GetLevelAbove(Level level)
+        {
+            return level == null ? null : CollectorUtils.GetElements<Level>(level.Document).Where(x => x.Elevation > level.Elevation).OrderBy(x => x.Elevation).FirstOrDefault();
+        }
     }
 }

@@ -15,6 +15,11 @@ namespace Ac.ProgressBar
 
         public static int Step { get; private set; }
 
+        /// <summary>
+        /// Whether the bar runs without steps (a marquee) instead of counting them.
+        /// </summary>
+        public static bool IsMarquee { get; private set; }
+
         public static void HideCancelButton()
         {
             CancelButtonVisible = false;
@@ -31,6 +36,7 @@ namespace Ac.ProgressBar
         {
             Steps = steps;
             Step = 0;
+            IsMarquee = false;
         }
 
         public static void SetStatus(string status)
@@ -41,6 +47,11 @@ namespace Ac.ProgressBar
         public static void ProgressNext()
         {
             Step++;
+        }
+
+        public static void ProgressMargue()
+        {
+            IsMarquee = true;
         }
 
         public static void Hide(bool close = false)

@@ -6,7 +6,7 @@ namespace Autodesk.Revit.ApplicationServices
     /// <summary>
     /// The host application as a document sees it.
     /// </summary>
-    public class Application
+    public partial class Application
     {
         public Creation.Application Create { get; } = new Creation.Application();
     }
@@ -35,7 +35,7 @@ namespace Autodesk.Revit.ApplicationServices
 
 namespace Autodesk.Revit.Creation
 {
-    public class Application
+    public partial class Application
     {
         public DB.Options NewGeometryOptions() => new DB.Options();
     }

@@ -16,7 +16,7 @@ namespace Autodesk.Revit.DB
     /// <summary>
     /// The categories of the current selection, given to a command's availability check.
     /// </summary>
-    public class CategorySet
+    public partial class CategorySet
     {
     }
 
@@ -72,10 +72,13 @@ namespace Autodesk.Revit.DB
         OST_DuctFitting = -2008010,
         OST_PipeCurves = -2008044,
         OST_CableTray = -2008130,
-        OST_Conduit = -2008132
+        OST_Conduit = -2008132,
+        OST_Columns = -2000100,
+        OST_StructuralColumns = -2001329,
+        OST_ProjectInformation = -2003101
     }
 
-    public class Category
+    public partial class Category
     {
         /// <summary>
         /// Host side.
@@ -123,7 +126,7 @@ namespace Autodesk.Revit.DB
         public Curve Curve { get; set; }
     }
 
-    public class Element
+    public partial class Element
     {
         private GeometryElement _geometry;
         private readonly List<Parameter> _parameters = new List<Parameter>();
@@ -378,7 +381,7 @@ namespace Autodesk.Revit.DB
         }
     }
 
-    public class Document
+    public partial class Document
     {
         private readonly List<Element> _elements = new List<Element>();
         private readonly Stack<List<Action>> _undo = new Stack<List<Action>>();
@@ -392,6 +395,7 @@ namespace Autodesk.Revit.DB
         {
             Create = new Creation.Document(this);
             ActiveProjectLocation = AddElement(new ProjectLocation());
+            ProjectInformation = AddElement(new ProjectInfo() { Category = new Category(BuiltInCategory.OST_ProjectInformation, "Project Information") });
         }
 
         public Creation.Document Create { get; }

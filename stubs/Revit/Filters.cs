@@ -106,6 +106,8 @@ namespace Autodesk.Revit.DB
 
         public FilteredElementCollector OfCategory(BuiltInCategory category) => WherePasses(new ElementCategoryFilter(category));
 
+        public FilteredElementCollector OfCategoryId(ElementId categoryId) => Where(x => x.Category?.Id == categoryId);
+
         public FilteredElementCollector WhereElementIsElementType() => Where(x => x is ElementType);
 
         public FilteredElementCollector WhereElementIsNotElementType() => Where(x => !(x is ElementType));

@@ -44,7 +44,11 @@ namespace Autodesk.Revit.DB
         ELEM_CATEGORY_PARAM = -1140362,
         FAMILY_STRUCT_MATERIAL_TYPE = -1013101,
         STRUCTURAL_SECTION_COMMON_WIDTH = -1154601,
-        STRUCTURAL_SECTION_COMMON_HEIGHT = -1154602
+        STRUCTURAL_SECTION_COMMON_HEIGHT = -1154602,
+        FAMILY_BASE_LEVEL_PARAM = -1001352,
+        FAMILY_BASE_LEVEL_OFFSET_PARAM = -1001353,
+        FAMILY_TOP_LEVEL_PARAM = -1001354,
+        FAMILY_TOP_LEVEL_OFFSET_PARAM = -1001355
     }
 
     /// <summary>
@@ -74,6 +78,8 @@ namespace Autodesk.Revit.DB
         public static bool operator !=(ForgeTypeId a, ForgeTypeId b) => !(a == b);
 
         public override string ToString() => TypeId;
+
+        public bool Empty() => TypeId.Length == 0;
     }
 
     public static class GroupTypeId
@@ -81,6 +87,8 @@ namespace Autodesk.Revit.DB
         public static ForgeTypeId AdskModelProperties => new ForgeTypeId("autodesk.parameter.group:adskModelProperties-1.0.0");
         public static ForgeTypeId Geometry => new ForgeTypeId("autodesk.parameter.group:geometry-1.0.0");
         public static ForgeTypeId Data => new ForgeTypeId("autodesk.parameter.group:data-1.0.0");
+        public static ForgeTypeId General => new ForgeTypeId("autodesk.parameter.group:general-1.0.0");
+        public static ForgeTypeId IdentityData => new ForgeTypeId("autodesk.parameter.group:identityData-1.0.0");
     }
 
     public static class SpecTypeId
@@ -131,7 +139,7 @@ namespace Autodesk.Revit.DB
     /// <summary>
     /// A value of an element. Setting a read-only parameter throws; a value of another storage type is refused.
     /// </summary>
-    public class Parameter
+    public partial class Parameter
     {
         private static int _nextId = 1;
         private object _value;
@@ -255,7 +263,7 @@ namespace Autodesk.Revit.DB
     /// <summary>
     /// The host's English labels.
     /// </summary>
-    public static class LabelUtils
+    public static partial class LabelUtils
     {
         private static readonly Dictionary<BuiltInParameter, string> Labels = new Dictionary<BuiltInParameter, string>()
         {
@@ -288,7 +296,8 @@ namespace Autodesk.Revit.DB
         private static readonly Dictionary<string, string> SpecLabels = new Dictionary<string, string>()
         {
             { SpecTypeId.Length.TypeId, "Length" },
-            { SpecTypeId.Number.TypeId, "Number" }
+            { SpecTypeId.Number.TypeId, "Number" },
+            { SpecTypeId.String.Text.TypeId, "Text" }
         };
 
         public static string GetLabelFor(BuiltInParameter builtInParameter)

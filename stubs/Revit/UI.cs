@@ -43,6 +43,11 @@ namespace Autodesk.Revit.UI
         /// Host side: the document open in the active view.
         /// </summary>
         public UIDocument ActiveUIDocument { get; set; }
+
+        /// <summary>
+        /// The host application of the documents.
+        /// </summary>
+        public Application Application => ActiveUIDocument?.Document.Application;
     }
 
     /// <summary>

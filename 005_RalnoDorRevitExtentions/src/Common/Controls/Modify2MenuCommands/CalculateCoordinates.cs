@@ -9,6 +9,7 @@ using RalnoDor.Utilities;
 using RalnoDor.Geometry;
 using RalnoDor.Revit.Extentions.Utilities;
 using RalnoDor.ElementExtentions;
+using MySharedParameters_vz = RalnoDor.Revit.Extentions.Utilities.SharedParameters;
 
 namespace RalnoDor.Revit.Extentions.Common.Controls.Modify2MenuCommands
 {
@@ -30,7 +31,7 @@ namespace RalnoDor.Revit.Extentions.Common.Controls.Modify2MenuCommands
         /// When setLengthParameter is true, the temporary parameter is prepared once here. The
         /// formatting methods depend on that outcome.
         /// </summary>
-        public CalculateCoordinates(UIApplication revitApplication, bool setLengthParameter)
+        public CalculateCoordinates(UIApplication revitApplication, bool setLengthParameter = false)
         {
             _application = revitApplication;
 

@@ -5,10 +5,8 @@ using Autodesk.Revit.UI;
 using RalnoDor.ElementExtentions;
 using RalnoDor.ElementUtils;
 using RalnoDor.Revit.Extentions.Common.Forms;
-using RalnoDor.Revit.Extentions.Universal.CalculateValues;
 using RalnoDor.Revit.Extentions.Utilities;
 using RalnoDor.Utilities;
-using ClosedXML.Excel;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -18,6 +16,8 @@ using System.Windows.Forms;
 using System.Windows.Media.Animation;
 using static RalnoDor.ElementUtils.IdentityUtils;
 using static RalnoDor.ElementUtils.ParameterUtilsAc;
+using AppDomainUtils = RalnoDor.Utilities.AppDomainUtils;
+using Localization = Ac.Mui.Localization;
 
 namespace RalnoDor.Revit.Extentions.Common.Controls.SortMarkClasses
 {
