@@ -17,5 +17,13 @@ namespace RalnoDor.ElementUtils
             }
             return element.Document.GetElement(element.LevelId) as Level;
         }
+
+        /// <summary>
+        /// The name of the element's level (GetLevel); null where there is none.
+        /// </summary>
+        public static string GetLevelName(Element element, bool fromAssemblyMembers)
+        {
+            return element.GetLevel(fromAssemblyMembers)?.Name;
+        }
     }
 }

@@ -56,6 +56,22 @@ namespace RalnoDor.ElementUtils
             return parameter;
         }
 
+        /// <summary>
+        /// The parameter of the name that is shared, or (isShared false) one that is not; null where there is none.
+        /// </summary>
+        public static Parameter GetParameterProjectOrShared(Element element, string parameterName, bool isShared)
+        {
+            return element?.GetParameters(parameterName).FirstOrDefault(x => x.IsShared == isShared);
+        }
+
+        /// <summary>
+        /// The element's level as ElementInfoCS finds it (GetLevel); null where there is none.
+        /// </summary>
+        public static Level GetLevelByElementInfoCS(this Element element)
+        {
+            return element.GetLevel(element is AssemblyInstance);
+        }
+
         public static bool HasParameter(this Element element, BuiltInParameter builtInParameter)
         {
             return element.GetParameter(builtInParameter) != null;
@@ -104,6 +120,22 @@ namespace RalnoDor.ElementUtils
             if (parameter?.StorageType == StorageType.ElementId)
                 return parameter.AsElementId().IntegerValue;
             return defaultValue;
+        }
+
+        /// <summary>
+        /// Whether a yes/no parameter is set; false where there is none.
+        /// </summary>
+        public static bool GetParameterValueAsBooleanNotNullable(Element element, BuiltInParameter builtInParameter)
+        {
+            return GetParameterValueAsInteger(element, builtInParameter, 0) != 0;
+        }
+
+        /// <summary>
+        /// The value of an element id parameter; the invalid id where there is none.
+        /// </summary>
+        public static ElementId GetParameterValueAsElementId(this Element element, BuiltInParameter builtInParameter)
+        {
+            return element.GetParameter(builtInParameter)?.AsElementId() ?? ElementId.InvalidElementId;
         }
 
         /// <summary>

@@ -12,5 +12,13 @@ namespace RalnoDor.ElementUtils
         {
             return rebar.Document.GetElement(rebar.GetHostId());
         }
+
+        /// <summary>
+        /// The shape the bars are bent to, or null.
+        /// </summary>
+        public static RebarShape GetRebarShape(Rebar rebar)
+        {
+            return rebar.Document.GetElement(rebar.GetShapeId()) as RebarShape;
+        }
     }
 }

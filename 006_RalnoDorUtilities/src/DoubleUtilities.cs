@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 
 namespace RalnoDor.Utilities
 {
@@ -12,9 +14,19 @@ namespace RalnoDor.Utilities
         /// </summary>
         public const double Tolerance = 0.0001;
 
-        public static bool IsDoublesEqual(double value1, double value2)
+        public static bool IsDoublesEqual(this double value1, double value2)
         {
-            return Math.Abs(value1 - value2) < Tolerance;
+            return IsDoublesEqual(value1, value2, Tolerance);
+        }
+
+        public static bool IsDoublesEqual(this double value1, double value2, double tolerance)
+        {
+            return Math.Abs(value1 - value2) < tolerance;
+        }
+
+        public static double GetMin(IEnumerable<double> values)
+        {
+            return values.Min();
         }
     }
 }

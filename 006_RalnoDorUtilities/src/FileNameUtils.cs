@@ -22,5 +22,14 @@ namespace RalnoDor.Utilities
             }
             return valid;
         }
+
+        /// <summary>
+        /// The text made a valid file name: each character a file name may not hold, folder separators among them,
+        /// becomes '_'.
+        /// </summary>
+        public static string FixFileNameValid(string fileName)
+        {
+            return StringUtils.PrepareFileName(fileName).Replace(_folderSeparators[0], '_').Replace(_folderSeparators[1], '_');
+        }
     }
 }

@@ -13,7 +13,7 @@ namespace RalnoDor.Geometry
         /// <summary>
         /// How far apart the points are along the direction.
         /// </summary>
-        public static double GetDistance(XYZ point1, XYZ point2, XYZ direction)
+        public static double GetDistance(this XYZ point1, XYZ point2, XYZ direction)
         {
             return Math.Abs((point2 - point1).DotProduct(direction.Normalize()));
         }

@@ -9,7 +9,7 @@ namespace RalnoDor.Geometry
     /// </summary>
     public static class ProjectionUtils
     {
-        public static XYZ PointProjectionOnPlane(Plane plane, XYZ point)
+        public static XYZ PointProjectionOnPlane(this Plane plane, XYZ point)
         {
             return point - plane.Normal * (point - plane.Origin).DotProduct(plane.Normal);
         }
@@ -56,6 +56,14 @@ namespace RalnoDor.Geometry
         public static XYZ GetPointProjected(Face face, XYZ point)
         {
             return face.Project(point)?.XYZPoint;
+        }
+
+        /// <summary>
+        /// The closest point of the curve; null where there is no point.
+        /// </summary>
+        public static XYZ GetPointProjected(this Curve curve, XYZ point)
+        {
+            return point == null ? null : curve.Project(point)?.XYZPoint;
         }
     }
 }

@@ -27,6 +27,14 @@ namespace Ac.ProgressBar
             IsShown = true;
         }
 
+        /// <summary>
+        /// Shows the window again with its title.
+        /// </summary>
+        public static void Show(bool showCancelButton)
+        {
+            Show(Title, showCancelButton);
+        }
+
         public static void ProgressInit(int steps)
         {
             Steps = steps;

@@ -11,6 +11,17 @@ namespace Autodesk.Revit.DB
     /// </summary>
     public class ElementSet
     {
+        private readonly List<Element> _elements = new List<Element>();
+
+        public bool Contains(Element element) => _elements.Any(x => x.Id == element.Id);
+
+        public bool Insert(Element element)
+        {
+            if (Contains(element))
+                return false;
+            _elements.Add(element);
+            return true;
+        }
     }
 
     /// <summary>
@@ -63,6 +74,8 @@ namespace Autodesk.Revit.DB
         OST_Grids = -2000220,
         OST_Levels = -2000240,
         OST_Parts = -2000269,
+        OST_Columns = -2000100,
+        OST_StructuralColumns = -2001300,
         OST_StructuralFraming = -2001320,
         OST_StructConnections = -2001330,
         OST_ProjectBasePoint = -2001271,
@@ -163,6 +176,11 @@ namespace Autodesk.Revit.DB
         /// Host side: the group the element belongs to.
         /// </summary>
         public ElementId GroupId { get; set; } = ElementId.InvalidElementId;
+
+        /// <summary>
+        /// Host side.
+        /// </summary>
+        public ElementId CreatedPhaseId { get; set; } = ElementId.InvalidElementId;
 
         /// <summary>
         /// Host side: the element whose deletion deletes this one too (a sketch line with its floor).
@@ -471,6 +489,11 @@ namespace Autodesk.Revit.DB
             return _elements.OfType<Architecture.Room>().FirstOrDefault(x => x.IsPointInRoom(point));
         }
 
+        public Architecture.Room GetRoomAtPoint(XYZ point, Phase phase)
+        {
+            return _elements.OfType<Architecture.Room>().FirstOrDefault(x => x.Phase?.Id == phase.Id && x.IsPointInRoom(point));
+        }
+
         public Mechanical.Space GetSpaceAtPoint(XYZ point)
         {
             return _elements.OfType<Mechanical.Space>().FirstOrDefault(x => x.IsPointInSpace(point));
@@ -623,6 +646,30 @@ namespace Autodesk.Revit.DB.Structure
         Other = 4
     }
 
+    public enum StructuralInstanceUsage
+    {
+        Undefined = -1,
+        Wall = 0,
+        Column = 1,
+        Girder = 2,
+        Joist = 3,
+        Purlin = 4,
+        Brace = 5,
+        HorizontalBracing = 6,
+        KickerBracing = 7,
+        Other = 8,
+        TrussChord = 9,
+        TrussWeb = 10,
+        Automatic = 11
+    }
+
+    /// <summary>
+    /// A rebar's shape.
+    /// </summary>
+    public class RebarShape : Element
+    {
+    }
+
     public enum MultiplanarOption
     {
         IncludeOnlyPlanarCurves = 0,
@@ -637,6 +684,13 @@ namespace Autodesk.Revit.DB.Structure
         public ElementId HostId { get; set; } = ElementId.InvalidElementId;
 
         public ElementId GetHostId() => HostId;
+
+        /// <summary>
+        /// Host side: the shape the bars are bent to.
+        /// </summary>
+        public ElementId ShapeId { get; set; } = ElementId.InvalidElementId;
+
+        public ElementId GetShapeId() => ShapeId;
 
         /// <summary>
         /// Host side: the centerline of each bar position.

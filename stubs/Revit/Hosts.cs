@@ -284,6 +284,10 @@ namespace Autodesk.Revit.DB
     public class Phase : Element
     {
     }
+
+    public class AssemblyInstance : Element
+    {
+    }
 }
 
 namespace Autodesk.Revit.DB.Structure

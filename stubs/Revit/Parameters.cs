@@ -44,7 +44,29 @@ namespace Autodesk.Revit.DB
         ELEM_CATEGORY_PARAM = -1140362,
         FAMILY_STRUCT_MATERIAL_TYPE = -1013101,
         STRUCTURAL_SECTION_COMMON_WIDTH = -1154601,
-        STRUCTURAL_SECTION_COMMON_HEIGHT = -1154602
+        STRUCTURAL_SECTION_COMMON_HEIGHT = -1154602,
+        ROOM_NAME = -1006920,
+        ROOM_NUMBER = -1006921,
+        SPACE_ZONE_NAME = -1155201,
+        ALL_MODEL_MARK = -1001203,
+        FUNCTION_PARAM = -1001571,
+        INSTANCE_STRUCT_USAGE_PARAM = -1001138,
+        INSTANCE_LENGTH_PARAM = -1001374,
+        INSTANCE_FREE_HOST_OFFSET_PARAM = -1001365,
+        STRING_ANNOTATION_SYMBOL_SHOW_PARAM = -1010104
+    }
+
+    /// <summary>
+    /// What a wall type is for.
+    /// </summary>
+    public enum WallFunction
+    {
+        Interior = 0,
+        Exterior = 1,
+        Foundation = 2,
+        Retaining = 3,
+        Soffit = 4,
+        Coreshaft = 5
     }
 
     /// <summary>
@@ -87,6 +109,8 @@ namespace Autodesk.Revit.DB
     {
         public static ForgeTypeId Length => new ForgeTypeId("autodesk.spec.aec:length-2.0.0");
         public static ForgeTypeId Number => new ForgeTypeId("autodesk.spec.aec:number-2.0.0");
+        public static ForgeTypeId Volume => new ForgeTypeId("autodesk.spec.aec:volume-2.0.0");
+        public static ForgeTypeId Custom => new ForgeTypeId("autodesk.spec:custom-1.0.0");
 
         public static class Boolean
         {
@@ -129,6 +153,20 @@ namespace Autodesk.Revit.DB
     }
 
     /// <summary>
+    /// The definition of an element's parameter: built in, or (INVALID) a project or shared parameter.
+    /// </summary>
+    public class InternalDefinition : Definition
+    {
+        internal InternalDefinition(string name, ForgeTypeId dataType, ForgeTypeId group, BuiltInParameter builtInParameter)
+            : base(name, dataType, group)
+        {
+            BuiltInParameter = builtInParameter;
+        }
+
+        public BuiltInParameter BuiltInParameter { get; }
+    }
+
+    /// <summary>
     /// A value of an element. Setting a read-only parameter throws; a value of another storage type is refused.
     /// </summary>
     public class Parameter
@@ -158,7 +196,7 @@ namespace Autodesk.Revit.DB
             Id = id;
             _value = value;
             StorageType = value is double ? StorageType.Double : value is int ? StorageType.Integer : value is string ? StorageType.String : value is ElementId ? StorageType.ElementId : StorageType.None;
-            Definition = new Definition(name, dataType ?? DefaultDataType(StorageType), group);
+            Definition = new InternalDefinition(name, dataType ?? DefaultDataType(StorageType), group, Enum.IsDefined(typeof(BuiltInParameter), id.IntegerValue) ? (BuiltInParameter)id.IntegerValue : BuiltInParameter.INVALID);
         }
 
         public ElementId Id { get; }
@@ -282,7 +320,15 @@ namespace Autodesk.Revit.DB
             { BuiltInParameter.ELEM_FAMILY_PARAM, "Family" },
             { BuiltInParameter.SYMBOL_FAMILY_NAME_PARAM, "Family Name" },
             { BuiltInParameter.ELEM_CATEGORY_PARAM, "Category" },
-            { BuiltInParameter.FAMILY_STRUCT_MATERIAL_TYPE, "Material for Model Behavior" }
+            { BuiltInParameter.FAMILY_STRUCT_MATERIAL_TYPE, "Material for Model Behavior" },
+            { BuiltInParameter.ROOM_NAME, "Name" },
+            { BuiltInParameter.ROOM_NUMBER, "Number" },
+            { BuiltInParameter.SPACE_ZONE_NAME, "Zone" },
+            { BuiltInParameter.ALL_MODEL_MARK, "Mark" },
+            { BuiltInParameter.FUNCTION_PARAM, "Function" },
+            { BuiltInParameter.INSTANCE_STRUCT_USAGE_PARAM, "Structural Usage" },
+            { BuiltInParameter.INSTANCE_LENGTH_PARAM, "Length" },
+            { BuiltInParameter.INSTANCE_FREE_HOST_OFFSET_PARAM, "Offset from Host" }
         };
 
         private static readonly Dictionary<string, string> SpecLabels = new Dictionary<string, string>()

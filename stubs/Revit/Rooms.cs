@@ -1,4 +1,4 @@
-// Stand-in of the Revit API (rooms and spaces, Autodesk.Revit.DB.Architecture and .Mechanical): a room or space holds
+// Stand-in of the Revit API (rooms, spaces and areas, Autodesk.Revit.DB.Architecture and .Mechanical): a room or space holds
 // the volume above its boundary on its level, up to its height.
 using System.Collections.Generic;
 using System.Linq;
@@ -29,6 +29,11 @@ namespace Autodesk.Revit.DB
         /// </summary>
         public string Number { get; set; }
 
+        /// <summary>
+        /// Host side: the phase the element is in.
+        /// </summary>
+        public Phase Phase { get; set; }
+
         protected bool IsPointInside(XYZ point)
         {
             if (point.Z < Level.Elevation - 1e-9 || point.Z > Level.Elevation + UnboundedHeight + 1e-9)
@@ -42,6 +47,19 @@ namespace Autodesk.Revit.DB
                     inside = !inside;
             }
             return inside;
+        }
+    }
+}
+
+namespace Autodesk.Revit.DB
+{
+    public class Area : SpatialElement
+    {
+        /// <summary>
+        /// Host side.
+        /// </summary>
+        public Area(Level level, CurveLoop boundary) : base(level, boundary, 0)
+        {
         }
     }
 }
@@ -82,9 +100,9 @@ namespace Autodesk.Revit.DB.Mechanical
         public Zone Zone { get; set; }
 
         /// <summary>
-        /// Host side: the phase the space is in.
+        /// The room at the space's point; null where the space has no point or no room is there.
         /// </summary>
-        public Phase Phase { get; set; }
+        public Architecture.Room Room => Location is LocationPoint point ? Document?.GetRoomAtPoint(point.Point) : null;
 
         public bool IsPointInSpace(XYZ point) => IsPointInside(point);
     }

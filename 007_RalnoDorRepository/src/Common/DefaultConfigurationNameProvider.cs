@@ -10,17 +10,31 @@ namespace RalnoDor.Repository.Common
     {
         public const string FileName = "_Default_Configuration.xml";
 
+        private string _path;
+
         public string ConfigurationName { get; set; }
 
         /// <summary>
-        /// The default named in the folder; null where the folder names none.
+        /// The default named in the folder, kept with the folder; one naming none where the folder has no default
+        /// file yet, null where its file cannot be read.
         /// </summary>
         public static DefaultConfigurationNameProvider GetDefaultConfigInfo(string path)
         {
             var fullPath = Path.Combine(path, FileName);
-            return File.Exists(fullPath)
+            var provider = File.Exists(fullPath)
                 ? Serializer.DeserializeXml(typeof(DefaultConfigurationNameProvider), fullPath, true, true) as DefaultConfigurationNameProvider
-                : null;
+                : new DefaultConfigurationNameProvider();
+            if (provider != null)
+                provider._path = path;
+            return provider;
+        }
+
+        /// <summary>
+        /// Writes the default's name to the folder's file.
+        /// </summary>
+        public void Persist()
+        {
+            Serializer.SerializeXml(this, Path.Combine(_path, FileName));
         }
     }
 }

@@ -24,15 +24,25 @@ namespace RalnoDor.Repository.Common
 
         /// <summary>
         /// Each ".xml" file of the folder, but the excluded, with the object read from it: null where the file cannot
-        /// be read, or (with checkForCanDeserialize) where its root does not fit the type.
+        /// be read. With checkForCanDeserialize, the files whose root does not fit the type (other kinds of files kept
+        /// in the folder) and those that cannot be read are left out.
         /// </summary>
         public List<DeserializedObjectFromFile<T>> GetObjectsAndFileInfoFromPath<T>(bool checkForCanDeserialize)
         {
-            return Directory.GetFiles(_path, "*.xml")
+            var items = Directory.GetFiles(_path, "*.xml")
                 .Where(x => !ExcludeNames.Contains(Path.GetFileName(x)))
                 .OrderBy(x => x)
-                .Select(x => new DeserializedObjectFromFile<T>((T)Serializer.DeserializeXml(typeof(T), x, true, checkForCanDeserialize), x))
-                .ToList();
+                .Select(x => new DeserializedObjectFromFile<T>((T)Serializer.DeserializeXml(typeof(T), x, true, checkForCanDeserialize), x));
+            return (checkForCanDeserialize ? items.Where(x => x.Item != null) : items).ToList();
+        }
+
+        /// <summary>
+        /// The file with the object read from it; null where the file cannot be read as the type.
+        /// </summary>
+        public static DeserializedObjectFromFile<T> GetObjectAndFileInfoFromFullPath<T>(string fullPath)
+        {
+            var item = Serializer.DeserializeXml(typeof(T), fullPath, true, true);
+            return item == null ? null : new DeserializedObjectFromFile<T>((T)item, fullPath);
         }
 
         /// <summary>

@@ -1,3 +1,4 @@
+using System;
 using Autodesk.Revit.DB;
 
 namespace RalnoDor.Revit.UnitUtilities
@@ -33,6 +34,38 @@ namespace RalnoDor.Revit.UnitUtilities
             var text = UnitFormatUtils.Format(doc.GetUnits(), spec, value, false);
             check = true;
             return text;
+        }
+
+        /// <summary>
+        /// The string of an internal length in the document's units.
+        /// </summary>
+        public static string ConvertLengthFromApiToVisibleStringValue(double value, Document doc)
+        {
+            bool check = false;
+            return ConvertFromApiToVisibleStringValue(value, doc, SpecTypeId.Length, ref check);
+        }
+
+        /// <summary>
+        /// The internal length of a string typed in the document's units; 0 where it cannot be read.
+        /// </summary>
+        public static double ConvertLengthToApiFromVisibleStringValue(string value, Document doc)
+        {
+            bool check = false;
+            return ConvertToApiFromVisibleStringValue(value, doc, SpecTypeId.Length, ref check);
+        }
+
+        /// <summary>
+        /// The parameter's value in the document's display unit of its spec; with rounding, rounded to the accuracy
+        /// the document shows it with. A value of a spec without units is given as it is.
+        /// </summary>
+        public static double CovertFromApiWithRounding(Parameter parameter, bool rounding)
+        {
+            var spec = parameter.Definition.GetDataType();
+            if (!IsValidUnitType(spec))
+                return parameter.AsDouble();
+            var options = parameter.Element.Document.GetUnits().GetFormatOptions(spec);
+            var value = UnitUtils.ConvertFromInternalUnits(parameter.AsDouble(), options.GetUnitTypeId());
+            return rounding ? Math.Round(value / options.Accuracy) * options.Accuracy : value;
         }
     }
 }

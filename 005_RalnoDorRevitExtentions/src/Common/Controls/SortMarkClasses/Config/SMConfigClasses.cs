@@ -804,6 +804,24 @@ namespace RalnoDor.Revit.Extentions.Common.Controls.SortMarkClasses.Config
 
     #region SMMark
 
+    /// <summary>
+    /// The marks of a configuration, each made of its parts: texts and parameter values.
+    /// </summary>
+    [Serializable()]
+    public class SMMark : List<SMConfigMark>
+    {
+        /// <summary>
+        /// Removes the parts whose parameter is not among the available.
+        /// </summary>
+        public void FixAndRemoveNonAvailable(SMParameters availableParams)
+        {
+            foreach (SMConfigMark mark in this)
+            {
+                mark.RemoveAll(part => part.Type == SMConfigMarkPart.PartType.Parameter && !availableParams.Contains(part.Parameter));
+            }
+        }
+    }
+
     [Serializable()]
     public class SMConfigMark : List<SMConfigMarkPart>
     {

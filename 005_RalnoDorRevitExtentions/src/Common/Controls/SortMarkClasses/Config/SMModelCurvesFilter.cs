@@ -1,5 +1,5 @@
 using Autodesk.Revit.DB;
-using RalnoDor.ElementUtils.SelectionFilter;
+using ElementCategoryFilter = RalnoDor.ElementUtils.SelectionFilter.ElementCategoryFilter;
 using System.Collections.Generic;
 using System.Linq;
 

@@ -278,7 +278,7 @@ namespace RalnoDor.Revit.Extentions.Common.Controls.SortMarkClasses.Controllers
                             sMParameter.DisplayName = prefixInstance + ": " + prefixSpace + " - " + parameter.Definition.Name;
                             break;
                     }
-                    sMParameter.StorageType = parameter.StorageType;
+                    sMParameter.StorageType = (SMParameter.ParameterStorageType)parameter.StorageType;
                     try
                     {
                         sMParameter.DefinitionParameterType = parameter.Definition.GetDataType();
@@ -364,7 +364,7 @@ namespace RalnoDor.Revit.Extentions.Common.Controls.SortMarkClasses.Controllers
                     {
                         // A parameter with the right name but a different storage type does not
                         // count, since its values could not be read as the configured type.
-                        if (parameterWithValue.StorageType == parameterItem.StorageType)
+                        if ((SMParameter.ParameterStorageType)parameterWithValue.StorageType == parameterItem.StorageType)
                         {
                             switch (parameterItem.Source)
                             {

@@ -13,7 +13,7 @@ namespace RalnoDor.Revit.Extentions.Common.Controls.SortMarkClasses.MultiConfig
    using System.Linq;
 using ElementUtils;
 using Forms;
-using Utilities;
+using AppDomainUtils = RalnoDor.Utilities.AppDomainUtils;
 using RalnoDor.Utilities;
 
    /// <summary>
