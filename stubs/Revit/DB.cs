@@ -295,6 +295,17 @@ namespace Autodesk.Revit.DB
         public XYZ Orientation { get; set; }
 
         public bool Flipped { get; set; }
+
+        /// <summary>
+        /// Host side.
+        /// </summary>
+        public WallType WallType { get; set; }
+
+        public override ElementId GetTypeId() => WallType?.Id ?? ElementId.InvalidElementId;
+    }
+
+    public class WallType : ElementType
+    {
     }
 
     public class TextNote : Element
