@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
 
 namespace RalnoDor.ElementUtils
 {
@@ -20,6 +21,27 @@ namespace RalnoDor.ElementUtils
         public static ICollection<ElementId> DeleteElement(this Document document, ElementId id)
         {
             return document.Delete(id);
+        }
+
+        /// <summary>
+        /// Deletes the element from its document and returns the ids of all elements deleted with it.
+        /// </summary>
+        public static ICollection<ElementId> DeleteElement(this Element element)
+        {
+            return element.Document.Delete(element.Id);
+        }
+
+        public static ICollection<ElementId> DeleteElement(this Document document, Element element)
+        {
+            return document.Delete(element.Id);
+        }
+
+        /// <summary>
+        /// Whether the document is the one open in the application's active view.
+        /// </summary>
+        public static bool IsActiveUIDocument(this UIApplication uiApp, Document document)
+        {
+            return IsDocumentsEqual(uiApp.ActiveUIDocument?.Document, document);
         }
 
         /// <summary>

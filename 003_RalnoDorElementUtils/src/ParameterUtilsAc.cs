@@ -105,7 +105,7 @@ namespace RalnoDor.ElementUtils
         /// <summary>
         /// The value of an integer or element id parameter; the default where there is none.
         /// </summary>
-        public static int GetParameterValueAsInteger(Element element, BuiltInParameter builtInParameter, int defaultValue)
+        public static int GetParameterValueAsInteger(this Element element, BuiltInParameter builtInParameter, int defaultValue)
         {
             return GetParameterValueAsInteger(element.GetParameter(builtInParameter), defaultValue);
         }

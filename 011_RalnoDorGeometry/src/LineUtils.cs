@@ -41,6 +41,15 @@ namespace RalnoDor.Geometry
             return NewLineBound(line.GetEndPoint(0).GetXYZWithZ(0), line.GetEndPoint(1).GetXYZWithZ(0));
         }
 
+        /// <summary>
+        /// The line run the other way: a bound line from its end to its start, an unbound one along the opposite
+        /// direction.
+        /// </summary>
+        public static Line ReverseLine(this Line line)
+        {
+            return line.IsBound ? NewLineBound(line.GetEndPoint(1), line.GetEndPoint(0)) : NewLineUnbound(line.Origin, line.Direction.Negate());
+        }
+
         public static Line NewLineUnbound(XYZ origin, XYZ direction)
         {
             return Line.CreateUnbound(origin, direction);

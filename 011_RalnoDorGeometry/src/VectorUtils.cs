@@ -11,7 +11,7 @@ namespace RalnoDor.Geometry
         /// <summary>
         /// The unit vector from the curve's start to its end.
         /// </summary>
-        public static XYZ GetVectorOfCurve(Curve curve)
+        public static XYZ GetVectorOfCurve(this Curve curve)
         {
             return (curve.GetEndPoint(1) - curve.GetEndPoint(0)).Normalize();
         }

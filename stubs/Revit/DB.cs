@@ -136,7 +136,7 @@ namespace Autodesk.Revit.DB
         public Curve Curve { get; set; }
     }
 
-    public class Element
+    public partial class Element
     {
         private GeometryElement _geometry;
         private readonly List<Parameter> _parameters = new List<Parameter>();
@@ -248,7 +248,7 @@ namespace Autodesk.Revit.DB
     {
     }
 
-    public class View : Element
+    public partial class View : Element
     {
         /// <summary>
         /// Host side.
@@ -400,7 +400,7 @@ namespace Autodesk.Revit.DB
         }
     }
 
-    public class Document
+    public partial class Document
     {
         private readonly List<Element> _elements = new List<Element>();
         private readonly Stack<List<Action>> _undo = new Stack<List<Action>>();
@@ -414,6 +414,7 @@ namespace Autodesk.Revit.DB
         {
             Create = new Creation.Document(this);
             ActiveProjectLocation = AddElement(new ProjectLocation());
+            ProjectInformation = AddElement(new ProjectInfo());
         }
 
         public Creation.Document Create { get; }
@@ -572,7 +573,7 @@ namespace Autodesk.Revit.Creation
 {
     using Autodesk.Revit.DB;
 
-    public class Document
+    public partial class Document
     {
         private readonly DB.Document _document;
 

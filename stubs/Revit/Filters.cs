@@ -102,6 +102,14 @@ namespace Autodesk.Revit.DB
             _elements = document.Elements;
         }
 
+        /// <summary>
+        /// The elements a view shows: which those are needs the host's graphics.
+        /// </summary>
+        public FilteredElementCollector(Document document, ElementId viewId)
+        {
+            throw new NotSupportedException("Which elements a view shows needs the host.");
+        }
+
         public FilteredElementCollector OfClass(Type type) => Where(type.IsInstanceOfType);
 
         public FilteredElementCollector OfCategory(BuiltInCategory category) => WherePasses(new ElementCategoryFilter(category));

@@ -260,6 +260,13 @@ namespace Autodesk.Revit.DB
     }
 
     /// <summary>
+    /// A point of an element's geometry; named by the files, none of its members is used.
+    /// </summary>
+    public class Point : GeometryObject
+    {
+    }
+
+    /// <summary>
     /// A curve on the parameter range [start, end]; an unbound curve has no ends.
     /// </summary>
     public abstract class Curve : GeometryObject

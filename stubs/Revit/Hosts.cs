@@ -323,13 +323,3 @@ namespace Autodesk.Revit.DB.Analysis
     {
     }
 }
-
-namespace Autodesk.Revit.DB.ExtensibleStorage
-{
-    /// <summary>
-    /// Imported by the files; none of its members is used.
-    /// </summary>
-    public class Schema
-    {
-    }
-}

@@ -53,7 +53,10 @@ namespace Autodesk.Revit.DB
         INSTANCE_STRUCT_USAGE_PARAM = -1001138,
         INSTANCE_LENGTH_PARAM = -1001374,
         INSTANCE_FREE_HOST_OFFSET_PARAM = -1001365,
-        STRING_ANNOTATION_SYMBOL_SHOW_PARAM = -1010104
+        STRING_ANNOTATION_SYMBOL_SHOW_PARAM = -1010104,
+        HOST_AREA_COMPUTED = -1012805,
+        CURVE_ELEM_LENGTH = -1004005,
+        DIM_STYLE_BASED_ON = -1006619
     }
 
     /// <summary>
@@ -109,6 +112,7 @@ namespace Autodesk.Revit.DB
     {
         public static ForgeTypeId Length => new ForgeTypeId("autodesk.spec.aec:length-2.0.0");
         public static ForgeTypeId Number => new ForgeTypeId("autodesk.spec.aec:number-2.0.0");
+        public static ForgeTypeId Area => new ForgeTypeId("autodesk.spec.aec:area-2.0.0");
         public static ForgeTypeId Volume => new ForgeTypeId("autodesk.spec.aec:volume-2.0.0");
         public static ForgeTypeId Custom => new ForgeTypeId("autodesk.spec:custom-1.0.0");
 

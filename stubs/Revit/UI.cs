@@ -155,6 +155,12 @@ namespace Autodesk.Revit.UI
         CommandLink2 = 1002
     }
 
+    public enum TaskDialogResult
+    {
+        None = 0,
+        Close = 8
+    }
+
     public class TaskDialog
     {
         private readonly List<Tuple<TaskDialogCommandLinkId, string>> _commandLinks = new List<Tuple<TaskDialogCommandLinkId, string>>();
@@ -173,6 +179,15 @@ namespace Autodesk.Revit.UI
         public void AddCommandLink(TaskDialogCommandLinkId id, string mainContent)
         {
             _commandLinks.Add(Tuple.Create(id, mainContent));
+        }
+
+        /// <summary>
+        /// Writes the dialog's title and text to the console, as closed by a person who only reads it.
+        /// </summary>
+        public static TaskDialogResult Show(string title, string mainInstruction)
+        {
+            Console.WriteLine($"Dialog \"{title}\": {mainInstruction}");
+            return TaskDialogResult.Close;
         }
     }
 }

@@ -19,6 +19,8 @@ namespace Autodesk.Revit.DB
         public static ForgeTypeId Millimeters => new ForgeTypeId("autodesk.unit.unit:millimeters-1.0.1");
         public static ForgeTypeId Meters => new ForgeTypeId("autodesk.unit.unit:meters-1.0.1");
         public static ForgeTypeId Feet => new ForgeTypeId("autodesk.unit.unit:feet-1.0.1");
+        public static ForgeTypeId SquareMeters => new ForgeTypeId("autodesk.unit.unit:squareMeters-1.0.1");
+        public static ForgeTypeId SquareFeet => new ForgeTypeId("autodesk.unit.unit:squareFeet-1.0.1");
     }
 
     public class FormatOptions
@@ -40,7 +42,8 @@ namespace Autodesk.Revit.DB
     }
 
     /// <summary>
-    /// The format of each spec: metric shows lengths in millimetres, imperial in decimal feet.
+    /// The format of each spec: metric shows lengths in millimetres and areas in square metres, imperial both in decimal
+    /// feet.
     /// </summary>
     public class Units
     {
@@ -50,6 +53,7 @@ namespace Autodesk.Revit.DB
         {
             _formats[SpecTypeId.Length] = unitSystem == UnitSystem.Metric ? new FormatOptions(UnitTypeId.Millimeters, 1) : new FormatOptions(UnitTypeId.Feet, 0.01);
             _formats[SpecTypeId.Number] = new FormatOptions(UnitTypeId.General, 0.01);
+            _formats[SpecTypeId.Area] = new FormatOptions(unitSystem == UnitSystem.Metric ? UnitTypeId.SquareMeters : UnitTypeId.SquareFeet, 0.01);
         }
 
         public FormatOptions GetFormatOptions(ForgeTypeId specTypeId)
@@ -61,14 +65,16 @@ namespace Autodesk.Revit.DB
     public static class UnitUtils
     {
         /// <summary>
-        /// A unit's size in feet, and its symbol.
+        /// A unit's size in feet (an area unit's in square feet), and its symbol.
         /// </summary>
         private static readonly Dictionary<ForgeTypeId, Tuple<double, string>> UnitSizes = new Dictionary<ForgeTypeId, Tuple<double, string>>()
         {
             { UnitTypeId.General, Tuple.Create(1.0, "") },
             { UnitTypeId.Millimeters, Tuple.Create(1 / 304.8, "mm") },
             { UnitTypeId.Meters, Tuple.Create(1 / 0.3048, "m") },
-            { UnitTypeId.Feet, Tuple.Create(1.0, "'") }
+            { UnitTypeId.Feet, Tuple.Create(1.0, "'") },
+            { UnitTypeId.SquareMeters, Tuple.Create(1 / 0.3048 / 0.3048, "m²") },
+            { UnitTypeId.SquareFeet, Tuple.Create(1.0, "ft²") }
         };
 
         public static bool IsMeasurableSpec(ForgeTypeId specTypeId) => specTypeId == SpecTypeId.Length || specTypeId == SpecTypeId.Number;

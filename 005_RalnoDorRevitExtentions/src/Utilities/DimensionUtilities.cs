@@ -5,18 +5,14 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using RalnoDor.Revit.Extentions.BidInterface;
 using RalnoDor.Revit.Extentions.Common;
-using RalnoDor.Revit.Extentions.Common.StorageClasses;
 using RalnoDor.Utilities;
 
 using RalnoDor.ElementUtils;
 
 using RalnoDor.Geometry;
 
-using RalnoDor.Revit.Extentions.Intersections;
 
-using static RalnoDor.GlobalConstants.DiscreteConstants;
 
 using RalnoDor.Geometry;
 using RalnoDor.Utilities;
@@ -30,7 +26,6 @@ using Point = Autodesk.Revit.DB.Point;
 using Selection = Autodesk.Revit.UI.Selection.Selection;
 using Transaction = Autodesk.Revit.DB.Transaction;
 using XYZ = Autodesk.Revit.DB.XYZ;
-using RalnoDor.Revit.Extentions.Common.StorageClasses;
 
 namespace RalnoDor.Revit.Extentions.Utilities
 {

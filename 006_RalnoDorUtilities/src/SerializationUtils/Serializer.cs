@@ -23,6 +23,18 @@ namespace RalnoDor.Utilities.SerializationUtils
         }
 
         /// <summary>
+        /// The object as XML text.
+        /// </summary>
+        public static string SerializeXml(object oSerializationObject)
+        {
+            using (var writer = new StringWriter())
+            {
+                new XmlSerializer(oSerializationObject.GetType()).Serialize(writer, oSerializationObject);
+                return writer.ToString();
+            }
+        }
+
+        /// <summary>
         /// With catchExceptions, a file that cannot be read gives null; otherwise the error is thrown. With
         /// useCanDeserializeToCheck, a file whose root does not fit the type gives null.
         /// </summary>

@@ -19,5 +19,13 @@ namespace RalnoDor.Revit.UnitUtilities
         {
             return UnitUtils.ConvertToInternalUnits(value, document.GetUnits().GetFormatOptions(SpecTypeId.Length).GetUnitTypeId());
         }
+
+        /// <summary>
+        /// An area given in the document's display unit of areas.
+        /// </summary>
+        public static double Document_Area_DUT_ToApi(this double value, Document document)
+        {
+            return UnitUtils.ConvertToInternalUnits(value, document.GetUnits().GetFormatOptions(SpecTypeId.Area).GetUnitTypeId());
+        }
     }
 }

@@ -94,9 +94,7 @@ namespace RalnoDor.Revit.Extentions.InsertElements.Grouping
                 Field fieldL = schemaL.GetField(FieldName);
                 Entity entityL = new Entity(schemaL);
 
-                // Reading uses a serializer from another namespace than this write does. Both have
-                // to agree on the XML format, or the load fails quietly and the groups are lost.
-                toSerialize.Add("GroupsData", Revit.Extentions.Utilities.Serializer.SerializeXml(GroupsModel));
+                toSerialize.Add("GroupsData", RalnoDor.Utilities.SerializationUtils.Serializer.SerializeXml(GroupsModel));
 
 
                 entityL.Set<IDictionary<string, string>>(fieldL, toSerialize);
