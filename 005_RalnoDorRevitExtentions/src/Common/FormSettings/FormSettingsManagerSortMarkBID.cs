@@ -77,6 +77,7 @@ namespace RalnoDor.Revit.Extentions.Common.FormSettings
             try
             {
                 Instance.Items[form.GetType().FullName] = new FormData(form);
+                ApplicationData.SerializeXml(Instance.Items, "FormSettingsManagerSortMark.xml");
             }
             catch (Exception ex)
             {
