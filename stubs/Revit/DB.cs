@@ -136,7 +136,7 @@ namespace Autodesk.Revit.DB
         public Curve Curve { get; set; }
     }
 
-    public class Element
+    public partial class Element
     {
         private GeometryElement _geometry;
         private readonly List<Parameter> _parameters = new List<Parameter>();
@@ -210,7 +210,7 @@ namespace Autodesk.Revit.DB
         public GeometryElement get_Geometry(Options options) => _geometry;
 
         /// <summary>
-        /// Host side: the element's geometry. Each face gets a reference to the element.
+        /// Host side: the element's geometry. Each face and each curve at its top gets a reference to the element.
         /// </summary>
         public void SetGeometry(GeometryElement geometry)
         {
@@ -219,6 +219,10 @@ namespace Autodesk.Revit.DB
             foreach (var face in GeometryElement.Solids(geometry, null).SelectMany(x => x.Item2.Faces.Faces))
             {
                 face.Reference = new Reference(this, face) { Index = index++ };
+            }
+            foreach (var curve in geometry?.OfType<Curve>() ?? Enumerable.Empty<Curve>())
+            {
+                curve.Reference = new Reference(this, curve) { Index = index++ };
             }
         }
 
@@ -244,7 +248,7 @@ namespace Autodesk.Revit.DB
     {
     }
 
-    public class View : Element
+    public partial class View : Element
     {
         /// <summary>
         /// Host side.
@@ -407,7 +411,7 @@ namespace Autodesk.Revit.DB
         }
     }
 
-    public class Document
+    public partial class Document
     {
         private readonly List<Element> _elements = new List<Element>();
         private readonly Stack<List<Action>> _undo = new Stack<List<Action>>();
@@ -421,6 +425,7 @@ namespace Autodesk.Revit.DB
         {
             Create = new Creation.Document(this);
             ActiveProjectLocation = AddElement(new ProjectLocation());
+            ProjectInformation = AddElement(new ProjectInfo());
         }
 
         public Creation.Document Create { get; }
@@ -579,7 +584,7 @@ namespace Autodesk.Revit.Creation
 {
     using Autodesk.Revit.DB;
 
-    public class Document
+    public partial class Document
     {
         private readonly DB.Document _document;
 

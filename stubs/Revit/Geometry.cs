@@ -260,6 +260,13 @@ namespace Autodesk.Revit.DB
     }
 
     /// <summary>
+    /// A point of an element's geometry; named by the files, none of its members is used.
+    /// </summary>
+    public class Point : GeometryObject
+    {
+    }
+
+    /// <summary>
     /// A curve on the parameter range [start, end]; an unbound curve has no ends.
     /// </summary>
     public abstract class Curve : GeometryObject
@@ -273,6 +280,11 @@ namespace Autodesk.Revit.DB
         protected double EndParameter;
 
         public bool IsBound { get; protected set; } = true;
+
+        /// <summary>
+        /// The curve's reference, where it is an element's geometry.
+        /// </summary>
+        public Reference Reference { get; internal set; }
 
         public double Length => IsBound ? Math.Abs(EndParameter - StartParameter) * ParameterLength : double.PositiveInfinity;
 
