@@ -16,19 +16,32 @@ namespace RalnoDor.ElementUtils
         }
 
         /// <summary>
-        /// Whether the document is the one open in the active view.
-        /// </summary>
-        public static bool IsActiveUIDocument(this UIApplication application, Document document)
-        {
-            return application.ActiveUIDocument != null && IsDocumentsEqual(application.ActiveUIDocument.Document, document);
-        }
-
-        /// <summary>
         /// Deletes the element and returns the ids of all elements deleted with it.
         /// </summary>
         public static ICollection<ElementId> DeleteElement(this Document document, ElementId id)
         {
             return document.Delete(id);
+        }
+
+        /// <summary>
+        /// Deletes the element from its document and returns the ids of all elements deleted with it.
+        /// </summary>
+        public static ICollection<ElementId> DeleteElement(this Element element)
+        {
+            return element.Document.Delete(element.Id);
+        }
+
+        public static ICollection<ElementId> DeleteElement(this Document document, Element element)
+        {
+            return document.Delete(element.Id);
+        }
+
+        /// <summary>
+        /// Whether the document is the one open in the application's active view.
+        /// </summary>
+        public static bool IsActiveUIDocument(this UIApplication uiApp, Document document)
+        {
+            return IsDocumentsEqual(uiApp.ActiveUIDocument?.Document, document);
         }
 
         /// <summary>

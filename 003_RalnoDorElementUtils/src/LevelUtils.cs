@@ -33,5 +33,13 @@ namespace RalnoDor.ElementUtils
         {
             return level == null ? null : CollectorUtils.GetElements<Level>(level.Document).Where(x => x.Elevation > level.Elevation).OrderBy(x => x.Elevation).FirstOrDefault();
         }
+
+        /// <summary>
+        /// The name of the element's level (GetLevel); null where there is none.
+        /// </summary>
+        public static string GetLevelName(Element element, bool fromAssemblyMembers)
+        {
+            return element.GetLevel(fromAssemblyMembers)?.Name;
+        }
     }
 }

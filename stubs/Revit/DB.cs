@@ -11,6 +11,17 @@ namespace Autodesk.Revit.DB
     /// </summary>
     public class ElementSet
     {
+        private readonly List<Element> _elements = new List<Element>();
+
+        public bool Contains(Element element) => _elements.Any(x => x.Id == element.Id);
+
+        public bool Insert(Element element)
+        {
+            if (Contains(element))
+                return false;
+            _elements.Add(element);
+            return true;
+        }
     }
 
     /// <summary>
@@ -63,6 +74,8 @@ namespace Autodesk.Revit.DB
         OST_Grids = -2000220,
         OST_Levels = -2000240,
         OST_Parts = -2000269,
+        OST_Columns = -2000100,
+        OST_StructuralColumns = -2001300,
         OST_StructuralFraming = -2001320,
         OST_StructConnections = -2001330,
         OST_ProjectBasePoint = -2001271,
@@ -73,8 +86,6 @@ namespace Autodesk.Revit.DB
         OST_PipeCurves = -2008044,
         OST_CableTray = -2008130,
         OST_Conduit = -2008132,
-        OST_Columns = -2000100,
-        OST_StructuralColumns = -2001329,
         OST_ProjectInformation = -2003101
     }
 
@@ -168,6 +179,11 @@ namespace Autodesk.Revit.DB
         public ElementId GroupId { get; set; } = ElementId.InvalidElementId;
 
         /// <summary>
+        /// Host side.
+        /// </summary>
+        public ElementId CreatedPhaseId { get; set; } = ElementId.InvalidElementId;
+
+        /// <summary>
         /// Host side: the element whose deletion deletes this one too (a sketch line with its floor).
         /// </summary>
         public ElementId DeletedWith { get; set; } = ElementId.InvalidElementId;
@@ -195,7 +211,7 @@ namespace Autodesk.Revit.DB
         public GeometryElement get_Geometry(Options options) => _geometry;
 
         /// <summary>
-        /// Host side: the element's geometry. Each face gets a reference to the element.
+        /// Host side: the element's geometry. Each face and each curve at its top gets a reference to the element.
         /// </summary>
         public void SetGeometry(GeometryElement geometry)
         {
@@ -204,6 +220,10 @@ namespace Autodesk.Revit.DB
             foreach (var face in GeometryElement.Solids(geometry, null).SelectMany(x => x.Item2.Faces.Faces))
             {
                 face.Reference = new Reference(this, face) { Index = index++ };
+            }
+            foreach (var curve in geometry?.OfType<Curve>() ?? Enumerable.Empty<Curve>())
+            {
+                curve.Reference = new Reference(this, curve) { Index = index++ };
             }
         }
 
@@ -229,7 +249,7 @@ namespace Autodesk.Revit.DB
     {
     }
 
-    public class View : Element
+    public partial class View : Element
     {
         /// <summary>
         /// Host side.
@@ -280,6 +300,17 @@ namespace Autodesk.Revit.DB
         public XYZ Orientation { get; set; }
 
         public bool Flipped { get; set; }
+
+        /// <summary>
+        /// Host side.
+        /// </summary>
+        public WallType WallType { get; set; }
+
+        public override ElementId GetTypeId() => WallType?.Id ?? ElementId.InvalidElementId;
+    }
+
+    public class WallType : ElementType
+    {
     }
 
     public class TextNote : Element
@@ -475,6 +506,11 @@ namespace Autodesk.Revit.DB
             return _elements.OfType<Architecture.Room>().FirstOrDefault(x => x.IsPointInRoom(point));
         }
 
+        public Architecture.Room GetRoomAtPoint(XYZ point, Phase phase)
+        {
+            return _elements.OfType<Architecture.Room>().FirstOrDefault(x => x.Phase?.Id == phase.Id && x.IsPointInRoom(point));
+        }
+
         public Mechanical.Space GetSpaceAtPoint(XYZ point)
         {
             return _elements.OfType<Mechanical.Space>().FirstOrDefault(x => x.IsPointInSpace(point));
@@ -549,7 +585,7 @@ namespace Autodesk.Revit.Creation
 {
     using Autodesk.Revit.DB;
 
-    public class Document
+    public partial class Document
     {
         private readonly DB.Document _document;
 
@@ -627,6 +663,30 @@ namespace Autodesk.Revit.DB.Structure
         Other = 4
     }
 
+    public enum StructuralInstanceUsage
+    {
+        Undefined = -1,
+        Wall = 0,
+        Column = 1,
+        Girder = 2,
+        Joist = 3,
+        Purlin = 4,
+        Brace = 5,
+        HorizontalBracing = 6,
+        KickerBracing = 7,
+        Other = 8,
+        TrussChord = 9,
+        TrussWeb = 10,
+        Automatic = 11
+    }
+
+    /// <summary>
+    /// A rebar's shape.
+    /// </summary>
+    public class RebarShape : Element
+    {
+    }
+
     public enum MultiplanarOption
     {
         IncludeOnlyPlanarCurves = 0,
@@ -641,6 +701,13 @@ namespace Autodesk.Revit.DB.Structure
         public ElementId HostId { get; set; } = ElementId.InvalidElementId;
 
         public ElementId GetHostId() => HostId;
+
+        /// <summary>
+        /// Host side: the shape the bars are bent to.
+        /// </summary>
+        public ElementId ShapeId { get; set; } = ElementId.InvalidElementId;
+
+        public ElementId GetShapeId() => ShapeId;
 
         /// <summary>
         /// Host side: the centerline of each bar position.

@@ -158,6 +158,11 @@ namespace Autodesk.Revit.DB
         /// Host side.
         /// </summary>
         public double Elevation { get; set; }
+
+        /// <summary>
+        /// The elevation from the project's origin, which is the origin the stand-in's elevations are given from.
+        /// </summary>
+        public double ProjectElevation => Elevation;
     }
 
     public class Opening : Element
@@ -284,6 +289,10 @@ namespace Autodesk.Revit.DB
     public class Phase : Element
     {
     }
+
+    public class AssemblyInstance : Element
+    {
+    }
 }
 
 namespace Autodesk.Revit.DB.Structure
@@ -316,16 +325,6 @@ namespace Autodesk.Revit.DB.Analysis
     /// Imported by the files; none of its members is used.
     /// </summary>
     public class AnalysisDisplayStyle : Element
-    {
-    }
-}
-
-namespace Autodesk.Revit.DB.ExtensibleStorage
-{
-    /// <summary>
-    /// Imported by the files; none of its members is used.
-    /// </summary>
-    public class Schema
     {
     }
 }

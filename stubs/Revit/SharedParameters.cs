@@ -1,7 +1,6 @@
 // Stand-in of the Revit API (Autodesk.Revit.DB shared parameters): the shared-parameter file, a text file the stand-in
-// reads and writes, with its groups and definitions; the document's categories and project information; bindings of a
-// definition to categories, which give the elements of those categories the parameter; the host's labels of the
-// parameter groups.
+// reads and writes, with its groups and definitions; the document's categories; bindings of a definition to categories,
+// which give the elements of those categories the parameter; the host's labels of the parameter groups.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -67,17 +66,11 @@ namespace Autodesk.Revit.DB
         public Categories Categories { get; }
     }
 
-    public class ProjectInfo : Element
-    {
-    }
-
     public partial class Document
     {
         private BindingMap _parameterBindings;
 
         public Settings Settings => new Settings(this);
-
-        public ProjectInfo ProjectInformation { get; }
 
         public BindingMap ParameterBindings => _parameterBindings ?? (_parameterBindings = new BindingMap(this));
 
@@ -331,7 +324,7 @@ namespace Autodesk.Revit.DB
                 throw new Exceptions.ModificationOutsideTransactionException("A parameter is bound in a transaction only.");
             if (Contains(key))
                 return false;
-            var entry = new KeyValuePair<Definition, Binding>(new Definition(key.Name, key.GetDataType(), parameterGroup), item);
+            var entry = new KeyValuePair<Definition, Binding>(new InternalDefinition(key.Name, key.GetDataType(), parameterGroup, BuiltInParameter.INVALID) { Visible = (key as ExternalDefinition)?.Visible ?? true }, item);
             _items.Add(entry);
             _document.Undoable(() => _items.Remove(entry));
             var categories = ((ElementBinding)item).Categories.Cast<Category>().Select(x => x.Id).ToList();
