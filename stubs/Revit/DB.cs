@@ -192,7 +192,7 @@ namespace Autodesk.Revit.DB
         public GeometryElement get_Geometry(Options options) => _geometry;
 
         /// <summary>
-        /// Host side: the element's geometry. Each face gets a reference to the element.
+        /// Host side: the element's geometry. Each face and each curve at its top gets a reference to the element.
         /// </summary>
         public void SetGeometry(GeometryElement geometry)
         {
@@ -201,6 +201,10 @@ namespace Autodesk.Revit.DB
             foreach (var face in GeometryElement.Solids(geometry, null).SelectMany(x => x.Item2.Faces.Faces))
             {
                 face.Reference = new Reference(this, face) { Index = index++ };
+            }
+            foreach (var curve in geometry?.OfType<Curve>() ?? Enumerable.Empty<Curve>())
+            {
+                curve.Reference = new Reference(this, curve) { Index = index++ };
             }
         }
 

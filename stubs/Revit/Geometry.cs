@@ -274,6 +274,11 @@ namespace Autodesk.Revit.DB
 
         public bool IsBound { get; protected set; } = true;
 
+        /// <summary>
+        /// The curve's reference, where it is an element's geometry.
+        /// </summary>
+        public Reference Reference { get; internal set; }
+
         public double Length => IsBound ? Math.Abs(EndParameter - StartParameter) * ParameterLength : double.PositiveInfinity;
 
         /// <summary>
