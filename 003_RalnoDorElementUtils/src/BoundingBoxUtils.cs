@@ -18,6 +18,16 @@ namespace RalnoDor.ElementUtils
         /// <summary>
         /// The middle of the element's box, or null where it has none.
         /// </summary>
+        /// <summary>
+        /// Makes the points the least and the greatest corner of the box they span, axis by axis.
+        /// </summary>
+        public static void FixBBoxMinMax(ref XYZ min, ref XYZ max)
+        {
+            var least = new XYZ(System.Math.Min(min.X, max.X), System.Math.Min(min.Y, max.Y), System.Math.Min(min.Z, max.Z));
+            max = new XYZ(System.Math.Max(min.X, max.X), System.Math.Max(min.Y, max.Y), System.Math.Max(min.Z, max.Z));
+            min = least;
+        }
+
         public static XYZ GetBoundingBoxMidPoint(this Element element)
         {
             var boundingBox = element.get_BoundingBox(null);

@@ -122,9 +122,33 @@ namespace RalnoDor.ElementUtils
         }
 
         /// <summary>
+        /// The value of the element's parameter as text (see GetParameterValue), or null where it has none.
+        /// </summary>
+        public static string GetParameterValueString(this Element element, string parameterName)
+        {
+            return GetParameterValue(element.GetParameter(parameterName))?.ToString();
+        }
+
+        /// <summary>
+        /// The value of the element's parameter as text (see GetParameterValue), or null where it has none.
+        /// </summary>
+        public static string GetParameterValueString(this Element element, BuiltInParameter builtInParameter)
+        {
+            return GetParameterValue(element.GetParameter(builtInParameter))?.ToString();
+        }
+
+        /// <summary>
+        /// Whether the Yes/No parameter of the instance, else of its type, is set; false where neither has it.
+        /// </summary>
+        public static bool GetParameterValueInstaceOrTypeBooleanNotNulable(Element element, string parameterName)
+        {
+            return GetParameterValueAsInteger(element.GetParameter_InstanceOrType(parameterName)) != 0;
+        }
+
+        /// <summary>
         /// The value as text (an element id as its number); the default where there is none.
         /// </summary>
-        public static string GetParameterValueAsStringNotNullable(Parameter parameter, string defaultValue = "")
+        public static string GetParameterValueAsStringNotNullable(this Parameter parameter, string defaultValue = "")
         {
             return GetParameterValue(parameter)?.ToString() ?? defaultValue;
         }
@@ -141,7 +165,7 @@ namespace RalnoDor.ElementUtils
         /// <summary>
         /// The value of a double parameter, 0 where there is none.
         /// </summary>
-        public static double GetParameterValueAsDoubleNotNullable(Parameter parameter)
+        public static double GetParameterValueAsDoubleNotNullable(this Parameter parameter)
         {
             return parameter?.AsDouble() ?? 0;
         }

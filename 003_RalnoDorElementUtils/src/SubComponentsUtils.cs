@@ -7,6 +7,22 @@ namespace RalnoDor.ElementUtils
     public static class SubComponentsUtils
     {
         /// <summary>
+        /// The instances nested directly in the instance.
+        /// </summary>
+        public static List<Element> GetSubComponents(this FamilyInstance instance)
+        {
+            return instance.GetSubComponentIds().Select(x => instance.Document.GetElement(x)).Where(x => x != null).ToList();
+        }
+
+        /// <summary>
+        /// Whether the element is nested directly in the instance.
+        /// </summary>
+        public static bool IsSubcomponent(this FamilyInstance instance, Element element)
+        {
+            return instance.GetSubComponentIds().Contains(element.Id);
+        }
+
+        /// <summary>
         /// Adds the innermost instances nested in the element, each once; with addSelfIfNone, an element with none
         /// nested is added itself.
         /// </summary>

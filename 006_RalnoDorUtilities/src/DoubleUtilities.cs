@@ -16,5 +16,13 @@ namespace RalnoDor.Utilities
         {
             return Math.Abs(value1 - value2) < Tolerance;
         }
+
+        /// <summary>
+        /// Less than, or equal within the tolerance.
+        /// </summary>
+        public static bool IsLessOrEqual(double value1, double value2)
+        {
+            return value1 < value2 || IsDoublesEqual(value1, value2);
+        }
     }
 }

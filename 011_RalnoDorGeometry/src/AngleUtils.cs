@@ -24,5 +24,21 @@ namespace RalnoDor.Geometry
                 angle -= 2 * Math.PI;
             return angle;
         }
+
+        /// <summary>
+        /// The angle between the vectors, from 0 to π.
+        /// </summary>
+        public static double GetSmallestAngle(XYZ vector, XYZ to)
+        {
+            return vector.AngleTo(to);
+        }
+
+        /// <summary>
+        /// The smaller of the two ways round from one vector to the other on the plane of the normal, from 0 to π.
+        /// </summary>
+        public static double GetSmallestAngleOnPlane(XYZ vector, XYZ to, XYZ planeNormal)
+        {
+            return GetAngleOnPlane(vector, to, planeNormal, true);
+        }
     }
 }

@@ -19,7 +19,7 @@ namespace RalnoDor.Geometry
             return curve.GetEndPoint(index);
         }
 
-        public static XYZ GetMiddlePointOfCurve(Curve curve)
+        public static XYZ GetMiddlePointOfCurve(this Curve curve)
         {
             return curve.Evaluate(0.5, true);
         }
@@ -110,6 +110,57 @@ namespace RalnoDor.Geometry
         public static XYZ GetArcTangetVectorAtEnd(Arc arc, int index)
         {
             return arc.ComputeDerivatives(index, true).BasisX.Normalize();
+        }
+
+        /// <summary>
+        /// The points the curve is drawn with.
+        /// </summary>
+        public static List<XYZ> GetCurvePointsAll(this Curve curve)
+        {
+            return GetCurvePoints(curve, true, false);
+        }
+
+        /// <summary>
+        /// A line made longer at its start and end by the lengths (shorter where they are negative); other curves are
+        /// given back as they are.
+        /// </summary>
+        public static Curve LenthenCurve(Curve curve, double atStart, double atEnd)
+        {
+            if (!(curve is Line line))
+                return curve;
+            return LineUtils.NewLineBound(line.GetEndPoint(0) - line.Direction * atStart, line.GetEndPoint(1) + line.Direction * atEnd);
+        }
+
+        /// <summary>
+        /// The curves in the order their middle points come along the direction.
+        /// </summary>
+        public static List<Curve> OrderCurvesByDirection(this List<Curve> curves, XYZ direction)
+        {
+            return curves.OrderBy(x => GetMiddlePointOfCurve(x).DotProduct(direction)).ToList();
+        }
+
+        /// <summary>
+        /// Whether the curves' directions (start to end) are at right angles.
+        /// </summary>
+        public static bool IsLinesPerpendicular(this Curve curve1, Curve curve2)
+        {
+            return System.Math.Abs(curve1.GetVectorOfCurve().DotProduct(curve2.GetVectorOfCurve())) < Tolerance;
+        }
+
+        /// <summary>
+        /// Whether the curves' directions (start to end) are parallel, the same way or opposite, within the tolerance.
+        /// </summary>
+        public static bool AreParallel(this Curve curve1, Curve curve2, double tolerance)
+        {
+            return curve1.GetVectorOfCurve().CrossProduct(curve2.GetVectorOfCurve()).GetLength() < tolerance;
+        }
+
+        /// <summary>
+        /// The line, turned round where it runs against the direction.
+        /// </summary>
+        public static Line MakeCurveGoDirection(this Line line, XYZ direction)
+        {
+            return line.Direction.DotProduct(direction) < 0 ? LineUtils.NewLineBound(line.GetEndPoint(1), line.GetEndPoint(0)) : line;
         }
 
         /// <summary>

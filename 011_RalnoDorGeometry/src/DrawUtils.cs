@@ -30,11 +30,12 @@ namespace RalnoDor.Geometry
         }
 
         /// <summary>
-        /// Draws the vector as a line from the origin.
+        /// Draws the vector as a line from the origin, or from offset times the vector further.
         /// </summary>
-        public static ModelLine DrawVector(Document doc, XYZ origin, XYZ vector)
+        public static ModelLine DrawVector(Document doc, XYZ origin, XYZ vector, double offset = 0)
         {
-            return (ModelLine)DrawCurve(doc, origin.NewLine(origin + vector));
+            var start = origin + vector * offset;
+            return (ModelLine)DrawCurve(doc, start.NewLine(start + vector));
         }
 
         /// <summary>

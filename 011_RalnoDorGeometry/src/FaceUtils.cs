@@ -74,7 +74,7 @@ namespace RalnoDor.Geometry
         /// <summary>
         /// Whether every end of the face's edges lies on the main face.
         /// </summary>
-        public static bool IsOnFaceByPointDoubleCompare(Face mainFace, Face face, double treshold)
+        public static bool IsOnFaceByPointDoubleCompare(this Face mainFace, Face face, double treshold = CurveUtils.Tolerance)
         {
             return GetPointsOfFaceEadges(face).All(x => PointUtils.IsPointOnFaceByPointDoubleCompare(mainFace, x, treshold));
         }

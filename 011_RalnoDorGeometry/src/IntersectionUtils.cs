@@ -14,7 +14,7 @@ namespace RalnoDor.Geometry
         /// Where a line meets the plane; with projection the line counts as endless, else only a point within its ends
         /// counts. Null for a line parallel to the plane, and for curves other than lines.
         /// </summary>
-        public static XYZ CurvePlaneIntersection(Curve curve, Plane plane, bool projection)
+        public static XYZ CurvePlaneIntersection(this Curve curve, Plane plane, bool projection)
         {
             if (!(curve is Line line))
                 return null;

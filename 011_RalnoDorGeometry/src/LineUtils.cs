@@ -28,6 +28,11 @@ namespace RalnoDor.Geometry
             return (Line)line.CreateTransformed(Transform.CreateTranslation(vector));
         }
 
+        /// <summary>
+        /// The bound line between the points: see NewLineBound.
+        /// </summary>
+        public static Line NewLine(XYZ start, XYZ end) => NewLineBound(start, end);
+
         public static Line NewLineBound(XYZ start, XYZ end)
         {
             return Line.CreateBound(start, end);

@@ -111,7 +111,7 @@ namespace RalnoDor.Geometry
         /// <summary>
         /// Return the ElementLocationPoint as a XYZ.
         /// </summary>
-        public static XYZ GetLocationPointPoint(Element element)
+        public static XYZ GetLocationPointPoint(this Element element)
         {
             try
             {

@@ -10,6 +10,11 @@ namespace RalnoDor.Geometry
     /// </summary>
     public static class PlaneUtils
     {
+        /// <summary>
+        /// The distance under which a point counts as on a bounding plane.
+        /// </summary>
+        public const double TRESHOLD = 0.017;
+
         public static Plane NewPlane(XYZ normal, XYZ origin)
         {
             return Plane.CreateByNormalAndOrigin(normal, origin);
@@ -61,6 +66,44 @@ namespace RalnoDor.Geometry
         public static bool IsFaceOnPlane(Face face, Plane plane, bool tessellate, double treshold)
         {
             return CurveUtils.GetPointsOfCurves(face.GetEdgesAsCurves(), tessellate).All(x => IsPointOnPlane(x, plane, treshold));
+        }
+
+        /// <summary>
+        /// Whether the point is on the side the plane's normal points to. With checkOnPlane a point within the
+        /// treshold of the plane counts as on it, not in front.
+        /// </summary>
+        public static bool IsPointInFrontOfPlaneByNormal(XYZ point, Plane plane, bool checkOnPlane, double treshold)
+        {
+            return GetSignedDistance(plane, point) > (checkOnPlane ? treshold : CurveUtils.Tolerance);
+        }
+
+        /// <summary>
+        /// Whether both ends of the curve are on the plane.
+        /// </summary>
+        public static bool LineLiesOnThePlane(Plane plane, Curve curve, double treshold)
+        {
+            return CurveUtils.GetCurvePoints(curve, false, false).All(x => IsPointOnPlane(x, plane, treshold));
+        }
+
+        /// <summary>
+        /// Whether the curve is on the plane all along: the points it is drawn with are.
+        /// </summary>
+        public static bool IsCurveOnPlane(Plane plane, Curve curve, double treshold)
+        {
+            return CurveUtils.GetCurvePoints(curve, true, false).All(x => IsPointOnPlane(x, plane, treshold));
+        }
+
+        public static bool IsCurveOnPlaneByAtleasOneEndPoint(Plane plane, Curve curve, double treshold)
+        {
+            return CurveUtils.GetCurvePoints(curve, false, false).Any(x => IsPointOnPlane(x, plane, treshold));
+        }
+
+        /// <summary>
+        /// The distance of the second plane's origin from the first plane.
+        /// </summary>
+        public static double GetDistanceBetweenPlanes(Plane plane1, Plane plane2)
+        {
+            return Math.Abs(GetSignedDistance(plane1, plane2.Origin));
         }
     }
 }

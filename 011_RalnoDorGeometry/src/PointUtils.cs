@@ -37,6 +37,50 @@ namespace RalnoDor.Geometry
         /// <summary>
         /// Whether the point lies on the face: it projects onto the face, from nearer than the threshold.
         /// </summary>
+        /// <summary>
+        /// Whether the points are equal coordinate by coordinate, within the treshold.
+        /// </summary>
+        public static bool IsTwoPointsEqualByDoubleComparison(this XYZ point1, XYZ point2, double treshold = CurveUtils.Tolerance)
+        {
+            return Math.Abs(point1.X - point2.X) <= treshold && Math.Abs(point1.Y - point2.Y) <= treshold && Math.Abs(point1.Z - point2.Z) <= treshold;
+        }
+
+        /// <summary>
+        /// The mean of the points.
+        /// </summary>
+        public static XYZ GetMeanPoint(this IEnumerable<XYZ> points)
+        {
+            var list = points.ToList();
+            return list.Aggregate(XYZ.Zero, (sum, x) => sum + x) / list.Count;
+        }
+
+        /// <summary>
+        /// The points' mean point: see GetMeanPoint.
+        /// </summary>
+        public static XYZ GetMiddlePoint(this List<XYZ> points) => GetMeanPoint(points);
+
+        /// <summary>
+        /// The point furthest back along the direction; of points level with it, the one furthest back along the
+        /// second direction, then the third, where they are given.
+        /// </summary>
+        public static XYZ FindPoint(List<XYZ> points, XYZ direction, XYZ secondDirection = null, XYZ thirdDirection = null)
+        {
+            foreach (var d in new[] { direction, secondDirection, thirdDirection }.Where(x => x != null))
+            {
+                var min = points.Min(x => x.DotProduct(d));
+                points = points.Where(x => x.DotProduct(d) - min < CurveUtils.Tolerance).ToList();
+            }
+            return points.FirstOrDefault();
+        }
+
+        /// <summary>
+        /// The points in the order they come along the direction.
+        /// </summary>
+        public static List<XYZ> SortPointsInDirection(this List<XYZ> points, XYZ direction)
+        {
+            return points.OrderBy(x => x.DotProduct(direction)).ToList();
+        }
+
         public static bool IsPointOnFaceByPointDoubleCompare(Face face, XYZ point, double treshold)
         {
             var projection = face.Project(point);

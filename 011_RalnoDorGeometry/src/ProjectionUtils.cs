@@ -39,7 +39,7 @@ namespace RalnoDor.Geometry
         /// A line is projected end by end. Another curve is moved onto the plane where it lies parallel to it; where it
         /// does not, its projection is no curve of its kind and null is returned.
         /// </summary>
-        public static Curve CurveProjectionOnPlane(Curve curve, Plane plane)
+        public static Curve CurveProjectionOnPlane(this Curve curve, Plane plane)
         {
             if (curve is Line line)
                 return LineProjectationOnPlane(plane, line);

@@ -11,7 +11,7 @@ namespace RalnoDor.Geometry
         /// <summary>
         /// The unit vector from the curve's start to its end.
         /// </summary>
-        public static XYZ GetVectorOfCurve(Curve curve)
+        public static XYZ GetVectorOfCurve(this Curve curve)
         {
             return (curve.GetEndPoint(1) - curve.GetEndPoint(0)).Normalize();
         }
@@ -41,5 +41,12 @@ namespace RalnoDor.Geometry
             var projection = vector - n * vector.DotProduct(n);
             return projection.IsZeroLength() ? null : projection;
         }
+
+        /// <summary>
+        /// The vector seen on the plane: see VectorProjectionOnPlane.
+        /// </summary>
+        public static XYZ GetVectorOnPlane(XYZ vector, Plane plane) => VectorProjectionOnPlane(vector, plane.Normal);
+
+        public static XYZ GetCrossProduct(this XYZ vector1, XYZ vector2) => vector1.CrossProduct(vector2);
     }
 }

@@ -9,6 +9,11 @@ namespace Autodesk.Revit.ApplicationServices
     public class Application
     {
         public Creation.Application Create { get; } = new Creation.Application();
+
+        /// <summary>
+        /// The shortest curve the host makes.
+        /// </summary>
+        public double ShortCurveTolerance => DB.Curve.ShortCurveTolerance;
     }
 
     /// <summary>

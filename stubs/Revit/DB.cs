@@ -169,6 +169,16 @@ namespace Autodesk.Revit.DB
         /// </summary>
         public ElementId DeletedWith { get; set; } = ElementId.InvalidElementId;
 
+        /// <summary>
+        /// Host side: the elements whose solids cut this one.
+        /// </summary>
+        public List<ElementId> CuttingSolidIds { get; } = new List<ElementId>();
+
+        /// <summary>
+        /// Host side: the void family instances that cut this one.
+        /// </summary>
+        public List<ElementId> CuttingVoidInstanceIds { get; } = new List<ElementId>();
+
         public ParameterSet Parameters => new ParameterSet(_parameters);
 
         /// <summary>

@@ -358,6 +358,11 @@ namespace Autodesk.Revit.DB
         {
             throw new NotSupportedException("Creating a solid needs the host's geometry kernel.");
         }
+
+        public static Solid CreateRevolvedGeometry(Frame coordinateFrame, IList<CurveLoop> profileLoops, double startAngle, double endAngle)
+        {
+            throw new NotSupportedException("Creating a solid needs the host's geometry kernel.");
+        }
     }
 
     public class GeometryElement : GeometryObject, IEnumerable<GeometryObject>

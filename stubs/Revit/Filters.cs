@@ -102,6 +102,13 @@ namespace Autodesk.Revit.DB
             _elements = document.Elements;
         }
 
+        public FilteredElementCollector(Document document, ICollection<ElementId> elementIds)
+        {
+            _elements = document.Elements.Where(x => elementIds.Contains(x.Id)).ToList();
+        }
+
+        public FilteredElementCollector Excluding(ICollection<ElementId> idsToExclude) => Where(x => !idsToExclude.Contains(x.Id));
+
         public FilteredElementCollector OfClass(Type type) => Where(type.IsInstanceOfType);
 
         public FilteredElementCollector OfCategory(BuiltInCategory category) => WherePasses(new ElementCategoryFilter(category));

@@ -279,6 +279,8 @@ namespace Autodesk.Revit.DB
         /// </summary>
         public Reference Reference { get; internal set; }
 
+        public double ApproximateLength => Length;
+
         public double Length => IsBound ? Math.Abs(EndParameter - StartParameter) * ParameterLength : double.PositiveInfinity;
 
         /// <summary>

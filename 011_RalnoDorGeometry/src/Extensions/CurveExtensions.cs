@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Autodesk.Revit.DB;
 
 namespace RalnoDor.Geometry.Extensions
@@ -7,6 +8,11 @@ namespace RalnoDor.Geometry.Extensions
     /// </summary>
     public static class CurveExtensions
     {
+        public static List<XYZ> EndPoints(this Curve curve)
+        {
+            return new List<XYZ>() { curve.GetEndPoint(0), curve.GetEndPoint(1) };
+        }
+
         public static XYZ MiddlePoint(this Curve curve)
         {
             return CurveUtils.GetMiddlePointOfCurve(curve);

@@ -53,6 +53,16 @@ namespace RalnoDor.Geometry.Extensions
         /// <summary>
         /// The unit vector from this point to the other.
         /// </summary>
+        /// <summary>
+        /// The distance from the plane: see PlaneUtils.GetDistanceToPlaneWithRegardOfPlaneNormal; with absolute, without
+        /// its sign.
+        /// </summary>
+        public static double DistanceTo(this XYZ point, Plane plane, bool absolute, int signInBack = 1, int signIfInFront = -1)
+        {
+            var distance = PlaneUtils.GetDistanceToPlaneWithRegardOfPlaneNormal(point, plane, signInBack, signIfInFront);
+            return absolute ? System.Math.Abs(distance) : distance;
+        }
+
         public static XYZ GetVector(this XYZ from, XYZ to)
         {
             return (to - from).Normalize();

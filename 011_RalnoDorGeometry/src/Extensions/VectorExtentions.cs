@@ -26,6 +26,30 @@ namespace RalnoDor.Geometry.Extensions
         }
 
         /// <summary>
+        /// Whether the vectors are equal, within the tolerance.
+        /// </summary>
+        public static bool AreEqual(this XYZ vector, XYZ other, double tolerance = CurveUtils.Tolerance)
+        {
+            return vector.IsAlmostEqualTo(other, tolerance);
+        }
+
+        /// <summary>
+        /// Whether the vectors are equal or opposite, coordinate by coordinate within the tolerance.
+        /// </summary>
+        public static bool IsVectorsEqualAnySideByPointCompare(this XYZ vector, XYZ other, double tolerance)
+        {
+            return vector.IsTwoPointsEqualByDoubleComparison(other, tolerance) || vector.IsTwoPointsEqualByDoubleComparison(other.Negate(), tolerance);
+        }
+
+        /// <summary>
+        /// The angle from this vector to the other on the plane of the normal: see AngleUtils.GetAngleOnPlane.
+        /// </summary>
+        public static double GetAngleOnPlane(this XYZ vector, XYZ to, XYZ planeNormal, bool returnMinAngle, bool lessZero, bool revert)
+        {
+            return AngleUtils.GetAngleOnPlane(vector, to, planeNormal, returnMinAngle, lessZero, revert);
+        }
+
+        /// <summary>
         /// The angle from this vector to the other on the plane: see AngleUtils.GetAngleOnPlane.
         /// </summary>
         public static double GetAngleOnPlane(this XYZ vector, XYZ to, Plane plane, bool returnMinAngle = false)

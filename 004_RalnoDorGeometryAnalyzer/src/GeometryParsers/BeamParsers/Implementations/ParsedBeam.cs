@@ -1,12 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
-using RalnoDor.Common.Extensions;
-using RalnoDor.ElementExtentions.Extensions;
 using RalnoDor.Geometry;
 using RalnoDor.Geometry.Extensions;
 using RalnoDor.GeometryAnalyzer.GeometryParsers.BeamParsers.Interfaces;
 using RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.CutTypes;
-using RalnoDor.GeometryAnalyzer.Helpers;
 using RalnoDor.GeometryAnalyzer.Models;
 using RalnoDor.GeometryAnalyzer.ValueObjects;
 using RalnoDor.Revit.UnitUtilities;

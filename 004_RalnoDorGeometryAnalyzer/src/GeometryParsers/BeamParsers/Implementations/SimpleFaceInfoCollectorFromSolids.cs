@@ -1,0 +1,20 @@
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB;
+using RalnoDor.Common.ValueProviders.Interfaces;
+using RalnoDor.Geometry;
+using RalnoDor.GeometryAnalyzer.Models;
+
+namespace RalnoDor.GeometryAnalyzer.GeometryParsers.BeamParsers.Implementations
+{
+    /// <summary>
+    /// Every face of the solids, with its centre.
+    /// </summary>
+    public class SimpleFaceInfoCollectorFromSolids : IValueProvider<List<Solid>, List<FaceInfo>>
+    {
+        public List<FaceInfo> Provide(List<Solid> solids)
+        {
+            return solids.SelectMany(SolidUtilities.GetSolidFaces).Select(x => new FaceInfo() { F = x, C = FaceUtils.GetFaceCenter(x, null) }).ToList();
+        }
+    }
+}

@@ -1,0 +1,15 @@
+namespace RalnoDor.Utilities.Extensions
+{
+    /// <summary>
+    /// Comparing doubles with DoubleUtilities' tolerance, as extension methods.
+    /// </summary>
+    public static class DoubleExtensionMethods
+    {
+        public static bool IsDoubleEqual(this double value1, double value2) => DoubleUtilities.IsDoublesEqual(value1, value2);
+
+        /// <summary>
+        /// More than, or equal within the tolerance.
+        /// </summary>
+        public static bool IsMoreOrEqual(this double value1, double value2) => value1 > value2 || IsDoubleEqual(value1, value2);
+    }
+}

@@ -1,0 +1,11 @@
+namespace RalnoDor.Geometry
+{
+    /// <summary>
+    /// Which way along a member a thing points: to its left or right end.
+    /// </summary>
+    public enum VectorDirection
+    {
+        Left,
+        Right
+    }
+}

@@ -1,0 +1,127 @@
+// Stand-in of the Revit API (Autodesk.Revit.DB) for framing analysis: direct shapes, solids moved by a transform
+// (joining solids needs the host's geometry kernel),
+// coordinate frames, which elements cut an element, and the filters that combine filters, test a point against
+// elements' boxes, or test elements against a solid (the last needs the host's geometry kernel).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Autodesk.Revit.DB
+{
+    /// <summary>
+    /// An element whose geometry is given directly (its solids, handed to it by the host).
+    /// </summary>
+    public class DirectShape : Element
+    {
+    }
+
+    public class Frame
+    {
+        public Frame(XYZ origin, XYZ basisX, XYZ basisY, XYZ basisZ)
+        {
+            Origin = origin;
+            BasisX = basisX;
+            BasisY = basisY;
+            BasisZ = basisZ;
+        }
+
+        public XYZ Origin { get; }
+        public XYZ BasisX { get; }
+        public XYZ BasisY { get; }
+        public XYZ BasisZ { get; }
+    }
+
+    public static class SolidUtils
+    {
+        /// <summary>
+        /// A solid of planar faces moved by the transform, face by face; curved faces need the host's geometry kernel.
+        /// </summary>
+        public static Solid CreateTransformed(Solid solid, Transform transform)
+        {
+            return new Solid(solid.Faces.Faces.Select(face =>
+            {
+                if (!(face is PlanarFace))
+                    throw new NotSupportedException("Moving a solid with curved faces needs the host's geometry kernel.");
+                var loops = face.GetEdgesAsCurveLoops().Select(l => CurveLoop.Create(l.Select(c => c.CreateTransformed(transform)).ToList())).ToList();
+                return (Face)new PlanarFace(loops[0], loops.Skip(1).ToArray());
+            }));
+        }
+    }
+
+    public enum BooleanOperationsType
+    {
+        Union = 0,
+        Difference = 1,
+        Intersect = 2
+    }
+
+    public static class BooleanOperationsUtils
+    {
+        public static Solid ExecuteBooleanOperation(Solid solid0, Solid solid1, BooleanOperationsType booleanType)
+        {
+            throw new NotSupportedException("Joining or cutting solids needs the host's geometry kernel.");
+        }
+    }
+
+    public static class SolidSolidCutUtils
+    {
+        public static ICollection<ElementId> GetCuttingSolids(Element element) => element.CuttingSolidIds.ToList();
+    }
+
+    public static class InstanceVoidCutUtils
+    {
+        public static ICollection<ElementId> GetCuttingVoidInstances(Element element) => element.CuttingVoidInstanceIds.ToList();
+    }
+
+    /// <summary>
+    /// Elements that every one of the filters passes.
+    /// </summary>
+    public class LogicalAndFilter : ElementFilter
+    {
+        private readonly List<ElementFilter> _filters;
+
+        public LogicalAndFilter(ElementFilter filter1, ElementFilter filter2) : this(new List<ElementFilter>() { filter1, filter2 })
+        {
+        }
+
+        public LogicalAndFilter(IList<ElementFilter> filters)
+        {
+            _filters = filters.ToList();
+        }
+
+        public override bool PassesFilter(Element element) => _filters.All(x => x.PassesFilter(element));
+    }
+
+    /// <summary>
+    /// Elements whose box, grown by the tolerance, holds the point.
+    /// </summary>
+    public class BoundingBoxContainsPointFilter : ElementFilter
+    {
+        private readonly XYZ _point;
+        private readonly double _tolerance;
+
+        public BoundingBoxContainsPointFilter(XYZ point, double tolerance = 0)
+        {
+            _point = point;
+            _tolerance = tolerance;
+        }
+
+        public override bool PassesFilter(Element element)
+        {
+            var box = element.get_BoundingBox(null);
+            return box != null && new Outline(box.Min, box.Max).Intersects(new Outline(_point, _point), _tolerance);
+        }
+    }
+
+    public class ElementIntersectsSolidFilter : ElementFilter
+    {
+        public ElementIntersectsSolidFilter(Solid solid)
+        {
+        }
+
+        public override bool PassesFilter(Element element)
+        {
+            throw new NotSupportedException("Whether an element meets a solid needs the host's geometry kernel.");
+        }
+    }
+}
