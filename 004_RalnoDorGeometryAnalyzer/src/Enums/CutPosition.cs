@@ -9,7 +9,6 @@ namespace RalnoDor.GeometryAnalyzer.Enums
     public enum CutPosition
     {
         None = 0,
-        Unknown = None,
         Left = 1,
         Right = 2,
         TopSide = 4,

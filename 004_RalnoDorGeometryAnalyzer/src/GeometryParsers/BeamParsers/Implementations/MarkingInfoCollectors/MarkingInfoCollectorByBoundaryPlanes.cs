@@ -47,7 +47,7 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.BeamParsers.Implementations.
               {
                 var point = connected.Beam.LC_by_Solids.CurvePlaneIntersection(plane, false);
                 var position = parsedBeam.BP.FindPositionByNormal(plane.Normal);
-                if (point != null && position != Enums.CutPosition.Unknown && position != Enums.CutPosition.Left && position != Enums.CutPosition.Right)
+                if (point != null && position != Enums.CutPosition.None && position != Enums.CutPosition.Left && position != Enums.CutPosition.Right)
                 {
                   // The four edge lines of the connected beam, cut by the face plane, give the
                   // corners of its footprint on that face.
