@@ -7,6 +7,10 @@ namespace RalnoDor.GeometryAnalyzer.Enums
         /// </summary>
         Undifiend = 0,
         /// <summary>
+        /// The same as Undifiend.
+        /// </summary>
+        None = Undifiend,
+        /// <summary>
         /// Cut on the beam starting end. It can be free form the side or by the top
         /// </summary>
         StartCut = 1,
