@@ -28,5 +28,13 @@ namespace RalnoDor.Utilities
         {
             return values.Min();
         }
+
+        /// <summary>
+        /// Less than, or equal within the tolerance.
+        /// </summary>
+        public static bool IsLessOrEqual(double value1, double value2)
+        {
+            return value1 < value2 || IsDoublesEqual(value1, value2);
+        }
     }
 }
