@@ -19,6 +19,22 @@ namespace RalnoDor.ElementUtils
         }
 
         /// <summary>
+        /// The level the element stands on; null where it has none.
+        /// </summary>
+        public static Level Level(Element element)
+        {
+            return element.GetLevel(false);
+        }
+
+        /// <summary>
+        /// The next level up in the level's document; null where there is none, or no level is given.
+        /// </summary>
+        public static Level GetLevelAbove(Level level)
+        {
+            return level == null ? null : CollectorUtils.GetElements<Level>(level.Document).Where(x => x.Elevation > level.Elevation).OrderBy(x => x.Elevation).FirstOrDefault();
+        }
+
+        /// <summary>
         /// The name of the element's level (GetLevel); null where there is none.
         /// </summary>
         public static string GetLevelName(Element element, bool fromAssemblyMembers)

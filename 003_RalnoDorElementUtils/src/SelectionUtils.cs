@@ -63,12 +63,17 @@ namespace RalnoDor.ElementUtils
             uiDocument.Document.Regenerate();
         }
 
+        public static List<Element> GetSelectionElements(UIDocument uiDocument)
+        {
+            return uiDocument.Selection.GetElementIds().Select(x => uiDocument.Document.GetElement(x)).ToList();
+        }
+
         /// <summary>
         /// The selected elements of the categories with the ids given.
         /// </summary>
         public static List<Element> GetElementsFromSelection(this UIDocument uiDocument, List<int> categoryIds)
         {
-            return uiDocument.Selection.GetElementIds().Select(x => uiDocument.Document.GetElement(x))
+            return GetSelectionElements(uiDocument)
                 .Where(x => x?.Category != null && categoryIds.Contains(x.Category.Id.IntegerValue)).ToList();
         }
     }

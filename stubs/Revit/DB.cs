@@ -27,7 +27,7 @@ namespace Autodesk.Revit.DB
     /// <summary>
     /// The categories of the current selection, given to a command's availability check.
     /// </summary>
-    public class CategorySet
+    public partial class CategorySet
     {
     }
 
@@ -85,10 +85,11 @@ namespace Autodesk.Revit.DB
         OST_DuctFitting = -2008010,
         OST_PipeCurves = -2008044,
         OST_CableTray = -2008130,
-        OST_Conduit = -2008132
+        OST_Conduit = -2008132,
+        OST_ProjectInformation = -2003101
     }
 
-    public class Category
+    public partial class Category
     {
         /// <summary>
         /// Host side.
@@ -435,7 +436,7 @@ namespace Autodesk.Revit.DB
         {
             Create = new Creation.Document(this);
             ActiveProjectLocation = AddElement(new ProjectLocation());
-            ProjectInformation = AddElement(new ProjectInfo());
+            ProjectInformation = AddElement(new ProjectInfo() { Category = new Category(BuiltInCategory.OST_ProjectInformation, "Project Information") });
         }
 
         public Creation.Document Create { get; }

@@ -158,6 +158,11 @@ namespace Autodesk.Revit.DB
         /// Host side.
         /// </summary>
         public double Elevation { get; set; }
+
+        /// <summary>
+        /// The elevation from the project's origin, which is the origin the stand-in's elevations are given from.
+        /// </summary>
+        public double ProjectElevation => Elevation;
     }
 
     public class Opening : Element
