@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Autodesk.Revit.DB;
+using RalnoDor.Geometry;
 
 namespace RalnoDor.ElementUtils
 {
@@ -25,6 +26,16 @@ namespace RalnoDor.ElementUtils
             if (layerType != LayerType.Top)
                 references.AddRange(HostObjectUtils.GetBottomFaces(host));
             return references.Select(x => host.GetGeometryObjectFromReference(x)).OfType<PlanarFace>().ToList();
+        }
+
+        /// <summary>
+        /// The face the host's openings show on: its largest planar face (a wall's side, a floor's or roof's top or
+        /// bottom); null where it has none.
+        /// </summary>
+        public static PlanarFace GetFaceForOpeningAnalysis(this HostObject host)
+        {
+            return SolidUtilities.GetVisibleSolids(host, Transform.Identity).SelectMany(SolidUtilities.GetSolidFaces).OfType<PlanarFace>()
+                .OrderByDescending(x => x.Area).FirstOrDefault();
         }
     }
 }

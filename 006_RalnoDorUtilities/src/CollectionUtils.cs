@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -16,6 +17,22 @@ namespace RalnoDor.Utilities
         public static bool IsNullOrEmpty<T>(ICollection<T> collection)
         {
             return collection == null || collection.Count == 0;
+        }
+
+        public static bool IsEmptyIList(IList list)
+        {
+            return list.Count == 0;
+        }
+
+        /// <summary>
+        /// Runs the action on each item.
+        /// </summary>
+        public static void ForEachExt<T>(this IEnumerable<T> items, Action<T> action)
+        {
+            foreach (var item in items)
+            {
+                action(item);
+            }
         }
     }
 }

@@ -24,6 +24,14 @@ namespace RalnoDor.Utilities
             return Math.Abs(value1 - value2) < tolerance;
         }
 
+        /// <summary>
+        /// The value rounded to the number of decimals.
+        /// </summary>
+        public static double RoundOff(this double value, int decimals)
+        {
+            return Math.Round(value, decimals);
+        }
+
         public static double GetMin(IEnumerable<double> values)
         {
             return values.Min();

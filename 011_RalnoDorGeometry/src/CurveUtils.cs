@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Autodesk.Revit.DB;
@@ -46,19 +47,10 @@ namespace RalnoDor.Geometry
         }
 
         /// <summary>
-        /// Whether the curves, joined end to end, close: each end meets the end of exactly one other curve.
-        /// </summary>
-        public static bool CheckIfLoopIsClosed(List<Curve> curves)
-        {
-            var ends = GetPointsOfCurves(curves);
-            return ends.All(x => ends.Count(p => p.IsAlmostEqualTo(x, Tolerance)) == 2);
-        }
-
-        /// <summary>
         /// The curves in a chain, each starting where the one before ends (curves turned round where needed), from the
         /// first curve given; null where they don't make one chain. With closed the chain must end where it starts.
         /// </summary>
-        public static List<Curve> GetContiguosCurves(List<Curve> curves, bool closed)
+        public static List<Curve> GetContiguosCurves(this List<Curve> curves, bool closed)
         {
             var chain = new List<Curve>() { curves[0] };
             var rest = curves.Skip(1).ToList();
@@ -150,7 +142,7 @@ namespace RalnoDor.Geometry
         /// <summary>
         /// Curves are equal when they are of one kind and their ends and middle points are, in the same order.
         /// </summary>
-        public static bool IsCurvesEqual(Curve curve1, Curve curve2, double tolerance)
+        public static bool IsCurvesEqual(this Curve curve1, Curve curve2, double tolerance = Tolerance)
         {
             return curve1.GetType() == curve2.GetType()
                 && curve1.GetEndPoint(0).IsAlmostEqualTo(curve2.GetEndPoint(0), tolerance)
@@ -161,7 +153,7 @@ namespace RalnoDor.Geometry
         /// <summary>
         /// Curves equal in either direction: of one kind, with the same ends in any order and the same middle point.
         /// </summary>
-        public static bool IsCurvesEqualAnyDirection(this Curve curve1, Curve curve2, double tolerance)
+        public static bool IsCurvesEqualAnyDirection(this Curve curve1, Curve curve2, double tolerance = Tolerance)
         {
             return IsCurvesEqual(curve1, curve2, tolerance)
                 || (curve1.GetType() == curve2.GetType()
@@ -173,7 +165,7 @@ namespace RalnoDor.Geometry
         /// <summary>
         /// The other curves with an end on an end of the curve.
         /// </summary>
-        public static List<Curve> GetConnectedCurvesOnEndsOfCurve(this List<Curve> curves, Curve curve, double tolerance)
+        public static List<Curve> GetConnectedCurvesOnEndsOfCurve(this List<Curve> curves, Curve curve, double tolerance = Tolerance)
         {
             var ends = new[] { curve.GetEndPoint(0), curve.GetEndPoint(1) };
             return curves.Where(x => x != curve && new[] { x.GetEndPoint(0), x.GetEndPoint(1) }.Any(p => ends.Any(e => e.IsAlmostEqualTo(p, tolerance)))).ToList();
@@ -215,6 +207,17 @@ namespace RalnoDor.Geometry
         }
 
         /// <summary>
+        /// The same, last to first where ascending is false.
+        /// </summary>
+        public static List<Curve> OrderCurvesByDirection(this List<Curve> curves, XYZ direction, bool ascending)
+        {
+            var ordered = OrderCurvesByDirection(curves, direction);
+            if (!ascending)
+                ordered.Reverse();
+            return ordered;
+        }
+
+        /// <summary>
         /// Whether the curves' directions (start to end) are at right angles.
         /// </summary>
         public static bool IsLinesPerpendicular(this Curve curve1, Curve curve2)
@@ -225,9 +228,17 @@ namespace RalnoDor.Geometry
         /// <summary>
         /// Whether the curves' directions (start to end) are parallel, the same way or opposite, within the tolerance.
         /// </summary>
-        public static bool AreParallel(this Curve curve1, Curve curve2, double tolerance)
+        public static bool AreParallel(this Curve curve1, Curve curve2, double tolerance = Tolerance)
         {
-            return curve1.GetVectorOfCurve().CrossProduct(curve2.GetVectorOfCurve()).GetLength() < tolerance;
+            return AreParallel(curve1, curve2.GetVectorOfCurve(), tolerance);
+        }
+
+        /// <summary>
+        /// Whether the curve runs along the direction, either way.
+        /// </summary>
+        public static bool AreParallel(this Curve curve, XYZ direction, double tolerance = Tolerance)
+        {
+            return curve.GetVectorOfCurve().CrossProduct(direction).GetLength() < tolerance;
         }
 
         /// <summary>
@@ -244,6 +255,142 @@ namespace RalnoDor.Geometry
         public static bool IsLengthOfCurvesEqual(Curve curve1, Curve curve2)
         {
             return curve1 != null && curve2 != null && System.Math.Abs(curve1.Length - curve2.Length) < Tolerance;
+        }
+
+        /// <summary>
+        /// The points of the curves (see GetPointsOfCurves).
+        /// </summary>
+        public static List<XYZ> GetAllPoints(this IEnumerable<Curve> curves, bool tessellate = false, bool removeDuplicates = false)
+        {
+            return GetPointsOfCurves(curves, tessellate, removeDuplicates);
+        }
+
+        /// <summary>
+        /// The mean of the curves' end points, each point once.
+        /// </summary>
+        public static XYZ GetCenter(this List<Curve> curves)
+        {
+            return GetPointsOfCurves(curves, false, true).GetMeanPoint();
+        }
+
+        public static List<Curve> GetCurvesTransformed(this List<Curve> curves, Transform transform)
+        {
+            return curves.Select(x => x.CreateTransformed(transform)).ToList();
+        }
+
+        /// <summary>
+        /// Whether the curve lies on the other: its ends and middle point within the tolerance of it.
+        /// </summary>
+        public static bool IsOnCurve(this Curve curve, Curve other, double tolerance)
+        {
+            return new[] { curve.GetEndPoint(0), curve.GetEndPoint(1), GetMiddlePointOfCurve(curve) }.All(x => other.Distance(x) <= tolerance);
+        }
+
+        /// <summary>
+        /// Whether the curve is the other or a part of it.
+        /// </summary>
+        public static bool IsCurvesSubsetOrEqual(this Curve curve, Curve other)
+        {
+            return IsOnCurve(curve, other, Tolerance);
+        }
+
+        /// <summary>
+        /// Whether the two loops are of the same curves, in any order and direction.
+        /// </summary>
+        public static bool AreEqual(this List<Curve> loop, List<Curve> other)
+        {
+            return loop.Count == other.Count && loop.All(x => other.Any(y => x.IsCurvesEqualAnyDirection(y)));
+        }
+
+        /// <summary>
+        /// The end the curves share; null where they share none.
+        /// </summary>
+        public static XYZ GetConnectionPoint(this Curve curve1, Curve curve2)
+        {
+            var ends2 = new[] { curve2.GetEndPoint(0), curve2.GetEndPoint(1) };
+            return new[] { curve1.GetEndPoint(0), curve1.GetEndPoint(1) }.FirstOrDefault(x => ends2.Any(y => y.IsAlmostEqualTo(x, Tolerance)));
+        }
+
+        /// <summary>
+        /// The first curve of the first list sharing an end with a curve of the second, other than itself, and that
+        /// curve; both left as they are where there is none.
+        /// </summary>
+        public static void FindConnectedCurves(this List<Curve> curves1, List<Curve> curves2, ref Curve curve1, ref Curve curve2)
+        {
+            foreach (var c1 in curves1)
+            {
+                var c2 = curves2.FirstOrDefault(x => x != c1 && !x.IsCurvesEqualAnyDirection(c1) && AreConnected(c1, x));
+                if (c2 != null)
+                {
+                    curve1 = c1;
+                    curve2 = c2;
+                    return;
+                }
+            }
+        }
+
+        /// <summary>
+        /// The unit vector from the end of the curve at the point to its other end.
+        /// </summary>
+        public static XYZ GetVectorFromPoint(this Curve curve, XYZ point)
+        {
+            var other = curve.GetEndPoint(0).IsAlmostEqualTo(point, Tolerance) ? curve.GetEndPoint(1) : curve.GetEndPoint(0);
+            return (other - point).Normalize();
+        }
+
+        /// <summary>
+        /// The first curve with an end at the point; null where there is none.
+        /// </summary>
+        public static Curve GetCurveByEndPointEqualToPoint(this List<Curve> curves, XYZ point, double tolerance = Tolerance)
+        {
+            return curves.FirstOrDefault(x => x.GetEndPoint(0).IsAlmostEqualTo(point, tolerance) || x.GetEndPoint(1).IsAlmostEqualTo(point, tolerance));
+        }
+
+        /// <summary>
+        /// The curve run the other way.
+        /// </summary>
+        public static Curve ReverseCurve(this Curve curve)
+        {
+            return curve.CreateReversed();
+        }
+
+        /// <summary>
+        /// The angle the arc spans.
+        /// </summary>
+        public static double GetArcAngle(this Arc arc)
+        {
+            return Math.Abs(arc.GetEndParameter(1) - arc.GetEndParameter(0));
+        }
+
+        /// <summary>
+        /// Whether the curves make one closed loop, walked end to end from the start curve (or the first): every curve
+        /// reached and the walk back at its start. One unbound curve (a whole circle) is a loop.
+        /// </summary>
+        public static bool CheckIfLoopIsClosed(this List<Curve> curves, Curve startCurve = null, double tolerance = Tolerance)
+        {
+            if (curves.Count == 1 && !curves[0].IsBound)
+                return true;
+            if (curves.Count < 2 || curves.Any(x => !x.IsBound))
+                return false;
+            var remaining = curves.ToList();
+            var current = startCurve ?? curves[0];
+            var start = current.GetEndPoint(0);
+            var end = current.GetEndPoint(1);
+            remaining.Remove(current);
+            while (remaining.Count > 0)
+            {
+                current = GetCurveByEndPointEqualToPoint(remaining, end, tolerance);
+                if (current == null)
+                    return false;
+                remaining.Remove(current);
+                end = current.GetEndPoint(0).IsAlmostEqualTo(end, tolerance) ? current.GetEndPoint(1) : current.GetEndPoint(0);
+            }
+            return end.IsAlmostEqualTo(start, tolerance);
+        }
+
+        public static bool IsClosedLoop(this List<Curve> curves)
+        {
+            return CheckIfLoopIsClosed(curves);
         }
     }
 }

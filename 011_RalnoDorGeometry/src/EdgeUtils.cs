@@ -9,7 +9,7 @@ namespace RalnoDor.Geometry
     /// </summary>
     public static class EdgeUtils
     {
-        public static List<Curve> GetEdgesAsCurves(List<Edge> edges)
+        public static List<Curve> GetEdgesAsCurves(this List<Edge> edges)
         {
             return edges.Select(x => x.AsCurve()).ToList();
         }
@@ -22,9 +22,17 @@ namespace RalnoDor.Geometry
         /// <summary>
         /// The ends of the edges, each point once.
         /// </summary>
-        public static List<XYZ> GetPoints(List<Edge> edges)
+        public static List<XYZ> GetPoints(this List<Edge> edges)
         {
             return GetEdgesAsCurves(edges).GetPointsOfCurves(false, true);
+        }
+
+        /// <summary>
+        /// The loop of the edges longest in all.
+        /// </summary>
+        public static EdgeArray GetLongestEdgeLoop(this EdgeArrayArray loops)
+        {
+            return loops.Cast<EdgeArray>().OrderByDescending(x => x.Cast<Edge>().Sum(e => e.AsCurve().ApproximateLength)).First();
         }
     }
 }

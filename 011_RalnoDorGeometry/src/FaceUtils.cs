@@ -108,5 +108,35 @@ namespace RalnoDor.Geometry
                 .Select(x => new FaceAndTransfom() { Face = x, Element = element })
                 .ToList();
         }
+
+        /// <summary>
+        /// The faces of the solids of the element's geometry as its family makes them, with the transform that places
+        /// them (the instance's, or the identity where the element's geometry holds its solids itself).
+        /// </summary>
+        public static List<Face> GetFacesAll(this Element element, out Transform transform, bool includeNonVisibleObjects = false, bool computeReferences = false)
+        {
+            transform = Transform.Identity;
+            var geometry = element.get_Geometry(new Options() { IncludeNonVisibleObjects = includeNonVisibleObjects, ComputeReferences = computeReferences });
+            var instance = geometry?.OfType<GeometryInstance>().FirstOrDefault();
+            if (instance != null)
+            {
+                transform = instance.Transform;
+                geometry = instance.GetSymbolGeometry();
+            }
+            return geometry?.OfType<Solid>().SelectMany(SolidUtilities.GetSolidFaces).ToList() ?? new List<Face>();
+        }
+
+        /// <summary>
+        /// The edges of all loops of the faces.
+        /// </summary>
+        public static List<Edge> GetEdges(this List<Face> faces)
+        {
+            return faces.SelectMany(GetEdges).ToList();
+        }
+
+        public static List<Curve> GetEdgesAsCurves(Face face)
+        {
+            return GetEdges(face).GetEdgesAsCurves();
+        }
     }
 }

@@ -98,5 +98,27 @@ namespace RalnoDor.Geometry
                 ? results.Cast<IntersectionResult>().Select(x => x.XYZPoint).ToList()
                 : new List<XYZ>();
         }
+
+        /// <summary>
+        /// The points where the line meets the curves (lines crossing it).
+        /// </summary>
+        public static List<XYZ> GetIntersectionsWithCurves(List<Curve> curves, Curve line)
+        {
+            var points = new List<XYZ>();
+            foreach (var curve in curves.Where(x => x is Line && line is Line))
+            {
+                if (curve.Intersect(line, out IntersectionResultArray results) == SetComparisonResult.Overlap)
+                    points.AddRange(results.Cast<IntersectionResult>().Select(x => x.XYZPoint));
+            }
+            return points;
+        }
+
+        /// <summary>
+        /// The faces the line passes through.
+        /// </summary>
+        public static List<Face> GetIntersectingFaces(this Line line, List<Face> faces)
+        {
+            return faces.Where(x => x.Intersect(line, out IntersectionResultArray results) == SetComparisonResult.Overlap).ToList();
+        }
     }
 }

@@ -35,17 +35,18 @@ namespace RalnoDor.Geometry
         public static Line NewLine(XYZ start, XYZ end) => NewLineBound(start, end);
 
         /// <summary>
-        /// The line between the points, bound, or endless through them along their direction when bound is false.
+        /// Bound: the line from start to the second point; unbound: the endless line through start along the second, a
+        /// direction (as all callers give it).
         /// </summary>
-        public static Line NewLine(XYZ start, XYZ end, bool bound)
+        public static Line NewLine(XYZ start, XYZ endOrDirection, bool bound)
         {
-            return bound ? NewLineBound(start, end) : NewLineUnbound(start, end - start);
+            return bound ? NewLineBound(start, endOrDirection) : NewLineUnbound(start, endOrDirection);
         }
 
         /// <summary>
         /// The endless line the line lies on.
         /// </summary>
-        public static Line MakeLineUnbound(Line line)
+        public static Line MakeLineUnbound(this Line line)
         {
             return NewLineUnbound(line.Origin, line.Direction);
         }
@@ -64,7 +65,7 @@ namespace RalnoDor.Geometry
             return start.DistanceTo(onLine) < end.DistanceTo(onLine) ? NewLineBound(onLine, end) : NewLineBound(start, onLine);
         }
 
-        public static Line NewLineBound(XYZ start, XYZ end)
+        public static Line NewLineBound(this XYZ start, XYZ end)
         {
             return Line.CreateBound(start, end);
         }

@@ -113,5 +113,13 @@ namespace RalnoDor.Geometry
         {
             return Math.Abs(GetSignedDistance(plane1, plane2.Origin));
         }
+
+        /// <summary>
+        /// Whether an end of the curve is in front of the plane (on the side its normal points to), not on it.
+        /// </summary>
+        public static bool IsCurveInFrontOfPlaneByAnyEndPoint(this Plane plane, Curve curve)
+        {
+            return IsPointInFrontOfPlaneByNormal(curve.GetEndPoint(0), plane, false, CurveUtils.Tolerance) || IsPointInFrontOfPlaneByNormal(curve.GetEndPoint(1), plane, false, CurveUtils.Tolerance);
+        }
     }
 }

@@ -75,5 +75,18 @@ namespace RalnoDor.Geometry
         {
             return point == null ? null : curve.Project(point)?.XYZPoint;
         }
+
+        /// <summary>
+        /// The foot of the perpendicular from the point to the line (see GetPointProjected).
+        /// </summary>
+        public static XYZ GetPointProjectedPerpendicular(Curve curve, XYZ point)
+        {
+            return GetPointProjected(curve, point);
+        }
+
+        public static List<XYZ> GetPointsProjectedPerpendicular(Line line, List<XYZ> points)
+        {
+            return points.Select(x => GetPointProjected(line, x)).ToList();
+        }
     }
 }

@@ -1,3 +1,4 @@
+using RalnoDor.Geometry.Extensions;
 using System;
 using Autodesk.Revit.DB;
 using RalnoDor.Geometry.Extensions;
@@ -20,7 +21,7 @@ namespace RalnoDor.Geometry
         /// <summary>
         /// Whether the vector points to the side of the other: their dot product is over the tolerance.
         /// </summary>
-        public static bool IsVectorPointingToSide(XYZ vector, XYZ side, double tolerance)
+        public static bool IsVectorPointingToSide(this XYZ vector, XYZ side, double tolerance)
         {
             return vector.DotProduct(side) > tolerance;
         }

@@ -86,7 +86,15 @@ namespace Autodesk.Revit.DB
         OST_PipeCurves = -2008044,
         OST_CableTray = -2008130,
         OST_Conduit = -2008132,
-        OST_ProjectInformation = -2003101
+        OST_ProjectInformation = -2003101,
+        OST_GenericModel = -2000151,
+        OST_SpecialityEquipment = -2001350,
+        OST_FloorOpening = -2000995,
+        OST_ShaftOpening = -2000996,
+        OST_SWallRectOpening = -2000997,
+        OST_RoofOpening = -2000998,
+        OST_ArcWallRectOpening = -2000999,
+        OST_CeilingOpening = -2001000
     }
 
     public partial class Category

@@ -37,7 +37,7 @@ namespace Autodesk.Revit.DB
         public IEnumerator GetEnumerator() => Edges.GetEnumerator();
     }
 
-    public class EdgeArrayArray : IEnumerable
+    public partial class EdgeArrayArray : IEnumerable
     {
         internal EdgeArrayArray(IEnumerable<EdgeArray> loops)
         {

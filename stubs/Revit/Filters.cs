@@ -18,7 +18,7 @@ namespace Autodesk.Revit.DB
         public Transform Transform { get; set; } = Transform.Identity;
     }
 
-    public class Outline
+    public partial class Outline
     {
         public Outline(XYZ minimumPoint, XYZ maximumPoint)
         {

@@ -61,6 +61,11 @@ namespace Autodesk.Revit.DB
         {
             throw new NotSupportedException("Joining or cutting solids needs the host's geometry kernel.");
         }
+
+        public static Solid CutWithHalfSpace(Solid solid, Plane plane)
+        {
+            throw new NotSupportedException("Cutting a solid by a plane needs the host's geometry kernel.");
+        }
     }
 
     public static class SolidSolidCutUtils

@@ -396,6 +396,24 @@ namespace Autodesk.Revit.DB
             return SetComparisonResult.Overlap;
         }
 
+        /// <summary>
+        /// How two lines meet: Subset where this one lies on the other, Overlap where they cross or touch (or, on one
+        /// line, share a stretch), Disjoint where they don't meet. Other curves need the host's geometry kernel.
+        /// </summary>
+        public SetComparisonResult Intersect(Curve curve)
+        {
+            if (!(this is Line line) || !(curve is Line other))
+                throw new NotSupportedException("Intersecting curves other than lines needs the host's geometry kernel.");
+            if (!line.Direction.CrossProduct(other.Direction).IsZeroLength())
+                return Intersect(curve, out _);
+            Func<Curve, Curve, bool> endsOn = (c, on) => c.IsBound && on.Distance(c.GetEndPoint(0)) < 1e-9 && on.Distance(c.GetEndPoint(1)) < 1e-9;
+            if (endsOn(this, other))
+                return SetComparisonResult.Subset;
+            var touch = (IsBound && (other.Distance(GetEndPoint(0)) < 1e-9 || other.Distance(GetEndPoint(1)) < 1e-9))
+                || (other.IsBound && (Distance(other.GetEndPoint(0)) < 1e-9 || Distance(other.GetEndPoint(1)) < 1e-9));
+            return touch ? SetComparisonResult.Overlap : SetComparisonResult.Disjoint;
+        }
+
         private void CheckBound()
         {
             if (!IsBound)
@@ -526,7 +544,7 @@ namespace Autodesk.Revit.DB
         }
     }
 
-    public class CurveArray : IEnumerable
+    public partial class CurveArray : IEnumerable
     {
         private readonly List<Curve> _curves = new List<Curve>();
 

@@ -165,7 +165,7 @@ namespace Autodesk.Revit.DB
         public double ProjectElevation => Elevation;
     }
 
-    public class Opening : Element
+    public partial class Opening : Element
     {
         /// <summary>
         /// Host side.

@@ -1,13 +1,10 @@
 using RalnoDor.CollectionExtensions;
-using RalnoDor.CollectionExtensions.Extensions;
-using RalnoDor.Common.Utils;
 using RalnoDor.ElementExtentions;
 using RalnoDor.ElementUtils;
 using RalnoDor.ElementUtils.WallUtils;
 using RalnoDor.Geometry;
 using RalnoDor.Geometry.Comparers;
 using RalnoDor.Geometry.DataClasses;
-using RalnoDor.Revit.UnitUtilities.Extensions;
 using RalnoDor.Utilities;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Analysis;

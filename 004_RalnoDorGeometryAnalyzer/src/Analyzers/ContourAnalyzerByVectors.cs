@@ -2,7 +2,6 @@ using RalnoDor.ElementUtils.PartUtilities;
 using RalnoDor.Geometry;
 using RalnoDor.Geometry.DataClasses;
 using RalnoDor.GeometryAnalyzer.DataClasses;
-using RalnoDor.GeometryAnalyzer.Extensions;
 using RalnoDor.GeometryAnalyzer.Models;
 using RalnoDor.GeometryAnalyzer.ValueObjects;
 using RalnoDor.Utilities;

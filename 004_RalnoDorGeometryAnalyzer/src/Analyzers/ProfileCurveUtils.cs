@@ -8,7 +8,6 @@ using RalnoDor.Revit.UnitUtilities;
 using RalnoDor.CollectionExtensions;
 using RalnoDor.Utilities;
 using RalnoDor.GeometryAnalyzer.ValueObjects;
-using RalnoDor.ElementUtils.Helpers;
 using RalnoDor.Geometry.Extensions;
 using RalnoDor.Geometry.Comparers;
 #endregion

@@ -100,7 +100,7 @@ namespace RalnoDor.GeometryAnalyzer.DataClasses
             }
             else
             {
-                _openingOutline =opening.BoundaryCurves.GeOutline();
+                _openingOutline =opening.BoundaryCurves.GetOutline();
             }
 
             // Orientation is the cross product of two connected boundary curves' directions away

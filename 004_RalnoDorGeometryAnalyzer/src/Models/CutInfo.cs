@@ -93,6 +93,14 @@ namespace RalnoDor.GeometryAnalyzer.Models
         }
 
         /// <summary>
+        /// The faces that are clean cut faces of the element of allFaces (see IsCleanCutFace).
+        /// </summary>
+        public static List<FaceInfo> FindCleanCutFaces(List<FaceInfo> faces, List<FaceInfo> allFaces, BoundingPlanes bp)
+        {
+            return faces.FindAll(x => IsCleanCutFace(x, bp, allFaces));
+        }
+
+        /// <summary>
         /// A clean cut face whose plane crosses the element's centre line within its length: a cut across an end.
         /// </summary>
         public static bool IsCutFaceIsEndCut(FaceInfo face, BoundingPlanes bp, List<FaceInfo> faces)

@@ -13,6 +13,22 @@ namespace RalnoDor.GeometryAnalyzer.Models
     public class FaceInfo
     {
         private XYZ _n;
+        private XYZ _c;
+
+        public FaceInfo()
+        {
+        }
+
+        /// <summary>
+        /// The face of the element, placed by the transform (its centre and normal are read placed).
+        /// </summary>
+        public FaceInfo(Face face, Element element, Transform transform)
+        {
+            F = face;
+            E = element;
+            T = transform;
+            N = transform.OfVector(face.GetNormal());
+        }
 
         /// <summary>
         /// The face itself.
@@ -20,9 +36,23 @@ namespace RalnoDor.GeometryAnalyzer.Models
         public Face F { get; set; }
 
         /// <summary>
-        /// The face's centre: the middle of its edge points.
+        /// The face's centre: the one set, else the middle of its edge points (placed by T).
         /// </summary>
-        public XYZ C { get; set; }
+        public XYZ C
+        {
+            get => _c ?? FaceUtils.GetFaceCenter(F, T);
+            set => _c = value;
+        }
+
+        /// <summary>
+        /// The element the face is of.
+        /// </summary>
+        public Element E { get; set; }
+
+        /// <summary>
+        /// The transform that places the face (an instance's geometry); null where it stands in place.
+        /// </summary>
+        public Transform T { get; set; }
 
         /// <summary>
         /// Tells this face from others that look the same.
@@ -135,6 +165,31 @@ namespace RalnoDor.GeometryAnalyzer.Models
         /// The faces ordered by how far their centres are from the point along the direction, nearest first; with the
         /// second direction, centres level along the first in the order they come along it.
         /// </summary>
+        public static List<FaceInfo> OrderFacesByDirectionByFaceCenter(List<FaceInfo> faces, XYZ point, XYZ direction)
+        {
+            return OrderFacesByDirectionByFaceCenterCorrect(faces, point, direction);
+        }
+
+        /// <summary>
+        /// The faces in groups joined along edges, whole or in part (see JoinedFacesInfo): faces that touch no other
+        /// of a group make groups of their own.
+        /// </summary>
+        public static List<List<FaceInfo>> GroupByJoinedFaces(List<FaceInfo> faces)
+        {
+            JoinedFacesInfo.CollectJoinedFacesByFullSideOrPartial(faces);
+            var groups = new List<List<FaceInfo>>();
+            foreach (var face in faces.Where(x => !groups.Any(g => g.Contains(x))))
+            {
+                var group = new List<FaceInfo>() { face };
+                for (var i = 0; i < group.Count; i++)
+                {
+                    group.AddRange(group[i].JoinedFaces.Select(x => x.JoinedFace).Where(x => faces.Contains(x) && !group.Contains(x)).Distinct());
+                }
+                groups.Add(group);
+            }
+            return groups;
+        }
+
         public static List<FaceInfo> OrderFacesByDirectionByFaceCenterCorrect(List<FaceInfo> faces, XYZ point, XYZ direction, XYZ secondDirection = null)
         {
             return faces.OrderBy(x => Math.Round((x.C - point).DotProduct(direction), 6)).ThenBy(x => secondDirection == null ? 0 : (x.C - point).DotProduct(secondDirection)).ToList();

@@ -20,5 +20,15 @@ namespace RalnoDor.GeometryAnalyzer.ValueObjects
         /// Whether the frame is turned over, so its members are turned half a turn to face it.
         /// </summary>
         public bool Fliped { get; set; }
+
+        /// <summary>
+        /// Turns the three directions by the transform.
+        /// </summary>
+        public void ApplyTransform(Transform transform)
+        {
+            LeftToRight = transform.OfVector(LeftToRight);
+            BottomToTop = transform.OfVector(BottomToTop);
+            Normal = transform.OfVector(Normal);
+        }
     }
 }

@@ -15,6 +15,13 @@ namespace RalnoDor.Geometry.Comparers
             _comparer = new XYZ_ByDirectionComparer(direction);
         }
 
+        /// <summary>
+        /// With descending, the curve furthest along the direction comes first.
+        /// </summary>
+        public CurveByDirectionComparer(XYZ direction, bool descending) : this(descending ? direction.Negate() : direction)
+        {
+        }
+
         public int Compare(Curve x, Curve y)
         {
             return _comparer.Compare(CurveUtils.GetMiddlePointOfCurve(x), CurveUtils.GetMiddlePointOfCurve(y));

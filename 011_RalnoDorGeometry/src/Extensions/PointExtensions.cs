@@ -1,3 +1,5 @@
+using System.Linq;
+using System.Collections.Generic;
 using Autodesk.Revit.DB;
 
 namespace RalnoDor.Geometry.Extensions
@@ -71,6 +73,28 @@ namespace RalnoDor.Geometry.Extensions
         public static XYZ GetVector(this XYZ from, XYZ to)
         {
             return (to - from).Normalize();
+        }
+
+        /// <summary>
+        /// The point moved the distance along the direction.
+        /// </summary>
+        public static XYZ OffsetPoint(this XYZ point, XYZ direction, double distance)
+        {
+            return point + direction.Normalize() * distance;
+        }
+
+        public static XYZ FindNearestPoint(this XYZ point, List<XYZ> points)
+        {
+            return points.OrderBy(x => x.DistanceTo(point)).FirstOrDefault();
+        }
+
+        /// <summary>
+        /// The unit vector from the point to the nearest point of the curve's endless line; null on the line.
+        /// </summary>
+        public static XYZ DirectionToLine(this XYZ point, Curve curve)
+        {
+            var onLine = curve is Line line ? line.MakeLineUnbound().GetPointProjected(point) : curve.GetPointProjected(point);
+            return onLine.IsAlmostEqualTo(point, CurveUtils.Tolerance) ? null : (onLine - point).Normalize();
         }
     }
 }

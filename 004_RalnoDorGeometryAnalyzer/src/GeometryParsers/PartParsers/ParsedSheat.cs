@@ -1,10 +1,8 @@
-using RalnoDor.ElementExtentions.Extentions;
 using RalnoDor.Geometry.Extensions;
 using RalnoDor.GeometryAnalyzer.GeometryParsers.BeamParsers.Interfaces;
 using RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.CutTypes;
 using RalnoDor.GeometryAnalyzer.Models;
 using RalnoDor.GeometryAnalyzer.ValueObjects;
-using RalnoDor.Repository.Core;
 using Autodesk.Revit.DB;
 using System.Collections.Generic;
 
