@@ -11,11 +11,11 @@ namespace RalnoDor.Geometry
     public static class VectorUtils
     {
         /// <summary>
-        /// The unit vector from the curve's start to its end.
+        /// The unit vector from the curve's start to its end; a line's direction, bound or not.
         /// </summary>
         public static XYZ GetVectorOfCurve(this Curve curve)
         {
-            return (curve.GetEndPoint(1) - curve.GetEndPoint(0)).Normalize();
+            return curve is Line line ? line.Direction : (curve.GetEndPoint(1) - curve.GetEndPoint(0)).Normalize();
         }
 
         /// <summary>

@@ -1313,7 +1313,7 @@ namespace RalnoDor.GeometryAnalyzer.Analyzers
                                     //from loops creating analyzers
                                     foreach (var l in loops)
                                     {
-                                        ContourAnalyzerByVectors cV = CreateContourAnalyzer(Doc, P, l, PV.Left, PV.Top);
+                                        ContourAnalyzerByVectors cV = CreateContourAnalyzer(Doc, P, l, PV.Right, PV.Top);
                                         cV.DefineGeneralBoundings();
                                         //here we should remove uneccesary loops
                                         if (cV.CalculateProfileFromCurves(false)) // we should avoid joining curces because there could be two loops instead of one
