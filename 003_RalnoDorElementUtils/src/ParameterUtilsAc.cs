@@ -170,6 +170,15 @@ namespace RalnoDor.ElementUtils
         }
 
         /// <summary>
+        /// The parameter's value as text: with asStored the stored value (see GetParameterValue), else as the host
+        /// shows it (a length in the document's units); null where there is none.
+        /// </summary>
+        public static string GetParameterValueString(this Parameter parameter, bool asStored)
+        {
+            return asStored ? GetParameterValue(parameter)?.ToString() : parameter?.AsValueString();
+        }
+
+        /// <summary>
         /// Whether the Yes/No parameter of the instance, else of its type, is set; false where neither has it.
         /// </summary>
         public static bool GetParameterValueInstaceOrTypeBooleanNotNulable(Element element, string parameterName)

@@ -32,7 +32,7 @@ namespace RalnoDor.Utilities
         /// <summary>
         /// Less than, or equal within the tolerance.
         /// </summary>
-        public static bool IsLessOrEqual(double value1, double value2)
+        public static bool IsLessOrEqual(this double value1, double value2)
         {
             return value1 < value2 || IsDoublesEqual(value1, value2);
         }

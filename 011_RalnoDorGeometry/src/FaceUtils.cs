@@ -95,5 +95,13 @@ namespace RalnoDor.Geometry
                 .Select(x => new FaceAndTransfom() { Face = x, Element = element })
                 .ToList();
         }
+
+        /// <summary>
+        /// The radius of a cylindrical face: see FaceExtensions.CylindricalFaceRadius.
+        /// </summary>
+        public static double GetCylindricalFaceRadius(this CylindricalFace face)
+        {
+            return face.CylindricalFaceRadius();
+        }
     }
 }

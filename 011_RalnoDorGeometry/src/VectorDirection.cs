@@ -6,6 +6,11 @@ namespace RalnoDor.Geometry
     public enum VectorDirection
     {
         Left,
-        Right
+        Right,
+
+        /// <summary>
+        /// The same as Right: the member's end.
+        /// </summary>
+        End = Right
     }
 }

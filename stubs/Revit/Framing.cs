@@ -34,6 +34,14 @@ namespace Autodesk.Revit.DB
     public static class SolidUtils
     {
         /// <summary>
+        /// A copy of the solid: a new solid bounded by the same faces.
+        /// </summary>
+        public static Solid Clone(Solid solid)
+        {
+            return new Solid(solid.Faces.Faces);
+        }
+
+        /// <summary>
         /// A solid of planar faces moved by the transform, face by face; curved faces need the host's geometry kernel.
         /// </summary>
         public static Solid CreateTransformed(Solid solid, Transform transform)

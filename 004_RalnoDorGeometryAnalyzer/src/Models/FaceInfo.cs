@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Autodesk.Revit.DB;
+using RalnoDor.Geometry;
 using RalnoDor.Geometry.Extensions;
 
 namespace RalnoDor.GeometryAnalyzer.Models
@@ -40,6 +42,11 @@ namespace RalnoDor.GeometryAnalyzer.Models
         /// The plane a planar face lies on, facing along N; null for other faces.
         /// </summary>
         public Plane P => F is PlanarFace face ? Plane.CreateByNormalAndOrigin(N, face.Origin) : null;
+
+        /// <summary>
+        /// The face's edges, as curves.
+        /// </summary>
+        public List<Curve> EdgesAllAsCurves => FaceUtils.GetEdges(F).Select(x => x.AsCurve()).ToList();
 
         /// <summary>
         /// The edge two faces meet at (of the first face), or null where they don't meet.

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Autodesk.Revit.DB;
 
 namespace RalnoDor.Geometry.Extensions
@@ -11,6 +12,30 @@ namespace RalnoDor.Geometry.Extensions
         public static List<XYZ> EndPoints(this Curve curve)
         {
             return new List<XYZ>() { curve.GetEndPoint(0), curve.GetEndPoint(1) };
+        }
+
+        /// <summary>
+        /// The end points of the curves, in order.
+        /// </summary>
+        public static List<XYZ> GetEndPoints(this IEnumerable<Curve> curves)
+        {
+            return curves.SelectMany(EndPoints).ToList();
+        }
+
+        /// <summary>
+        /// Where the curve, taken as endless, meets the plane: see IntersectionUtils.CurvePlaneIntersection.
+        /// </summary>
+        public static XYZ Intersect(this Curve curve, Plane plane)
+        {
+            return curve.CurvePlaneIntersection(plane, true);
+        }
+
+        /// <summary>
+        /// Whether the point lies on the curve, within the tolerance.
+        /// </summary>
+        public static bool IsOnCurve(this Curve curve, XYZ point, double tolerance)
+        {
+            return curve.Distance(point) <= tolerance;
         }
 
         public static XYZ MiddlePoint(this Curve curve)

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using Autodesk.Revit.DB;
 
 namespace RalnoDor.Geometry.Extensions
@@ -10,6 +12,15 @@ namespace RalnoDor.Geometry.Extensions
         public static Line NewLine(this XYZ start, XYZ end)
         {
             return Line.CreateBound(start, end);
+        }
+
+        /// <summary>
+        /// With bound, the line from this point to the other; else the endless line through this point along the
+        /// other, a direction.
+        /// </summary>
+        public static Line NewLine(this XYZ start, XYZ endOrDirection, bool bound)
+        {
+            return bound ? Line.CreateBound(start, endOrDirection) : Line.CreateUnbound(start, endOrDirection);
         }
 
         public static Plane NewPlane(this XYZ origin, XYZ normal)
@@ -57,10 +68,31 @@ namespace RalnoDor.Geometry.Extensions
         /// The distance from the plane: see PlaneUtils.GetDistanceToPlaneWithRegardOfPlaneNormal; with absolute, without
         /// its sign.
         /// </summary>
-        public static double DistanceTo(this XYZ point, Plane plane, bool absolute, int signInBack = 1, int signIfInFront = -1)
+        public static double DistanceTo(this XYZ point, Plane plane, bool absolute = true, int signInBack = 1, int signIfInFront = -1)
         {
             var distance = PlaneUtils.GetDistanceToPlaneWithRegardOfPlaneNormal(point, plane, signInBack, signIfInFront);
             return absolute ? System.Math.Abs(distance) : distance;
+        }
+
+        /// <summary>
+        /// How far the point is from the plane going along the direction; without sign.
+        /// </summary>
+        public static double DistanceTo(this XYZ point, Plane plane, XYZ direction)
+        {
+            return point.DistanceTo(point.NewLine(direction, false).CurvePlaneIntersection(plane, true));
+        }
+
+        public static bool ArePointsEqual(this XYZ point, XYZ other)
+        {
+            return point.IsAlmostEqualTo(other, CurveUtils.Tolerance);
+        }
+
+        /// <summary>
+        /// The points in their order along the direction.
+        /// </summary>
+        public static List<XYZ> OrderPoints(this IEnumerable<XYZ> points, XYZ direction)
+        {
+            return points.OrderBy(x => x.DotProduct(direction)).ToList();
         }
 
         public static XYZ GetVector(this XYZ from, XYZ to)

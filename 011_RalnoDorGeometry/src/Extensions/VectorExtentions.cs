@@ -26,6 +26,14 @@ namespace RalnoDor.Geometry.Extensions
         }
 
         /// <summary>
+        /// Whether the vector runs along the plane's normal, either way.
+        /// </summary>
+        public static bool AreEqualInAnyDirection(this XYZ vector, Plane plane)
+        {
+            return vector.AreEqualInAnyDirection(plane.Normal);
+        }
+
+        /// <summary>
         /// Whether the vectors are equal, within the tolerance.
         /// </summary>
         public static bool AreEqual(this XYZ vector, XYZ other, double tolerance = CurveUtils.Tolerance)
@@ -44,7 +52,7 @@ namespace RalnoDor.Geometry.Extensions
         /// <summary>
         /// The angle from this vector to the other on the plane of the normal: see AngleUtils.GetAngleOnPlane.
         /// </summary>
-        public static double GetAngleOnPlane(this XYZ vector, XYZ to, XYZ planeNormal, bool returnMinAngle, bool lessZero, bool revert)
+        public static double GetAngleOnPlane(this XYZ vector, XYZ to, XYZ planeNormal, bool returnMinAngle = false, bool lessZero = false, bool revert = false)
         {
             return AngleUtils.GetAngleOnPlane(vector, to, planeNormal, returnMinAngle, lessZero, revert);
         }

@@ -18,13 +18,13 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.Cuts
     /// relation, location, orientation and shape. Most swallow exceptions and fall back to a
     /// default.
     /// </summary>
-    public class CutsByDetailsHelperUtils
+    public static class CutsByDetailsHelperUtils
     {
         /// <summary>
         /// Returns an empty string when checkForCncType is set and "CNC Type" is not "bvx"
         /// (case-insensitive), or when any read throws.
         /// </summary>
-        public static string GetDetailCommandName(Element detail, bool checkForCncType = true)
+        public static string GetDetailCommandName(this Element detail, bool checkForCncType = true)
         {
             string resultType = string.Empty;
             try

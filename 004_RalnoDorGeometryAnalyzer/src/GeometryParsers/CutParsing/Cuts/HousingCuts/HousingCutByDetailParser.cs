@@ -106,7 +106,7 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.HousingCuts
                                         // the cut is measured from.
                                         if (refPos == CutPosition.Left) cut.Angle *= -1;
 
-                                        cut.Bevel = topPlane.Normal.Negate().GetAngleOnPlane(lenghtDir, refPlane, true, notTransformNormal: true);
+                                        cut.Bevel = topPlane.Normal.Negate().GetAngleOnPlane(lenghtDir, refPlane, true);
 
                                         // Wraps angles above 90 degrees into the negative range.
                                         // Example: 270 degrees becomes -90 degrees.
@@ -160,7 +160,7 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.HousingCuts
                                                 InsertionPoint = point,
 
                                                 DistanceFromStart1 = CutParsingHelperUtils.DistanceFromStart(point, element.BP.StartPlaneForDistance),
-                                                DistanceFromReferenceSide = point.DistanceTo(point.ProjectionOnPlane(rightPlane)),
+                                                DistanceFromReferenceSide = point.DistanceTo(rightPlane.PointProjectionOnPlane(point)),
                                                 Angle = lenghtDir.GetAngleOnPlane(leftPlane.Normal, refPlane.Normal),
                                                 Bevel = 0
                                             };

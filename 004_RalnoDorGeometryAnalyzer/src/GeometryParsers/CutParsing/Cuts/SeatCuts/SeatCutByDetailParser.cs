@@ -19,7 +19,7 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.SeatCuts
         /// Returns one SeatCut for a lap detail that passes every check, otherwise an empty list.
         /// Any exception is swallowed and also gives an empty list.
         /// </summary>
-        public List<ICut> Calculate(Interfaces.IParsedElement element, CutInfo cutInfo)
+        public List<ICut> Calculate(BeamParsers.Interfaces.IParsedElement element, CutInfo cutInfo)
         {
             try
             {
@@ -142,14 +142,14 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.SeatCuts
                                             // face is hit along it, it retries along the length
                                             // direction. If either intersection is still missing,
                                             // the curve stays unset.
-                                            Curve curve = insertionPoint.NewLine(dirWidth);
+                                            Curve curve = insertionPoint.NewLine(dirWidth, false);
 
                                             var ip3D = curve.CurvePlaneIntersection(refSidePlane, true);
                                             var ip3D1 = curve.CurvePlaneIntersection(ntSidePlane, true);
 
                                             if (ip3D is null && ip3D1 is null)
                                             {
-                                                curve = insertionPoint.NewLine(dirLength);
+                                                curve = insertionPoint.NewLine(dirLength, false);
 
                                                 ip3D = curve.CurvePlaneIntersection(refSidePlane, true);
                                                 ip3D1 = curve.CurvePlaneIntersection(ntSidePlane, true);

@@ -1,11 +1,9 @@
 using RalnoDor.ElementExtentions;
-using RalnoDor.ElementUtils.ExtensionMethods;
 using RalnoDor.GeometryAnalyzer.Enums;
 using RalnoDor.GeometryAnalyzer.GeometryParsers.BeamParsers.Interfaces;
 using RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.CutTypes;
 using RalnoDor.GeometryAnalyzer.GeometryParsers.Cuts;
 using RalnoDor.GeometryAnalyzer.Models;
-using RalnoDor.Geometry.Clasifier;
 using Autodesk.Revit.DB;
 using System;
 using System.Collections.Generic;
@@ -107,7 +105,7 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.SlotCuts
                                                     cutLocal = cutLocal + ((direction.Negate() * cncLen) / 2);
                                                 }
                                                 XYZ cutPoint = cutLocal;
-                                                double angle = sideB.Normal.GetAngleOnPlane(direction, Fenceplane, false, false, false);
+                                                double angle = sideB.Normal.GetAngleOnPlane(direction, Fenceplane.Normal, false, false, false);
                                                 RectHoleCut rc = new RectHoleCut(cut);
 
                                                 rc.Position = cutPositionFence;
@@ -157,8 +155,8 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.SlotCuts
                     var cutTypes = new List<string>();
                     cutTypes.Add("slot");
                     return cutTypes.Any(c => c == e.GetDetailCommandName(true).ToLower()) &&
-                        ParameterUtilsAc.GetParameter(e.GetTypeElement(), "Cut Width") != null &&
-                        ParameterUtilsAc.GetParameter(e.GetTypeElement(), "Cut Depth") != null;
+                        ParameterUtilsAc.GetParameter(e.GetElementType(), "Cut Width") != null &&
+                        ParameterUtilsAc.GetParameter(e.GetElementType(), "Cut Depth") != null;
                 }
             }
             catch

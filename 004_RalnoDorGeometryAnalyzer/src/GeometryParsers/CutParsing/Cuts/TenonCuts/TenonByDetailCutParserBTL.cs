@@ -68,10 +68,10 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.TenonCuts
                                     // Start depth is measured backward along the length axis to
                                     // the cut position plane. End depth is measured forward to the
                                     // opposed face.
-                                    tenon.StartDepth = tenon.Point.DistanceTo(tenon.CutPositionPlane.Intersect(tenon.Point.NewLine(lenghtDir.Negate()), true));
-                                    tenon.EndDepth = line_length_end.DistanceTo(opposedPlane.Intersect(line_length_end.NewLine(lenghtDir), true));
+                                    tenon.StartDepth = tenon.Point.DistanceTo(tenon.CutPositionPlane.Intersect(tenon.Point.NewLine(lenghtDir.Negate(), false), true));
+                                    tenon.EndDepth = line_length_end.DistanceTo(opposedPlane.Intersect(line_length_end.NewLine(lenghtDir, false), true));
 
-                                    var pt = tenon.CutPositionPlane.Intersect(tenon.Point.NewLine(lenghtDir.Negate()), true);
+                                    var pt = tenon.CutPositionPlane.Intersect(tenon.Point.NewLine(lenghtDir.Negate(), false), true);
                                     tenon.DistanceFromStart1 = pt.DistanceFromStart(beam.BP.StartPlaneForDistance);
 
                                     tenon.DistanceFromReferenceSide = tenon.Point.DistanceTo(tenon.RightSidePlane, false, 1);
