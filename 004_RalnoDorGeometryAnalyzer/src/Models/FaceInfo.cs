@@ -1,4 +1,7 @@
+using System;
+using System.Linq;
 using Autodesk.Revit.DB;
+using RalnoDor.Geometry.Extensions;
 
 namespace RalnoDor.GeometryAnalyzer.Models
 {
@@ -7,6 +10,8 @@ namespace RalnoDor.GeometryAnalyzer.Models
     /// </summary>
     public class FaceInfo
     {
+        private XYZ _n;
+
         /// <summary>
         /// The face itself.
         /// </summary>
@@ -16,5 +21,32 @@ namespace RalnoDor.GeometryAnalyzer.Models
         /// The face's centre: the middle of its edge points.
         /// </summary>
         public XYZ C { get; set; }
+
+        /// <summary>
+        /// Tells this face from others that look the same.
+        /// </summary>
+        public string GUID { get; set; } = Guid.NewGuid().ToString();
+
+        /// <summary>
+        /// The face's normal: the one set, else a planar face's own.
+        /// </summary>
+        public XYZ N
+        {
+            get => _n ?? (F as PlanarFace)?.FaceNormal;
+            set => _n = value;
+        }
+
+        /// <summary>
+        /// The plane a planar face lies on, facing along N; null for other faces.
+        /// </summary>
+        public Plane P => F is PlanarFace face ? Plane.CreateByNormalAndOrigin(N, face.Origin) : null;
+
+        /// <summary>
+        /// The edge two faces meet at (of the first face), or null where they don't meet.
+        /// </summary>
+        public static Edge GetConnectionEdge(FaceInfo face, FaceInfo connectedFace)
+        {
+            return face.F.GetConnectionEdge(connectedFace.F)?.FirstOrDefault();
+        }
     }
 }
