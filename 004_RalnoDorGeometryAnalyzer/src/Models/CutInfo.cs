@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
+using Autodesk.Revit.DB;
+using RalnoDor.GeometryAnalyzer.Enums;
 using RalnoDor.GeometryAnalyzer.GeometryParsers.BeamParsers.Interfaces;
 
 namespace RalnoDor.GeometryAnalyzer.Models
@@ -14,6 +16,22 @@ namespace RalnoDor.GeometryAnalyzer.Models
         /// The element the cut is on; the cuts parser sets it before any parser runs.
         /// </summary>
         public IParsedElement HostSolidData { get; set; }
+
+        /// <summary>
+        /// The kind of cut the faces or the detail stand for, as far as known before parsing.
+        /// </summary>
+        public CutType Type { get; set; }
+
+        /// <summary>
+        /// The side or end of the element the cut is on.
+        /// </summary>
+        public CutPosition Position { get; set; }
+
+        /// <summary>
+        /// The cutting detail (a family instance hosted on the element) a detail-driven cut comes
+        /// from; null for a cut recognised from faces.
+        /// </summary>
+        public Element CuttingElement { get; set; }
 
         /// <summary>
         /// The faces that make the cut.

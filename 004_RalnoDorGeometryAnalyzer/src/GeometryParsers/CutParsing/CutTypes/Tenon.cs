@@ -33,6 +33,17 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.CutTypes
         public double Width { get; set; }
         public double Length { get; set; }
         public double Depth { get; set; }
+
+        /// <summary>
+        /// Depth from the tenon's start point back to the cut position plane.
+        /// </summary>
+        public double StartDepth { get; set; }
+
+        /// <summary>
+        /// Depth from the tenon's end point on to the opposite side.
+        /// </summary>
+        public double EndDepth { get; set; }
+
         public double Radius { get; set; }
         public double Offset { get; set; }
         public double Rotation { get; set; }
@@ -41,6 +52,8 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.CutTypes
         /// Distance of the tenon's head from the reference (right) side plane.
         /// </summary>
         public double CrossMeas { get; set; }
+
+        public double DistanceFromReferenceSide { get; set; }
 
         public TenonShape Shape { get; set; }
     }
