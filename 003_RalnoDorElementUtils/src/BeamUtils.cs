@@ -1,4 +1,6 @@
+using System.Linq;
 using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Structure.StructuralSections;
 
 namespace RalnoDor.ElementUtils
 {
@@ -25,6 +27,16 @@ namespace RalnoDor.ElementUtils
         /// The section height (depth) of the instance's type, or 0.
         /// </summary>
         public static double GetBeamD(Element element) => GetTypeSize(element, BuiltInParameter.STRUCTURAL_SECTION_COMMON_HEIGHT);
+
+        /// <summary>
+        /// Whether the instance's type has an I-shaped structural section; false where it has none.
+        /// </summary>
+        public static bool IsIBeamByProfile(FamilyInstance instance)
+        {
+            var shape = instance?.Symbol?.GetStructuralSection()?.StructuralSectionShape;
+            return shape != null && new[] { StructuralSectionShape.IWideFlange, StructuralSectionShape.IParallelFlange, StructuralSectionShape.ISlopedFlange,
+                StructuralSectionShape.ISplitParallelFlange, StructuralSectionShape.ISplitSlopedFlange, StructuralSectionShape.IWelded }.Contains(shape.Value);
+        }
 
         private static double GetTypeSize(Element element, BuiltInParameter parameterId)
         {

@@ -36,5 +36,10 @@ namespace RalnoDor.Utilities
         {
             return value1 < value2 || IsDoublesEqual(value1, value2);
         }
+
+        /// <summary>
+        /// More than, or equal within the tolerance: see DoubleExtensionMethods.IsMoreOrEqual.
+        /// </summary>
+        public static bool IsMoreOrEqual(double value1, double value2) => Extensions.DoubleExtensionMethods.IsMoreOrEqual(value1, value2);
     }
 }

@@ -40,5 +40,18 @@ namespace RalnoDor.Geometry
         {
             return GetAngleOnPlane(vector, to, planeNormal, true);
         }
+
+        /// <summary>
+        /// An angle of 0 to 2π given as the smaller way round, 0 to π: an angle over π becomes 2π less it.
+        /// </summary>
+        public static double RecalculateAngle(this double angle)
+        {
+            return angle > Math.PI ? 2 * Math.PI - angle : angle;
+        }
+
+        /// <summary>
+        /// The angle between the vectors, from 0 to π, whatever plane they lie on.
+        /// </summary>
+        public static double GetRealAngle(XYZ vector, XYZ to) => GetSmallestAngle(vector, to);
     }
 }

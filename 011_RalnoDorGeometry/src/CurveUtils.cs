@@ -19,6 +19,81 @@ namespace RalnoDor.Geometry
             return curve.GetEndPoint(index);
         }
 
+        /// <summary>
+        /// The curve's two ends: see CurveExtensions.EndPoints.
+        /// </summary>
+        public static List<XYZ> GetEndPoints(this Curve curve) => Extensions.CurveExtensions.EndPoints(curve);
+
+        /// <summary>
+        /// The ends of the curves: see GetPointsOfCurves.
+        /// </summary>
+        public static List<XYZ> GetAllPointsOfCurves(this List<Curve> curves, bool removeDuplicates = false) => GetPointsOfCurves(curves, false, removeDuplicates);
+
+        /// <summary>
+        /// The curves with an end at the point.
+        /// </summary>
+        public static List<Curve> GetCurvesWithEndPoint(this List<Curve> curves, XYZ point)
+        {
+            return curves.FindAll(x => x.GetEndPoints().Any(p => p.IsAlmostEqualTo(point, Tolerance)));
+        }
+
+        /// <summary>
+        /// Whether the curves share an end.
+        /// </summary>
+        public static bool AreConnected(this Curve curve1, Curve curve2)
+        {
+            return curve1.GetEndPoints().Any(x => curve2.GetEndPoints().Any(p => p.IsAlmostEqualTo(x, Tolerance)));
+        }
+
+        /// <summary>
+        /// Whether the curves, joined end to end, close: each end meets the end of exactly one other curve.
+        /// </summary>
+        public static bool CheckIfLoopIsClosed(List<Curve> curves)
+        {
+            var ends = GetPointsOfCurves(curves);
+            return ends.All(x => ends.Count(p => p.IsAlmostEqualTo(x, Tolerance)) == 2);
+        }
+
+        /// <summary>
+        /// The curves in a chain, each starting where the one before ends (curves turned round where needed), from the
+        /// first curve given; null where they don't make one chain. With closed the chain must end where it starts.
+        /// </summary>
+        public static List<Curve> GetContiguosCurves(List<Curve> curves, bool closed)
+        {
+            var chain = new List<Curve>() { curves[0] };
+            var rest = curves.Skip(1).ToList();
+            while (rest.Count > 0)
+            {
+                var end = chain.Last().GetEndPoint(1);
+                var next = rest.Find(x => x.GetEndPoints().Any(p => p.IsAlmostEqualTo(end, Tolerance)));
+                if (next == null)
+                    return null;
+                rest.Remove(next);
+                chain.Add(next.GetEndPoint(0).IsAlmostEqualTo(end, Tolerance) ? next : next.CreateReversed());
+            }
+            return !closed || chain.Last().GetEndPoint(1).IsAlmostEqualTo(chain[0].GetEndPoint(0), Tolerance) ? chain : null;
+        }
+
+        /// <summary>
+        /// Whether the curves are the four lines of a rectangle: each at right angles to the next, the loop closed.
+        /// </summary>
+        public static bool IsRectangular(List<Curve> curves)
+        {
+            return curves.Count == 4 && curves.All(x => x is Line) && CheckIfLoopIsClosed(curves)
+                && curves.All(x => curves.FindAll(c => c != x && c.AreConnected(x)).All(c => IsLinesPerpendicular(c, x)));
+        }
+
+        /// <summary>
+        /// Three curves of an open loop with the line between the two free ends added, which closes it; the curves as
+        /// they are where there is not one such gap.
+        /// </summary>
+        public static List<Curve> TryToCloseLoopByOneMissing(List<Curve> curves)
+        {
+            var ends = GetPointsOfCurves(curves);
+            var free = ends.Where(x => ends.Count(p => p.IsAlmostEqualTo(x, Tolerance)) == 1).ToList();
+            return free.Count == 2 ? curves.Concat(new[] { LineUtils.NewLineBound(free[0], free[1]) }).ToList() : curves;
+        }
+
         public static XYZ GetMiddlePointOfCurve(this Curve curve)
         {
             return curve.Evaluate(0.5, true);

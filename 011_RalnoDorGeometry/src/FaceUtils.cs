@@ -18,7 +18,7 @@ namespace RalnoDor.Geometry
         /// <summary>
         /// The mean of the face's corners, moved by the transform where one is given.
         /// </summary>
-        public static XYZ GetFaceCenter(Face face, Transform transform)
+        public static XYZ GetFaceCenter(Face face, Transform transform = null)
         {
             var points = GetPointsOfFaceEadges(face);
             var center = points.Aggregate(XYZ.Zero, (sum, x) => sum + x) / points.Count;
@@ -28,9 +28,22 @@ namespace RalnoDor.Geometry
         /// <summary>
         /// A planar face's origin, else the point at UV zero, in the face's own coordinates.
         /// </summary>
-        public static XYZ GetNotTransformedOrigin(Face face)
+        public static XYZ GetNotTransformedOrigin(this Face face)
         {
             return face is PlanarFace planarFace ? planarFace.Origin : face.Evaluate(UV.Zero);
+        }
+
+        /// <summary>
+        /// The radius of a cylindrical face: see FaceExtensions.CylindricalFaceRadius.
+        /// </summary>
+        public static double GetCylindricalFaceRadius(this CylindricalFace face) => face.CylindricalFaceRadius();
+
+        /// <summary>
+        /// Whether the curve lies on the face: the points it is drawn with are, within the treshold.
+        /// </summary>
+        public static bool IsOnFace(Face face, Curve curve, double treshold)
+        {
+            return CurveUtils.GetCurvePoints(curve, true, false).All(x => PointUtils.IsPointOnFaceByPointDoubleCompare(face, x, treshold));
         }
 
         /// <summary>

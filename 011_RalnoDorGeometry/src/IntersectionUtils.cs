@@ -14,7 +14,7 @@ namespace RalnoDor.Geometry
         /// Where a line meets the plane; with projection the line counts as endless, else only a point within its ends
         /// counts. Null for a line parallel to the plane, and for curves other than lines.
         /// </summary>
-        public static XYZ CurvePlaneIntersection(this Curve curve, Plane plane, bool projection)
+        public static XYZ CurvePlaneIntersection(this Curve curve, Plane plane, bool projection = false)
         {
             if (!(curve is Line line))
                 return null;
@@ -59,6 +59,35 @@ namespace RalnoDor.Geometry
             var point = plane1.Normal * ((d1 - d2 * cos) / sin2) + plane2.Normal * ((d2 - d1 * cos) / sin2);
             return Line.CreateUnbound(point, direction);
         }
+
+        /// <summary>
+        /// Where the endless lines of the two lines meet; null where they are parallel or pass each other.
+        /// </summary>
+        public static XYZ GetLinesIntersectionPoint(Line line1, Line line2)
+        {
+            var unbound1 = LineUtils.MakeLineUnbound(line1);
+            var unbound2 = LineUtils.MakeLineUnbound(line2);
+            return unbound1.Intersect(unbound2, out var results) == SetComparisonResult.Overlap ? results.get_Item(0).XYZPoint : null;
+        }
+
+        /// <summary>
+        /// Where the curves meet, seen on the plane where one is given: their first common point; null where they do not
+        /// meet.
+        /// </summary>
+        public static XYZ GetCurvesIntersectionPoint(Curve curve1, Curve curve2, Plane plane)
+        {
+            if (plane != null)
+            {
+                curve1 = ProjectionUtils.CurveProjectionOnPlane(curve1, plane);
+                curve2 = ProjectionUtils.CurveProjectionOnPlane(curve2, plane);
+            }
+            return curve1.Intersect(curve2, out var results) == SetComparisonResult.Overlap ? results.get_Item(0).XYZPoint : null;
+        }
+
+        /// <summary>
+        /// The points where the curve meets the face: see GetIntersections.
+        /// </summary>
+        public static List<XYZ> FindIntersectionMethod(Curve curve, Face face) => GetIntersections(curve, face);
 
         /// <summary>
         /// The points where the curve meets the face.

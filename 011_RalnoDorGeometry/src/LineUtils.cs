@@ -1,3 +1,4 @@
+using System;
 using Autodesk.Revit.DB;
 
 namespace RalnoDor.Geometry
@@ -33,6 +34,36 @@ namespace RalnoDor.Geometry
         /// </summary>
         public static Line NewLine(XYZ start, XYZ end) => NewLineBound(start, end);
 
+        /// <summary>
+        /// The line between the points, bound, or endless through them along their direction when bound is false.
+        /// </summary>
+        public static Line NewLine(XYZ start, XYZ end, bool bound)
+        {
+            return bound ? NewLineBound(start, end) : NewLineUnbound(start, end - start);
+        }
+
+        /// <summary>
+        /// The endless line the line lies on.
+        /// </summary>
+        public static Line MakeLineUnbound(Line line)
+        {
+            return NewLineUnbound(line.Origin, line.Direction);
+        }
+
+        /// <summary>
+        /// The line stretched so that the point, taken onto its endless line, is within its ends: the end nearer the point
+        /// moves to it. A point already within the ends leaves the line as it is.
+        /// </summary>
+        public static Line LengthenLineToPoint(this Line line, XYZ point)
+        {
+            var onLine = MakeLineUnbound(line).Project(point).XYZPoint;
+            var start = line.GetEndPoint(0);
+            var end = line.GetEndPoint(1);
+            if (Math.Abs(start.DistanceTo(onLine) + onLine.DistanceTo(end) - line.Length) < CurveUtils.Tolerance)
+                return line;
+            return start.DistanceTo(onLine) < end.DistanceTo(onLine) ? NewLineBound(onLine, end) : NewLineBound(start, onLine);
+        }
+
         public static Line NewLineBound(XYZ start, XYZ end)
         {
             return Line.CreateBound(start, end);
@@ -53,6 +84,23 @@ namespace RalnoDor.Geometry
         public static Line ReverseLine(this Line line)
         {
             return line.IsBound ? NewLineBound(line.GetEndPoint(1), line.GetEndPoint(0)) : NewLineUnbound(line.Origin, line.Direction.Negate());
+        }
+
+        /// <summary>
+        /// The foot of the perpendicular from the point to the endless line.
+        /// </summary>
+        public static XYZ GetPointProjectedPerpendicular(this Line line, XYZ point)
+        {
+            return line.Origin + line.Direction * (point - line.Origin).DotProduct(line.Direction);
+        }
+
+        /// <summary>
+        /// The vector from the point to the end of the line further from it; with normalize, of unit length.
+        /// </summary>
+        public static XYZ GetVectorFromPoint(this Line line, XYZ point, bool normalize)
+        {
+            var end = point.DistanceTo(line.GetEndPoint(0)) > point.DistanceTo(line.GetEndPoint(1)) ? line.GetEndPoint(0) : line.GetEndPoint(1);
+            return normalize ? (end - point).Normalize() : end - point;
         }
 
         public static Line NewLineUnbound(XYZ origin, XYZ direction)

@@ -72,7 +72,7 @@ namespace RalnoDor.Geometry
         /// Whether the point is on the side the plane's normal points to. With checkOnPlane a point within the
         /// treshold of the plane counts as on it, not in front.
         /// </summary>
-        public static bool IsPointInFrontOfPlaneByNormal(XYZ point, Plane plane, bool checkOnPlane, double treshold)
+        public static bool IsPointInFrontOfPlaneByNormal(XYZ point, Plane plane, bool checkOnPlane, double treshold = CurveUtils.Tolerance)
         {
             return GetSignedDistance(plane, point) > (checkOnPlane ? treshold : CurveUtils.Tolerance);
         }
@@ -99,9 +99,17 @@ namespace RalnoDor.Geometry
         }
 
         /// <summary>
+        /// Whether the planes are one: parallel either way round, with the second's origin on the first.
+        /// </summary>
+        public static bool IsTheSamePlane(Plane plane1, Plane plane2)
+        {
+            return plane1.Normal.AreEqualInAnyDirection(plane2.Normal) && IsPointOnPlane(plane2.Origin, plane1, CurveUtils.Tolerance);
+        }
+
+        /// <summary>
         /// The distance of the second plane's origin from the first plane.
         /// </summary>
-        public static double GetDistanceBetweenPlanes(Plane plane1, Plane plane2)
+        public static double GetDistanceBetweenPlanes(this Plane plane1, Plane plane2)
         {
             return Math.Abs(GetSignedDistance(plane1, plane2.Origin));
         }

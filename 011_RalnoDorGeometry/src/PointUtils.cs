@@ -81,6 +81,23 @@ namespace RalnoDor.Geometry
             return points.OrderBy(x => x.DotProduct(direction)).ToList();
         }
 
+        /// <summary>
+        /// The points in the order they come along the direction: see SortPointsInDirection.
+        /// </summary>
+        public static List<XYZ> OrderPoints(this List<XYZ> points, XYZ direction) => SortPointsInDirection(points, direction);
+
+        /// <summary>
+        /// The points in the order they come along the first direction; points level along it in the order they come
+        /// along the next, and so on.
+        /// </summary>
+        public static List<XYZ> SortPointsByMultipleDirections(this List<XYZ> points, params XYZ[] directions)
+        {
+            var comparers = directions.Select(x => new Comparers.XYZ_ByDirectionComparer(x)).ToList();
+            var sorted = points.ToList();
+            sorted.Sort((x, y) => comparers.Select(c => c.Compare(x, y)).FirstOrDefault(r => r != 0));
+            return sorted;
+        }
+
         public static bool IsPointOnFaceByPointDoubleCompare(Face face, XYZ point, double treshold)
         {
             var projection = face.Project(point);

@@ -22,6 +22,16 @@ namespace RalnoDor.Geometry
         /// <summary>
         /// Null where the line stands on the plane, so its projection is a point.
         /// </summary>
+        public static List<Curve> CurvesProjectionOnPlane(Plane plane, IEnumerable<Curve> curves)
+        {
+            return curves.Select(x => CurveProjectionOnPlane(x, plane)).ToList();
+        }
+
+        /// <summary>
+        /// The foot of the perpendicular from the point to the endless line: see LineUtils.GetPointProjectedPerpendicular.
+        /// </summary>
+        public static XYZ GetPointProjectedWith90Deg(Line line, XYZ point) => line.GetPointProjectedPerpendicular(point);
+
         public static Line LineProjectationOnPlane(Plane plane, Line line)
         {
             if (!line.IsBound)

@@ -1,11 +1,13 @@
 namespace RalnoDor.Geometry
 {
     /// <summary>
-    /// Which way along a member a thing points: to its left or right end.
+    /// Which way a thing points: to a member's left or right end, or up or down.
     /// </summary>
     public enum VectorDirection
     {
         Left,
-        Right
+        Right,
+        Up,
+        Down
     }
 }

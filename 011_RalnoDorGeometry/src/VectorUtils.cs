@@ -1,5 +1,6 @@
 using System;
 using Autodesk.Revit.DB;
+using RalnoDor.Geometry.Extensions;
 
 namespace RalnoDor.Geometry
 {
@@ -46,6 +47,16 @@ namespace RalnoDor.Geometry
         /// The vector seen on the plane: see VectorProjectionOnPlane.
         /// </summary>
         public static XYZ GetVectorOnPlane(XYZ vector, Plane plane) => VectorProjectionOnPlane(vector, plane.Normal);
+
+        /// <summary>
+        /// The unit vector from the first point to the second: see PointExtensions.GetVector.
+        /// </summary>
+        public static XYZ GetVector(XYZ from, XYZ to) => from.GetVector(to);
+
+        /// <summary>
+        /// Vectors equal either way round: see VectorExtentions.AreEqualInAnyDirection.
+        /// </summary>
+        public static bool IsVectorsEqualAnySide(this XYZ vector1, XYZ vector2) => vector1.AreEqualInAnyDirection(vector2);
 
         public static XYZ GetCrossProduct(this XYZ vector1, XYZ vector2) => vector1.CrossProduct(vector2);
     }

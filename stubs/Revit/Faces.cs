@@ -220,6 +220,11 @@ namespace Autodesk.Revit.DB
 
         public XYZ get_Radius(int index) => _radius[index];
 
+        /// <summary>
+        /// A full turn round the axis (direction 0); 0 along it, which does not repeat.
+        /// </summary>
+        public double get_Period(int direction) => direction == 0 ? 2 * Math.PI : 0;
+
         public override EdgeArrayArray EdgeLoops => new EdgeArrayArray(new EdgeArray[0]);
 
         public override XYZ Evaluate(UV params_) => Origin + _radius[0] * Math.Cos(params_.U) + _radius[1] * Math.Sin(params_.U) + Axis * params_.V;

@@ -288,6 +288,14 @@ namespace Autodesk.Revit.DB
 
         public double ApproximateLength => Length;
 
+        /// <summary>
+        /// The bound curve run the other way: a line, or an arc through the same middle point.
+        /// </summary>
+        public Curve CreateReversed()
+        {
+            return this is Line ? (Curve)Line.CreateBound(GetEndPoint(1), GetEndPoint(0)) : Arc.Create(GetEndPoint(1), GetEndPoint(0), Evaluate(0.5, true));
+        }
+
         public double Length => IsBound ? Math.Abs(EndParameter - StartParameter) * ParameterLength : double.PositiveInfinity;
 
         /// <summary>

@@ -113,6 +113,7 @@ namespace Autodesk.Revit.DB
         public static ForgeTypeId Length => new ForgeTypeId("autodesk.spec.aec:length-2.0.0");
         public static ForgeTypeId Number => new ForgeTypeId("autodesk.spec.aec:number-2.0.0");
         public static ForgeTypeId Area => new ForgeTypeId("autodesk.spec.aec:area-2.0.0");
+        public static ForgeTypeId Angle => new ForgeTypeId("autodesk.spec.aec:angle-2.0.0");
         public static ForgeTypeId Volume => new ForgeTypeId("autodesk.spec.aec:volume-2.0.0");
         public static ForgeTypeId Custom => new ForgeTypeId("autodesk.spec:custom-1.0.0");
 

@@ -21,6 +21,7 @@ namespace Autodesk.Revit.DB
         public static ForgeTypeId Feet => new ForgeTypeId("autodesk.unit.unit:feet-1.0.1");
         public static ForgeTypeId SquareMeters => new ForgeTypeId("autodesk.unit.unit:squareMeters-1.0.1");
         public static ForgeTypeId SquareFeet => new ForgeTypeId("autodesk.unit.unit:squareFeet-1.0.1");
+        public static ForgeTypeId Degrees => new ForgeTypeId("autodesk.unit.unit:degrees-1.0.1");
     }
 
     public class FormatOptions
@@ -43,7 +44,7 @@ namespace Autodesk.Revit.DB
 
     /// <summary>
     /// The format of each spec: metric shows lengths in millimetres and areas in square metres, imperial both in decimal
-    /// feet.
+    /// feet; angles are shown in degrees to the hundredth.
     /// </summary>
     public class Units
     {
@@ -53,6 +54,7 @@ namespace Autodesk.Revit.DB
         {
             _formats[SpecTypeId.Length] = unitSystem == UnitSystem.Metric ? new FormatOptions(UnitTypeId.Millimeters, 1) : new FormatOptions(UnitTypeId.Feet, 0.01);
             _formats[SpecTypeId.Number] = new FormatOptions(UnitTypeId.General, 0.01);
+            _formats[SpecTypeId.Angle] = new FormatOptions(UnitTypeId.Degrees, 0.01);
             _formats[SpecTypeId.Area] = new FormatOptions(unitSystem == UnitSystem.Metric ? UnitTypeId.SquareMeters : UnitTypeId.SquareFeet, 0.01);
         }
 
@@ -65,7 +67,7 @@ namespace Autodesk.Revit.DB
     public static class UnitUtils
     {
         /// <summary>
-        /// A unit's size in feet (an area unit's in square feet), and its symbol.
+        /// A unit's size in feet (an area unit's in square feet, an angle unit's in radians), and its symbol.
         /// </summary>
         private static readonly Dictionary<ForgeTypeId, Tuple<double, string>> UnitSizes = new Dictionary<ForgeTypeId, Tuple<double, string>>()
         {
@@ -74,7 +76,8 @@ namespace Autodesk.Revit.DB
             { UnitTypeId.Meters, Tuple.Create(1 / 0.3048, "m") },
             { UnitTypeId.Feet, Tuple.Create(1.0, "'") },
             { UnitTypeId.SquareMeters, Tuple.Create(1 / 0.3048 / 0.3048, "m²") },
-            { UnitTypeId.SquareFeet, Tuple.Create(1.0, "ft²") }
+            { UnitTypeId.SquareFeet, Tuple.Create(1.0, "ft²") },
+            { UnitTypeId.Degrees, Tuple.Create(Math.PI / 180, "°") }
         };
 
         public static bool IsMeasurableSpec(ForgeTypeId specTypeId) => specTypeId == SpecTypeId.Length || specTypeId == SpecTypeId.Number;

@@ -1,8 +1,10 @@
 using System.Collections.Generic;
 using System.Linq;
 using Autodesk.Revit.DB;
+using RalnoDor.Geometry;
 using RalnoDor.GeometryAnalyzer.Enums;
 using RalnoDor.GeometryAnalyzer.GeometryParsers.BeamParsers.Interfaces;
+using RalnoDor.GeometryAnalyzer.ValueObjects;
 
 namespace RalnoDor.GeometryAnalyzer.Models
 {
@@ -34,6 +36,11 @@ namespace RalnoDor.GeometryAnalyzer.Models
         public Element CuttingElement { get; set; }
 
         /// <summary>
+        /// The face the cut is measured from: its own face, or the bounding face a pocket opens onto.
+        /// </summary>
+        public FaceInfo MainFace { get; set; }
+
+        /// <summary>
         /// The faces that make the cut.
         /// </summary>
         public List<FaceInfo> CutFaces { get; set; } = new List<FaceInfo>();
@@ -47,5 +54,79 @@ namespace RalnoDor.GeometryAnalyzer.Models
         /// The cut faces and those on their planes, each once.
         /// </summary>
         public List<FaceInfo> AllFaces => CutFaces.Union(CutFacesOnSamePlanes).ToList();
+
+        #region Static methods
+
+        /// <summary>
+        /// The side across the element from the position; None for a position with no single opposite.
+        /// </summary>
+        public static CutPosition GetOpositePosition(CutPosition position)
+        {
+            switch (position)
+            {
+                case CutPosition.Left: return CutPosition.Right;
+                case CutPosition.Right: return CutPosition.Left;
+                case CutPosition.TopSide: return CutPosition.TableSide;
+                case CutPosition.TableSide: return CutPosition.TopSide;
+                case CutPosition.FenceSide: return CutPosition.FenceOpSide;
+                case CutPosition.FenceOpSide: return CutPosition.FenceSide;
+                default: return CutPosition.None;
+            }
+        }
+
+        /// <summary>
+        /// Whether the face's plane cuts the element cleanly: no point of the faces lies in front of it, so the
+        /// element is wholly behind the plane (a cut through the whole section, not a pocket's wall).
+        /// </summary>
+        public static bool CheckIfFacePlaneCutIsClean(FaceInfo face, List<FaceInfo> faces)
+        {
+            var plane = face.PlaneByCenter;
+            return FaceInfo.CollectAllCutFacesPoints(faces).All(x => !PlaneUtils.IsPointInFrontOfPlaneByNormal(x, plane, true, 0.001));
+        }
+
+        /// <summary>
+        /// A planar face, on no bounding plane, whose plane cuts the element cleanly.
+        /// </summary>
+        public static bool IsCleanCutFace(FaceInfo face, BoundingPlanes bp, List<FaceInfo> faces)
+        {
+            return face.F is PlanarFace && !bp.AllPlanes.Any(x => PlaneUtils.IsFaceOnPlane(face.F, x, false, 0.001)) && CheckIfFacePlaneCutIsClean(face, faces);
+        }
+
+        /// <summary>
+        /// A clean cut face whose plane crosses the element's centre line within its length: a cut across an end.
+        /// </summary>
+        public static bool IsCutFaceIsEndCut(FaceInfo face, BoundingPlanes bp, List<FaceInfo> faces)
+        {
+            return IsCleanCutFace(face, bp, faces) && IntersectionUtils.CurvePlaneIntersection(bp.CenterL, face.PlaneByCenter, false) != null;
+        }
+
+        /// <summary>
+        /// What opening the faces make through the position side: faces at right angles to it with, at most, bottoms
+        /// parallel to it. Planar walls make a RectangularOpening, cylindrical ones a RoundOpening (the parsers tell a
+        /// hole with a bottom by its depth); other faces None.
+        /// </summary>
+        public static CutType DefinePosibleOpeningCutTypeByFaces(CutInfo cut)
+        {
+            var plane = cut.HostSolidData.BP.GetBoundingPlaneByPosition(cut.Position);
+            if (plane == null)
+                return CutType.None;
+            var walls = cut.CutFaces.FindAll(x => !(x.F is PlanarFace && x.N.IsVectorsEqualAnySide(plane.Normal)));
+            if (walls.Count == 0 || !walls.All(x => IsAtRightAngles(x, plane)))
+                return CutType.None;
+            if (walls.All(x => x.F is PlanarFace) && walls.Count >= 3)
+                return CutType.RectangularOpening;
+            return walls.All(x => x.F is CylindricalFace) ? CutType.RoundOpening : CutType.None;
+        }
+
+        #endregion
+
+        #region Private methods
+
+        private static bool IsAtRightAngles(FaceInfo face, Plane plane)
+        {
+            return face.F is CylindricalFace cylinder ? cylinder.Axis.IsVectorsEqualAnySide(plane.Normal) : System.Math.Abs(face.N.DotProduct(plane.Normal)) < CurveUtils.Tolerance;
+        }
+
+        #endregion
     }
 }

@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Linq;
+using RalnoDor.GeometryAnalyzer.Enums;
 using RalnoDor.GeometryAnalyzer.Models;
 
 namespace RalnoDor.GeometryAnalyzer.ValueObjects
@@ -14,5 +16,45 @@ namespace RalnoDor.GeometryAnalyzer.ValueObjects
         public List<FaceInfo> BottomFaces { get; set; } = new List<FaceInfo>();
         public List<FaceInfo> FrontFaces { get; set; } = new List<FaceInfo>();
         public List<FaceInfo> BackFaces { get; set; } = new List<FaceInfo>();
+
+        /// <summary>
+        /// Faces taken for bounding faces whose side is not known.
+        /// </summary>
+        public List<FaceInfo> UndefinedSideBoundingFaces { get; set; } = new List<FaceInfo>();
+
+        /// <summary>
+        /// The faces of all the lists.
+        /// </summary>
+        public List<FaceInfo> AllBoundingFaces => BySide().SelectMany(x => x.Value).Concat(UndefinedSideBoundingFaces).ToList();
+
+        /// <summary>
+        /// Whether the face is one of the bounding faces.
+        /// </summary>
+        public bool Contains(FaceInfo face)
+        {
+            return AllBoundingFaces.Any(x => x.GUID == face.GUID);
+        }
+
+        /// <summary>
+        /// The sides whose bounding faces share an edge with any of the faces: the sides the faces open onto.
+        /// </summary>
+        public List<CutPosition> FindCutPositions(List<FaceInfo> faces)
+        {
+            var edges = faces.SelectMany(x => x.EdgesAllAsCurves).ToList();
+            return BySide().Where(x => x.Value.Any(f => edges.Any(f.IsOnAyEdgeCurve))).Select(x => x.Key).ToList();
+        }
+
+        /// <summary>
+        /// The lists by the side they stand for: Back is the table side, Front the top side, Top the fence side and
+        /// Bottom the side opposite the fence.
+        /// </summary>
+        private Dictionary<CutPosition, List<FaceInfo>> BySide()
+        {
+            return new Dictionary<CutPosition, List<FaceInfo>>()
+            {
+                { CutPosition.Left, LeftFaces }, { CutPosition.Right, RightFaces }, { CutPosition.TableSide, BackFaces },
+                { CutPosition.TopSide, FrontFaces }, { CutPosition.FenceSide, TopFaces }, { CutPosition.FenceOpSide, BottomFaces }
+            };
+        }
     }
 }

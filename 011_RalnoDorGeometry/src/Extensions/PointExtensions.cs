@@ -7,6 +7,11 @@ namespace RalnoDor.Geometry.Extensions
     /// </summary>
     public static class PointExtensions
     {
+        /// <summary>
+        /// The line between the points, bound, or endless through them when bound is false.
+        /// </summary>
+        public static Line NewLine(this XYZ start, XYZ end, bool bound) => LineUtils.NewLine(start, end, bound);
+
         public static Line NewLine(this XYZ start, XYZ end)
         {
             return Line.CreateBound(start, end);
@@ -31,7 +36,7 @@ namespace RalnoDor.Geometry.Extensions
         /// Whether the point is on the side of the plane its normal points to; with includeOnPlane a point on the plane
         /// counts too.
         /// </summary>
-        public static bool IsPointInFrontOfPlane(this XYZ point, Plane plane, bool includeOnPlane)
+        public static bool IsPointInFrontOfPlane(this XYZ point, Plane plane, bool includeOnPlane = false)
         {
             var side = PlaneUtils.PointSideOfPlane(plane, point);
             return side > 0 || (includeOnPlane && side == 0);
@@ -57,7 +62,7 @@ namespace RalnoDor.Geometry.Extensions
         /// The distance from the plane: see PlaneUtils.GetDistanceToPlaneWithRegardOfPlaneNormal; with absolute, without
         /// its sign.
         /// </summary>
-        public static double DistanceTo(this XYZ point, Plane plane, bool absolute, int signInBack = 1, int signIfInFront = -1)
+        public static double DistanceTo(this XYZ point, Plane plane, bool absolute = true, int signInBack = 1, int signIfInFront = -1)
         {
             var distance = PlaneUtils.GetDistanceToPlaneWithRegardOfPlaneNormal(point, plane, signInBack, signIfInFront);
             return absolute ? System.Math.Abs(distance) : distance;

@@ -44,7 +44,7 @@ namespace RalnoDor.Geometry.Extensions
         /// <summary>
         /// The angle from this vector to the other on the plane of the normal: see AngleUtils.GetAngleOnPlane.
         /// </summary>
-        public static double GetAngleOnPlane(this XYZ vector, XYZ to, XYZ planeNormal, bool returnMinAngle, bool lessZero, bool revert)
+        public static double GetAngleOnPlane(this XYZ vector, XYZ to, XYZ planeNormal, bool returnMinAngle = false, bool lessZero = false, bool revert = false)
         {
             return AngleUtils.GetAngleOnPlane(vector, to, planeNormal, returnMinAngle, lessZero, revert);
         }
@@ -52,9 +52,9 @@ namespace RalnoDor.Geometry.Extensions
         /// <summary>
         /// The angle from this vector to the other on the plane: see AngleUtils.GetAngleOnPlane.
         /// </summary>
-        public static double GetAngleOnPlane(this XYZ vector, XYZ to, Plane plane, bool returnMinAngle = false)
+        public static double GetAngleOnPlane(this XYZ vector, XYZ to, Plane plane, bool returnMinAngle = false, bool lessZero = false, bool revert = false)
         {
-            return AngleUtils.GetAngleOnPlane(vector, to, plane.Normal, returnMinAngle);
+            return AngleUtils.GetAngleOnPlane(vector, to, plane.Normal, returnMinAngle, lessZero, revert);
         }
     }
 }

@@ -29,6 +29,19 @@ namespace RalnoDor.Revit.UnitUtilities
         }
 
         /// <summary>
+        /// An angle (internal: radians) in decimal degrees; with rounding, rounded to the accuracy the document shows
+        /// angles with; with positive, an angle under 0 given as the same turn the other way round (360 more).
+        /// </summary>
+        public static double ConvertToDecimalDegreesFromApiWithRounding(this double value, Document document, bool rounding, bool positive)
+        {
+            var degrees = UnitUtils.ConvertFromInternalUnits(value, UnitTypeId.Degrees);
+            if (positive && degrees < 0)
+                degrees += 360;
+            var accuracy = document.GetUnits().GetFormatOptions(SpecTypeId.Angle).Accuracy;
+            return rounding ? System.Math.Round(degrees / accuracy) * accuracy : degrees;
+        }
+
+        /// <summary>
         /// A value of the parameter in the document's display unit of the parameter's spec, unrounded.
         /// </summary>
         public static double To_Parameter_Dut(this double value, Parameter parameter)

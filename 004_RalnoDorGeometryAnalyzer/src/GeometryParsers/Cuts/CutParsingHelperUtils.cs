@@ -1,7 +1,13 @@
 #region References
 
+using System.Collections.Generic;
+using System.Linq;
 using Autodesk.Revit.DB;
+using RalnoDor.Geometry;
 using RalnoDor.Geometry.Extensions;
+using RalnoDor.GeometryAnalyzer.Enums;
+using RalnoDor.GeometryAnalyzer.GeometryParsers.BeamParsers.Interfaces;
+using RalnoDor.GeometryAnalyzer.Models;
 
 #endregion
 
@@ -19,6 +25,93 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.Cuts
         public static double DistanceFromStart(this XYZ point, Plane startPlane)
         {
             return startPlane.DistanceTo(point);
+        }
+
+        /// <summary>
+        /// Whether each face stands at right angles to the plane (a planar face across it, a cylinder about an axis
+        /// along its normal) or lies parallel to it (a bottom).
+        /// </summary>
+        public static bool CheckIfFacesArePerpendicularToPositionPlane(this List<FaceInfo> faces, Plane plane)
+        {
+            return faces.All(x => x.F is CylindricalFace cylinder
+                ? cylinder.Axis.IsVectorsEqualAnySide(plane.Normal)
+                : x.N.IsVectorsEqualAnySide(plane.Normal) || System.Math.Abs(x.N.DotProduct(plane.Normal)) < CurveUtils.Tolerance);
+        }
+
+        /// <summary>
+        /// The faces grouped by their normals: equal normals together, with anySide opposite ones too.
+        /// </summary>
+        public static List<List<FaceInfo>> GroupFacesByNormalsList(this List<FaceInfo> faces, bool anySide)
+        {
+            var groups = new List<List<FaceInfo>>();
+            foreach (var face in faces)
+            {
+                var group = groups.Find(g => anySide ? g[0].N.IsVectorsEqualAnySide(face.N) : g[0].N.IsAlmostEqualTo(face.N));
+                if (group == null)
+                    groups.Add(new List<FaceInfo>() { face });
+                else
+                    group.Add(face);
+            }
+            return groups;
+        }
+
+        /// <summary>
+        /// The faces that hold any of the edges, tested by CheckIfFacesArePerpendicularToPositionPlane.
+        /// </summary>
+        public static bool CheckIfFacesOfEdgesArePerpendicularToPositionPlane(List<Edge> edges, List<FaceInfo> faces, Plane plane)
+        {
+            return faces.FindAll(x => edges.Any(e => x.IsOnAyEdgeCurve(e.AsCurve()))).CheckIfFacesArePerpendicularToPositionPlane(plane);
+        }
+
+        /// <summary>
+        /// The plane across the element from the position, with its position.
+        /// </summary>
+        public static Plane GetOpositePlane(IParsedElement element, CutPosition position, ref CutPosition opositePosition)
+        {
+            opositePosition = CutInfo.GetOpositePosition(position);
+            return element.BP.GetBoundingPlaneByPosition(opositePosition);
+        }
+
+        /// <summary>
+        /// The planes an opening's centre is measured from across the position side: the side plane on its right (the
+        /// reference side) is returned, the one on its left is handed back in otherPlane.
+        /// </summary>
+        public static Plane GetPlaneForOpeningCenterDistanceFromSide(IParsedElement element, CutPosition position, ref Plane otherPlane)
+        {
+            Plane rightPlane = null;
+            element.BP.FindLeftRightSidePlanesForCutPossition(position, ref otherPlane, ref rightPlane);
+            return rightPlane;
+        }
+
+        /// <summary>
+        /// Of the curves meeting at a corner of an outline, the longer is the length curve and the other the width;
+        /// where only one meets there, the width is the outline's curve joined to it at its other end.
+        /// </summary>
+        public static void GetWHCurves(List<Curve> cornerCurves, List<Curve> outline, ref Curve lengthCurve, ref Curve widthCurve)
+        {
+            var curves = cornerCurves.OrderByDescending(x => x.ApproximateLength).ToList();
+            var length = curves.FirstOrDefault();
+            lengthCurve = length;
+            widthCurve = curves.Count > 1 ? curves[1] : outline.Find(x => length != null && x != length && x.AreConnected(length));
+        }
+
+        /// <summary>
+        /// Where a cut from the point on its position plane ends going in: the first planar cut face parallel to the
+        /// position plane that the line into the element meets (a bottom), else the point on the depth plane, where
+        /// throughEnded is set to show the cut goes through.
+        /// </summary>
+        public static XYZ CalculateDepthPoint(XYZ point, Plane positionPlane, Plane depthPlane, List<FaceInfo> faces, ref bool throughEnded)
+        {
+            var onDepthPlane = depthPlane.PointProjectionOnPlane(point);
+            var line = LineUtils.NewLineBound(point, onDepthPlane);
+            foreach (var face in faces.Where(x => x.F is PlanarFace && x.N.IsVectorsEqualAnySide(positionPlane.Normal)))
+            {
+                var hits = IntersectionUtils.GetIntersections(line, face.F);
+                if (hits.Count == 1)
+                    return hits[0];
+            }
+            throughEnded = true;
+            return onDepthPlane;
         }
     }
 }

@@ -15,6 +15,7 @@ using RalnoDor.Utilities;
 using RalnoDor.Utilities.Comparers;
 using RalnoDor.Utilities.Extensions;
 using Autodesk.Revit.DB;
+using DoubleEqualityComparer = RalnoDor.Utilities.Comparers.DoubleEqualityComparerWithTolerance;
 namespace RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts
 {
     /// <summary>

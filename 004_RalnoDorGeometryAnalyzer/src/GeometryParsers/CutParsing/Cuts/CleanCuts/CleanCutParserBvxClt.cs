@@ -1,10 +1,8 @@
 using Autodesk.Revit.DB;
 using RalnoDor.GeometryAnalyzer.GeometryParsers.BeamParsers;
 using RalnoDor.GeometryAnalyzer.GeometryParsers.BeamParsers.Interfaces;
-using RalnoDor.GeometryAnalyzer.GeometryParsers.Checks;
 using RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.CutTypes;
 using RalnoDor.GeometryAnalyzer.GeometryParsers.Cuts;
-using RalnoDor.GeometryAnalyzer.GeometryParsers.Cuts.DiagonalCuts;
 using RalnoDor.GeometryAnalyzer.Models;
 using RalnoDor.Geometry;
 using RalnoDor.Geometry.Extensions;

@@ -1,10 +1,10 @@
 using Autodesk.Revit.DB;
-using RalnoDor.GeometryAnalyzer.Resources;
 using RalnoDor.GeometryAnalyzer.GeometryParsers.BeamParsers.Interfaces;
 using System.Collections.Generic;
 using RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.CutTypes;
 using RalnoDor.GeometryAnalyzer.Models;
 using RalnoDor.Geometry;
+using RalnoDor.Geometry.Extensions;
 using System;
 using RalnoDor.Revit.UnitUtilities;
 using RalnoDor.ElementUtils;

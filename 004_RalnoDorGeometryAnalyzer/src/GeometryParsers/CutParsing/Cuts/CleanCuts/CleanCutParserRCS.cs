@@ -3,11 +3,11 @@ using RalnoDor.GeometryAnalyzer.GeometryParsers.BeamParsers.Interfaces;
 using RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.CutTypes;
 using RalnoDor.GeometryAnalyzer.Models;
 using RalnoDor.Geometry;
+using RalnoDor.Geometry.Extensions;
 using System;
 using RalnoDor.GeometryAnalyzer.GeometryParsers.Cuts;
 using System.Collections.Generic;
 using RalnoDor.Utilities;
-using RalnoDor.GeometryAnalyzer.GeometryParsers.Cuts.DiagonalCuts;
 
 namespace RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.CleanCuts
 {

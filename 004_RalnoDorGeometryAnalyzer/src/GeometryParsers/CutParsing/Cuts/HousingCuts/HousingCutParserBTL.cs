@@ -10,8 +10,6 @@ using RalnoDor.GeometryAnalyzer.GeometryParsers.Cuts;
 using RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.CutTypes;
 using RalnoDor.GeometryAnalyzer.Models;
 using RalnoDor.Utilities;
-using RalnoDor.Utilities.DoubleVKNumberUtils;
-using RalnoDor.Utilities.GenericUtils;
 using System.Linq;
 using System;
 

@@ -13,7 +13,6 @@ using RalnoDor.GeometryAnalyzer.GeometryParsers.Cuts;
 using RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.CutTypes;
 using RalnoDor.GeometryAnalyzer.Models;
 using RalnoDor.Utilities;
-using RalnoDor.Utilities.GenericUtils;
 
 namespace RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.HousingCuts
 {

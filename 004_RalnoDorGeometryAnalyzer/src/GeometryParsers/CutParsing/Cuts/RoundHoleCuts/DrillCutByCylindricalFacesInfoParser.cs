@@ -42,7 +42,7 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.RoundHoleCut
                         }
 
                         Plane crossMeasurePlane1 = null;
-                        Plane planeForDistanceFromPositionPlane = CutParsingHelperUtils.GetPlaneForOpeningCenterDistanceFromSide(beamM, cut.Position, out crossMeasurePlane1);
+                        Plane planeForDistanceFromPositionPlane = CutParsingHelperUtils.GetPlaneForOpeningCenterDistanceFromSide(beamM, cut.Position, ref crossMeasurePlane1);
 
                         // End holes are measured from FenceOpSide and TopSide in place of the
                         // helper's planes.

@@ -100,7 +100,7 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.VCuts
                                         FaceInfo fiSide1 = cut.CutFaces[1];
                                         XYZ normalFrontSect = null;
                                         XYZ normalBackSect = null;
-                                        FaceInfo.GetVectorsOnConnectedFaces(fiAstreah, fiSide1, ref normalFrontSect, ref normalBackSect, beamM.E.Document.Application.ShortCurveTolerance);
+                                        FaceInfo.GetVectorsOnConnectedFaces(fiAstreah, fiSide1, out normalFrontSect, out normalBackSect, beamM.E.Document.Application.ShortCurveTolerance);
 
                                         VCutOperation rc = new VCutOperation(cut);
                                         // Orientation points away from the cut end: a Left-end cut

@@ -1,4 +1,5 @@
 using RalnoDor.Geometry;
+using RalnoDor.Geometry.Extensions;
 using RalnoDor.GeometryAnalyzer.Enums;
 using RalnoDor.GeometryAnalyzer.GeometryParsers.BeamParsers.Interfaces;
 using RalnoDor.GeometryAnalyzer.GeometryParsers.Cuts;
