@@ -204,14 +204,18 @@ namespace Autodesk.Revit.DB
     {
         private readonly XYZ[] _radius;
 
+        private readonly EdgeArrayArray _edgeLoops;
+
         /// <summary>
-        /// Host side: the cylinder through origin about axis, with radius the length of radiusVector.
+        /// Host side: the cylinder through origin about axis, with radius the length of radiusVector, bounded by the
+        /// edge loops given (none: the whole cylinder).
         /// </summary>
-        public CylindricalFace(XYZ origin, XYZ axis, XYZ radiusVector)
+        public CylindricalFace(XYZ origin, XYZ axis, XYZ radiusVector, params CurveLoop[] edgeLoops)
         {
             Origin = origin;
             Axis = axis.Normalize();
             _radius = new[] { radiusVector, Axis.CrossProduct(radiusVector) };
+            _edgeLoops = new EdgeArrayArray(edgeLoops.Select(x => new EdgeArray(x.Select(c => new Edge(c)))));
         }
 
         public XYZ Origin { get; }
@@ -225,7 +229,7 @@ namespace Autodesk.Revit.DB
         /// </summary>
         public double get_Period(int direction) => direction == 0 ? 2 * Math.PI : 0;
 
-        public override EdgeArrayArray EdgeLoops => new EdgeArrayArray(new EdgeArray[0]);
+        public override EdgeArrayArray EdgeLoops => _edgeLoops;
 
         public override XYZ Evaluate(UV params_) => Origin + _radius[0] * Math.Cos(params_.U) + _radius[1] * Math.Sin(params_.U) + Axis * params_.V;
 
