@@ -28,7 +28,7 @@ namespace RalnoDor.Geometry
         /// <summary>
         /// The angle between the vectors, from 0 to π.
         /// </summary>
-        public static double GetSmallestAngle(XYZ vector, XYZ to)
+        public static double GetSmallestAngle(this XYZ vector, XYZ to)
         {
             return vector.AngleTo(to);
         }
@@ -48,6 +48,11 @@ namespace RalnoDor.Geometry
         {
             return angle > Math.PI ? 2 * Math.PI - angle : angle;
         }
+
+        /// <summary>
+        /// Whether the angle is a right angle, within the tolerance.
+        /// </summary>
+        public static bool IsAngle90(this double angle) => Math.Abs(angle - Math.PI / 2) < CurveUtils.Tolerance;
 
         /// <summary>
         /// The angle between the vectors, from 0 to π, whatever plane they lie on.

@@ -38,6 +38,11 @@ namespace RalnoDor.Geometry
         }
 
         /// <summary>
+        /// The first curve with an end at the point.
+        /// </summary>
+        public static Curve GetCurveByEndPointEqualToPoint(this List<Curve> curves, XYZ point) => GetCurvesWithEndPoint(curves, point).FirstOrDefault();
+
+        /// <summary>
         /// Whether the curves share an end.
         /// </summary>
         public static bool AreConnected(this Curve curve1, Curve curve2)

@@ -82,6 +82,11 @@ namespace RalnoDor.Geometry
         }
 
         /// <summary>
+        /// Points equal within the tolerance: see IsTwoPointsEqualByDoubleComparison.
+        /// </summary>
+        public static bool ArePointsEqual(this XYZ point1, XYZ point2) => IsTwoPointsEqualByDoubleComparison(point1, point2);
+
+        /// <summary>
         /// The points in the order they come along the direction: see SortPointsInDirection.
         /// </summary>
         public static List<XYZ> OrderPoints(this List<XYZ> points, XYZ direction) => SortPointsInDirection(points, direction);

@@ -75,6 +75,15 @@ namespace RalnoDor.GeometryAnalyzer.Models
         }
 
         /// <summary>
+        /// Whether the cut runs through the element: its faces open onto its position side and the opposite side.
+        /// </summary>
+        public static bool CheckIfCutGoesThrough(CutInfo cut)
+        {
+            var positions = cut.HostSolidData.BF.FindCutPositions(cut.CutFaces);
+            return positions.Contains(cut.Position) && positions.Contains(GetOpositePosition(cut.Position));
+        }
+
+        /// <summary>
         /// Whether the face's plane cuts the element cleanly: no point of the faces lies in front of it, so the
         /// element is wholly behind the plane (a cut through the whole section, not a pocket's wall).
         /// </summary>

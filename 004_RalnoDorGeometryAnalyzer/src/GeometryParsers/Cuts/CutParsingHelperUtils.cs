@@ -6,7 +6,9 @@ using Autodesk.Revit.DB;
 using RalnoDor.Geometry;
 using RalnoDor.Geometry.Extensions;
 using RalnoDor.GeometryAnalyzer.Enums;
+using RalnoDor.GeometryAnalyzer.GeometryParsers.BeamParsers;
 using RalnoDor.GeometryAnalyzer.GeometryParsers.BeamParsers.Interfaces;
+using RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.CutTypes;
 using RalnoDor.GeometryAnalyzer.Models;
 
 #endregion
@@ -25,6 +27,25 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.Cuts
         public static double DistanceFromStart(this XYZ point, Plane startPlane)
         {
             return startPlane.DistanceTo(point);
+        }
+
+        /// <summary>
+        /// How deep the faces reach below the plane: the distance of their edges' point furthest from it, which is
+        /// handed back.
+        /// </summary>
+        public static double CalculateDepth(List<FaceInfo> faces, Plane plane, out XYZ deepestPoint)
+        {
+            deepestPoint = FaceInfo.CollectAllCutFacesPoints(faces).OrderByDescending(x => plane.DistanceTo(x)).First();
+            return plane.DistanceTo(deepestPoint);
+        }
+
+        /// <summary>
+        /// The cut's length along the element's location line: how far its faces' points spread along it.
+        /// </summary>
+        public static double CalculateCutLenghtByLocationLine(IParsedElement element, RectangularCut cut)
+        {
+            var along = FaceInfo.CollectAllCutFacesPoints(cut.CutData.CutFaces).Select(x => x.DotProduct(element.LoctionLineDirection())).ToList();
+            return along.Max() - along.Min();
         }
 
         /// <summary>

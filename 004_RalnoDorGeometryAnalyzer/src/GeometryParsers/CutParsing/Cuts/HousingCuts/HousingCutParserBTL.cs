@@ -42,7 +42,7 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.HousingCuts
                 if (cut.CuttingElement != null && _byDetailAsSlotOnEndParser != null)
                 {
                     XYZ detailNormal = CutsByDetailsHelperUtils.GetDetailNormal(cut.CuttingElement as FamilyInstance);
-                    if(detailNormal != null && detailNormal.AreEqualInAnyDirection(beamM.BP.Right))
+                    if(detailNormal != null && detailNormal.AreEqualInAnyDirection(beamM.BP.Right.Normal))
                     {
                         cut.Type = CutType.EndSlotCutout;
                         return _byDetailAsSlotOnEndParser.Calculate(beamM, cut);
