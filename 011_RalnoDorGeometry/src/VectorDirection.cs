@@ -1,12 +1,14 @@
 namespace RalnoDor.Geometry
 {
     /// <summary>
-    /// Which way along a member a thing points: to its left or right end.
+    /// Which way a thing points: to a member's left or right end, or up or down.
     /// </summary>
     public enum VectorDirection
     {
         Left,
         Right,
+        Up,
+        Down,
 
         /// <summary>
         /// The same as Right: the member's end.

@@ -42,7 +42,7 @@ namespace RalnoDor.Geometry.Extensions
         /// Whether the point is on the side of the plane its normal points to; with includeOnPlane a point on the plane
         /// counts too.
         /// </summary>
-        public static bool IsPointInFrontOfPlane(this XYZ point, Plane plane, bool includeOnPlane)
+        public static bool IsPointInFrontOfPlane(this XYZ point, Plane plane, bool includeOnPlane = false)
         {
             var side = PlaneUtils.PointSideOfPlane(plane, point);
             return side > 0 || (includeOnPlane && side == 0);
@@ -80,19 +80,6 @@ namespace RalnoDor.Geometry.Extensions
         public static double DistanceTo(this XYZ point, Plane plane, XYZ direction)
         {
             return point.DistanceTo(point.NewLine(direction, false).CurvePlaneIntersection(plane, true));
-        }
-
-        public static bool ArePointsEqual(this XYZ point, XYZ other)
-        {
-            return point.IsAlmostEqualTo(other, CurveUtils.Tolerance);
-        }
-
-        /// <summary>
-        /// The points in their order along the direction.
-        /// </summary>
-        public static List<XYZ> OrderPoints(this IEnumerable<XYZ> points, XYZ direction)
-        {
-            return points.OrderBy(x => x.DotProduct(direction)).ToList();
         }
 
         public static XYZ GetVector(this XYZ from, XYZ to)

@@ -60,9 +60,9 @@ namespace RalnoDor.Geometry.Extensions
         /// <summary>
         /// The angle from this vector to the other on the plane: see AngleUtils.GetAngleOnPlane.
         /// </summary>
-        public static double GetAngleOnPlane(this XYZ vector, XYZ to, Plane plane, bool returnMinAngle = false)
+        public static double GetAngleOnPlane(this XYZ vector, XYZ to, Plane plane, bool returnMinAngle = false, bool lessZero = false, bool revert = false)
         {
-            return AngleUtils.GetAngleOnPlane(vector, to, plane.Normal, returnMinAngle);
+            return AngleUtils.GetAngleOnPlane(vector, to, plane.Normal, returnMinAngle, lessZero, revert);
         }
     }
 }

@@ -10,8 +10,6 @@ using RalnoDor.GeometryAnalyzer.GeometryParsers.Cuts;
 using RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.CutTypes;
 using RalnoDor.GeometryAnalyzer.Models;
 using RalnoDor.Utilities;
-using RalnoDor.Utilities.DoubleVKNumberUtils;
-using RalnoDor.Utilities.GenericUtils;
 using System.Linq;
 using System;
 
@@ -44,7 +42,7 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.HousingCuts
                 if (cut.CuttingElement != null && _byDetailAsSlotOnEndParser != null)
                 {
                     XYZ detailNormal = CutsByDetailsHelperUtils.GetDetailNormal(cut.CuttingElement as FamilyInstance);
-                    if(detailNormal != null && detailNormal.AreEqualInAnyDirection(beamM.BP.Right))
+                    if(detailNormal != null && detailNormal.AreEqualInAnyDirection(beamM.BP.Right.Normal))
                     {
                         cut.Type = CutType.EndSlotCutout;
                         return _byDetailAsSlotOnEndParser.Calculate(beamM, cut);
