@@ -82,9 +82,14 @@ namespace RalnoDor.Geometry
         }
 
         /// <summary>
+        /// Points equal within the tolerance: see IsTwoPointsEqualByDoubleComparison.
+        /// </summary>
+        public static bool ArePointsEqual(this XYZ point1, XYZ point2) => IsTwoPointsEqualByDoubleComparison(point1, point2);
+
+        /// <summary>
         /// The points in the order they come along the direction: see SortPointsInDirection.
         /// </summary>
-        public static List<XYZ> OrderPoints(this List<XYZ> points, XYZ direction) => SortPointsInDirection(points, direction);
+        public static List<XYZ> OrderPoints(this IEnumerable<XYZ> points, XYZ direction) => SortPointsInDirection(points.ToList(), direction);
 
         /// <summary>
         /// The points in the order they come along the first direction; points level along it in the order they come

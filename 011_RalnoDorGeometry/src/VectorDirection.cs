@@ -8,6 +8,11 @@ namespace RalnoDor.Geometry
         Left,
         Right,
         Up,
-        Down
+        Down,
+
+        /// <summary>
+        /// The same as Right: the member's end.
+        /// </summary>
+        End = Right
     }
 }

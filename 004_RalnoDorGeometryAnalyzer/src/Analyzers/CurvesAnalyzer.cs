@@ -26,14 +26,23 @@ namespace RalnoDor.GeometryAnalyzer.Analyzers
         }
 
         /// <summary>
-        /// The chain of curves from the start curve's end onward, each curve turned to start where the one before ends.
+        /// The contour from the start curve on: each next curve is the one that has an end where the last ends, turned
+        /// round where it runs the other way, until none is left there or the contour is back at its start.
         /// </summary>
-        public static List<Curve> FindContourLoopAndReverse(Curve start, List<Curve> curves)
+        public static List<Curve> FindContourLoopAndReverse(Curve startCurve, List<Curve> curves)
         {
-            var pool = curves.Where(x => !x.IsCurvesEqualAnyDirection(start)).ToList();
-            var chain = new List<Curve>() { start };
-            Walk(chain, pool, start.GetEndPoint(1), CurveUtils.Tolerance, x => chain.Add(x.GetEndPoint(0).IsAlmostEqualTo(chain.Last().GetEndPoint(1), CurveUtils.Tolerance) ? x : x.ReverseCurve()));
-            return chain;
+            var loop = new List<Curve>() { startCurve };
+            var rest = curves.Where(x => !x.IsCurvesEqualAnyDirection(startCurve, CurveUtils.Tolerance)).ToList();
+            while (!loop.Last().GetEndPoint(1).IsAlmostEqualTo(startCurve.GetEndPoint(0), CurveUtils.Tolerance))
+            {
+                var end = loop.Last().GetEndPoint(1);
+                var next = rest.Find(x => x.GetEndPoints().Any(p => p.IsAlmostEqualTo(end, CurveUtils.Tolerance)));
+                if (next == null)
+                    break;
+                rest.Remove(next);
+                loop.Add(next.GetEndPoint(0).IsAlmostEqualTo(end, CurveUtils.Tolerance) ? next : next.CreateReversed());
+            }
+            return loop;
         }
 
         /// <summary>

@@ -18,6 +18,15 @@ namespace RalnoDor.GeometryAnalyzer.ValueObjects
         public List<FaceInfo> BackFaces { get; set; } = new List<FaceInfo>();
 
         /// <summary>
+        /// Whether the face is one of the end faces (left, right) or of the side faces asked for.
+        /// </summary>
+        public bool Contains(FaceInfo face, bool top, bool bottom, bool front, bool back)
+        {
+            var lists = new[] { LeftFaces, RightFaces, top ? TopFaces : null, bottom ? BottomFaces : null, front ? FrontFaces : null, back ? BackFaces : null };
+            return lists.Any(x => x != null && x.Any(f => f.GUID == face.GUID));
+        }
+
+        /// <summary>
         /// Faces taken for bounding faces whose side is not known.
         /// </summary>
         public List<FaceInfo> UndefinedSideBoundingFaces { get; set; } = new List<FaceInfo>();

@@ -1,5 +1,5 @@
-using System.Linq;
 using System.Collections.Generic;
+using System.Linq;
 using Autodesk.Revit.DB;
 
 namespace RalnoDor.Geometry.Extensions
@@ -9,14 +9,18 @@ namespace RalnoDor.Geometry.Extensions
     /// </summary>
     public static class PointExtensions
     {
-        /// <summary>
-        /// The line between the points, bound, or endless through them when bound is false.
-        /// </summary>
-        public static Line NewLine(this XYZ start, XYZ end, bool bound) => LineUtils.NewLine(start, end, bound);
-
         public static Line NewLine(this XYZ start, XYZ end)
         {
             return Line.CreateBound(start, end);
+        }
+
+        /// <summary>
+        /// With bound, the line from this point to the other; else the endless line through this point along the
+        /// other, a direction.
+        /// </summary>
+        public static Line NewLine(this XYZ start, XYZ endOrDirection, bool bound)
+        {
+            return bound ? Line.CreateBound(start, endOrDirection) : Line.CreateUnbound(start, endOrDirection);
         }
 
         public static Plane NewPlane(this XYZ origin, XYZ normal)
@@ -68,6 +72,14 @@ namespace RalnoDor.Geometry.Extensions
         {
             var distance = PlaneUtils.GetDistanceToPlaneWithRegardOfPlaneNormal(point, plane, signInBack, signIfInFront);
             return absolute ? System.Math.Abs(distance) : distance;
+        }
+
+        /// <summary>
+        /// How far the point is from the plane going along the direction; without sign.
+        /// </summary>
+        public static double DistanceTo(this XYZ point, Plane plane, XYZ direction)
+        {
+            return point.DistanceTo(point.NewLine(direction, false).CurvePlaneIntersection(plane, true));
         }
 
         public static XYZ GetVector(this XYZ from, XYZ to)

@@ -26,6 +26,14 @@ namespace RalnoDor.Geometry.Extensions
         }
 
         /// <summary>
+        /// Whether the vector runs along the plane's normal, either way.
+        /// </summary>
+        public static bool AreEqualInAnyDirection(this XYZ vector, Plane plane)
+        {
+            return vector.AreEqualInAnyDirection(plane.Normal);
+        }
+
+        /// <summary>
         /// Whether the vectors are equal, within the tolerance.
         /// </summary>
         public static bool AreEqual(this XYZ vector, XYZ other, double tolerance = CurveUtils.Tolerance)
