@@ -38,8 +38,8 @@ namespace RalnoDor.Utilities
         }
 
         /// <summary>
-        /// More than, or equal within the tolerance: see DoubleExtensionMethods.IsMoreOrEqual.
+        /// More than, or equal within the tolerance.
         /// </summary>
-        public static bool IsMoreOrEqual(double value1, double value2) => Extensions.DoubleExtensionMethods.IsMoreOrEqual(value1, value2);
+        public static bool IsMoreOrEqual(this double value1, double value2) => value1 > value2 || IsDoublesEqual(value1, value2);
     }
 }

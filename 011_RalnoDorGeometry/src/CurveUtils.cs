@@ -236,6 +236,19 @@ namespace RalnoDor.Geometry
         }
 
         /// <summary>
+        /// Two lines on one infinite line joined into one: the line between their ends furthest apart, running the
+        /// first's way. Null where they are not such lines.
+        /// </summary>
+        public static Curve ConnectCurves(Curve curve1, Curve curve2)
+        {
+            XYZ commonPoint = null;
+            if (!IsCollinearCurves(curve1, curve2, ref commonPoint))
+                return null;
+            var ends = GetEndPoints(curve1).Concat(GetEndPoints(curve2)).OrderBy(x => x.DotProduct(((Line)curve1).Direction)).ToList();
+            return LineUtils.NewLineBound(ends.First(), ends.Last());
+        }
+
+        /// <summary>
         /// The line, turned round where it runs against the direction.
         /// </summary>
         public static Line MakeCurveGoDirection(this Line line, XYZ direction)

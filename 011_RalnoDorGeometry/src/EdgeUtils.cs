@@ -26,5 +26,31 @@ namespace RalnoDor.Geometry
         {
             return GetEdgesAsCurves(edges).GetPointsOfCurves(false, true);
         }
+
+        /// <summary>
+        /// The edges in groups joined end to end, each group and its edges in the order the edges are given.
+        /// </summary>
+        public static List<List<Edge>> GroupConnectedEdges(List<Edge> edges)
+        {
+            var groups = new List<List<Edge>>();
+            foreach (var edge in edges.Where(x => !groups.Any(g => g.Contains(x))))
+            {
+                var group = new List<Edge>() { edge };
+                for (var i = 0; i < group.Count; i++)
+                {
+                    group.AddRange(edges.Where(x => !group.Contains(x) && x.AsCurve().AreConnected(group[i].AsCurve())));
+                }
+                groups.Add(edges.Where(group.Contains).ToList());
+            }
+            return groups;
+        }
+
+        /// <summary>
+        /// The edges that lie on the plane all along.
+        /// </summary>
+        public static List<Edge> FindEdgesOnPlane(List<Edge> edges, Plane plane)
+        {
+            return edges.FindAll(x => PlaneUtils.IsCurveOnPlane(plane, x.AsCurve(), CurveUtils.Tolerance));
+        }
     }
 }

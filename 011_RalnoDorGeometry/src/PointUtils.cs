@@ -60,6 +60,11 @@ namespace RalnoDor.Geometry
         public static XYZ GetMiddlePoint(this List<XYZ> points) => GetMeanPoint(points);
 
         /// <summary>
+        /// The point halfway between the two.
+        /// </summary>
+        public static XYZ GetMiddlePoint(XYZ point1, XYZ point2) => GetMeanPoint(new[] { point1, point2 });
+
+        /// <summary>
         /// The point furthest back along the direction; of points level with it, the one furthest back along the
         /// second direction, then the third, where they are given.
         /// </summary>

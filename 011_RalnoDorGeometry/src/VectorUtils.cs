@@ -59,5 +59,10 @@ namespace RalnoDor.Geometry
         public static bool IsVectorsEqualAnySide(this XYZ vector1, XYZ vector2) => vector1.AreEqualInAnyDirection(vector2);
 
         public static XYZ GetCrossProduct(this XYZ vector1, XYZ vector2) => vector1.CrossProduct(vector2);
+
+        /// <summary>
+        /// Whether the vectors are parallel, either way: see VectorExtentions.IsParallel.
+        /// </summary>
+        public static bool AreParallel(XYZ vector1, XYZ vector2) => vector1.IsParallel(vector2);
     }
 }

@@ -21,6 +21,8 @@ namespace Autodesk.Revit.DB
         }
 
         public Curve AsCurve() => _curve.Clone();
+
+        public double ApproximateLength => _curve.ApproximateLength;
     }
 
     public class EdgeArray : IEnumerable

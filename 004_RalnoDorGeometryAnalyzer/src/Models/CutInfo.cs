@@ -79,8 +79,32 @@ namespace RalnoDor.GeometryAnalyzer.Models
         /// </summary>
         public static bool CheckIfCutGoesThrough(CutInfo cut)
         {
-            var positions = cut.HostSolidData.BF.FindCutPositions(cut.CutFaces);
-            return positions.Contains(cut.Position) && positions.Contains(GetOpositePosition(cut.Position));
+            var position = cut.Position;
+            return CheckIfCutGoesThrough(cut, cut.HostSolidData.BF.FindCutPositions(cut.CutFaces), ref position, false);
+        }
+
+        /// <summary>
+        /// Whether the cut runs through from the position to the opposite side; where it does, the position becomes
+        /// the side the cut is made from: see the form with the positions.
+        /// </summary>
+        public static bool CheckIfCutGoesThrough(CutInfo cut, ref CutPosition position)
+        {
+            return CheckIfCutGoesThrough(cut, cut.HostSolidData.BF.FindCutPositions(cut.CutFaces), ref position, true);
+        }
+
+        /// <summary>
+        /// Whether the positions (the sides the cut's faces open onto) hold the position and its opposite: the cut
+        /// runs through between them. Where it does and correctPosition is set, the position becomes the other side
+        /// (not an end) the faces open onto, the side the cut is made from; it stays where there is none.
+        /// </summary>
+        public static bool CheckIfCutGoesThrough(CutInfo cut, List<CutPosition> positions, ref CutPosition position, bool correctPosition)
+        {
+            var through = new[] { position, GetOpositePosition(position) };
+            var goesThrough = through.All(positions.Contains);
+            var madeFrom = positions.FirstOrDefault(x => !through.Contains(x) && x != CutPosition.Left && x != CutPosition.Right);
+            if (goesThrough && correctPosition && madeFrom != CutPosition.None)
+                position = madeFrom;
+            return goesThrough;
         }
 
         /// <summary>

@@ -49,6 +49,12 @@ namespace RalnoDor.GeometryAnalyzer.Models
         public Plane PlaneByCenter => PlaneUtils.NewPlane(N, C);
 
         /// <summary>
+        /// The face's plane on its positive side, facing along N. Callers read only its normal; by how much it stands
+        /// off the face is shown nowhere, so it is the plane through the centre.
+        /// </summary>
+        public Plane OffsetPlanePositive => PlaneByCenter;
+
+        /// <summary>
         /// The edges of all the face's loops.
         /// </summary>
         public List<Edge> EdgesAll => FaceUtils.GetEdges(F);

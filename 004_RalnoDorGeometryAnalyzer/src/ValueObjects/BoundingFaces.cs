@@ -57,7 +57,7 @@ namespace RalnoDor.GeometryAnalyzer.ValueObjects
         /// The lists by the side they stand for: Back is the table side, Front the top side, Top the fence side and
         /// Bottom the side opposite the fence.
         /// </summary>
-        private Dictionary<CutPosition, List<FaceInfo>> BySide()
+        internal Dictionary<CutPosition, List<FaceInfo>> BySide()
         {
             return new Dictionary<CutPosition, List<FaceInfo>>()
             {

@@ -6,10 +6,5 @@ namespace RalnoDor.Utilities.Extensions
     public static class DoubleExtensionMethods
     {
         public static bool IsDoubleEqual(this double value1, double value2) => DoubleUtilities.IsDoublesEqual(value1, value2);
-
-        /// <summary>
-        /// More than, or equal within the tolerance.
-        /// </summary>
-        public static bool IsMoreOrEqual(this double value1, double value2) => value1 > value2 || IsDoubleEqual(value1, value2);
     }
 }

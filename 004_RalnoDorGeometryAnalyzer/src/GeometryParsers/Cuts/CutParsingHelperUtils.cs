@@ -10,6 +10,7 @@ using RalnoDor.GeometryAnalyzer.GeometryParsers.BeamParsers;
 using RalnoDor.GeometryAnalyzer.GeometryParsers.BeamParsers.Interfaces;
 using RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.CutTypes;
 using RalnoDor.GeometryAnalyzer.Models;
+using RalnoDor.GeometryAnalyzer.ValueObjects;
 
 #endregion
 
@@ -102,6 +103,35 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.Cuts
             Plane rightPlane = null;
             element.BP.FindLeftRightSidePlanesForCutPossition(position, ref otherPlane, ref rightPlane);
             return rightPlane;
+        }
+
+        /// <summary>
+        /// The plane a lap cut's distances are measured from across the position side: the side plane on its right,
+        /// as for an opening (GetPlaneForOpeningCenterDistanceFromSide), with its position.
+        /// </summary>
+        public static Plane GetPlaneForLapCutForDistanceCalculation(IParsedElement element, CutPosition position, ref CutPosition lapPosition)
+        {
+            Plane leftPlane = null;
+            var plane = GetPlaneForOpeningCenterDistanceFromSide(element, position, ref leftPlane);
+            if (plane != null)
+                lapPosition = element.BP.FindPositionByNormal(plane.Normal);
+            return plane;
+        }
+
+        /// <summary>
+        /// The side planes left and right of the position side: see BoundingPlanes.FindLeftRightSidePlanesForCutPossition.
+        /// </summary>
+        public static void GetCutSidePlanes(CutPosition position, BoundingPlanes bp, ref Plane leftPlane, ref Plane rightPlane)
+        {
+            bp.FindLeftRightSidePlanesForCutPossition(position, ref leftPlane, ref rightPlane);
+        }
+
+        /// <summary>
+        /// The edges of the faces that lie on the bounding faces of the position side (where the cut opens onto it).
+        /// </summary>
+        public static List<Edge> FindEdgesOnBoundigFacesByPosition(BoundingFaces bf, CutPosition position, List<FaceInfo> faces)
+        {
+            return bf.BySide().TryGetValue(position, out var sideFaces) ? sideFaces.SelectMany(x => x.ExtractEagesOnFace(faces)).ToList() : new List<Edge>();
         }
 
         /// <summary>
