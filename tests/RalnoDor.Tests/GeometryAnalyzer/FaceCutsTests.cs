@@ -10,12 +10,16 @@ using RalnoDor.GeometryAnalyzer.GeometryParsers.BeamParsers.Implementations;
 using RalnoDor.GeometryAnalyzer.GeometryParsers.BeamParsers.Interfaces;
 using RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts;
 using RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.CleanCuts;
+using RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.HousingCuts;
+using RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.ProfileCutParsers;
 using RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.RectangularHoleCuts;
 using RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.RoundHoleCuts;
+using RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.SeatCuts.Hundegger;
 using RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.VCuts;
 using RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.CutTypes;
 using RalnoDor.GeometryAnalyzer.Models;
 using Xunit;
+using RalnoDor.Tests.Geometry;
 using static RalnoDor.Tests.Geometry.Shapes;
 
 namespace RalnoDor.Tests.GeometryAnalyzer
@@ -54,20 +58,53 @@ namespace RalnoDor.Tests.GeometryAnalyzer
             beam.SetGeometry(new GeometryElement(new[] { new Solid(new Face[] { top, bottom, front, back, vUp, vDown, end, drill }.Concat(walls).ToList()) }));
 
             var parsed = Framing.Parser(new BeamParser(null)).Parse(beam, Transform.Identity);
-            FaceInfo Info(Face face) => parsed.Faces.Single(x => x.F == face);
-            void Join(Face a, params Face[] others) => others.ToList().ForEach(b => { Info(a).JoinedFaces.Add(new JoinedFacesInfo() { JoinedFace = Info(b) }); Info(b).JoinedFaces.Add(new JoinedFacesInfo() { JoinedFace = Info(a) }); });
-            Join(top, walls.Concat(new Face[] { drill, vUp }).ToArray());
-            Join(bottom, walls.Concat(new Face[] { drill, vDown }).ToArray());
-            Join(vUp, vDown);
+            Join(parsed, top, walls.Concat(new Face[] { drill, vUp }).ToArray());
+            Join(parsed, bottom, walls.Concat(new Face[] { drill, vDown }).ToArray());
+            Join(parsed, vUp, vDown);
             for (var i = 0; i < 4; i++)
-                Join(walls[i], walls[(i + 1) % 4]);
+                Join(parsed, walls[i], walls[(i + 1) % 4]);
             faces = parsed.Faces.ToList();
             return parsed;
         }
 
-        private static List<CutInfo> PreCollected(out IParsedElement parsed)
+        /// <summary>
+        /// The same beam with no holes, square at the right end, and at the left a lap (x 0 to 0.5) taking the front
+        /// half (y below 0) off: its floor and its seat, across the beam from top to bottom; acrossTop mirrors it
+        /// (y and z swapped), so the lap takes the top half off, across the beam from front to back.
+        /// </summary>
+        private static IParsedElement LapBeam(out List<FaceInfo> faces, bool acrossTop = false)
         {
-            var element = parsed = CutBeam(out var faces);
+            XYZ P(double x, double y, double z) => acrossTop ? new XYZ(x, z, y) : new XYZ(x, y, z);
+            PlanarFace Face(params XYZ[] points) => Shapes.Face(acrossTop ? points.Reverse().ToArray() : points);
+            var document = new Document();
+            var beam = Framing.Beam(document, P(0, 0, 0), P(4, 0, 0));
+            var floor = Face(P(0, 0, -H), P(0.5, 0, -H), P(0.5, 0, H), P(0, 0, H));
+            var seat = Face(P(0.5, -W, -H), P(0.5, -W, H), P(0.5, 0, H), P(0.5, 0, -H));
+            var top = Face(P(0, 0, H), P(0.5, 0, H), P(0.5, -W, H), P(4, -W, H), P(4, W, H), P(0, W, H));
+            var bottom = Face(P(0, W, -H), P(4, W, -H), P(4, -W, -H), P(0.5, -W, -H), P(0.5, 0, -H), P(0, 0, -H));
+            var sides = new[] { Face(P(0, 0, -H), P(0, 0, H), P(0, W, H), P(0, W, -H)), Face(P(4, -W, -H), P(4, W, -H), P(4, W, H), P(4, -W, H)),
+                Face(P(0.5, -W, -H), P(4, -W, -H), P(4, -W, H), P(0.5, -W, H)), Face(P(0, W, -H), P(0, W, H), P(4, W, H), P(4, W, -H)) };
+            beam.SetGeometry(new GeometryElement(new[] { new Solid(new Face[] { floor, seat, top, bottom }.Concat(sides).ToList()) }));
+
+            var parsed = Framing.Parser(new BeamParser(null)).Parse(beam, Transform.Identity);
+            Join(parsed, floor, seat, top, bottom, sides[0]);
+            Join(parsed, seat, top, bottom, sides[2]);
+            faces = parsed.Faces.ToList();
+            return parsed;
+        }
+
+        private static void Join(IParsedElement parsed, Face a, params Face[] others)
+        {
+            FaceInfo Info(Face face) => parsed.Faces.Single(x => x.F == face);
+            others.ToList().ForEach(b => { Info(a).JoinedFaces.Add(new JoinedFacesInfo() { JoinedFace = Info(b) }); Info(b).JoinedFaces.Add(new JoinedFacesInfo() { JoinedFace = Info(a) }); });
+        }
+
+        private static double R(double value) => System.Math.Round(value, 6);
+
+        private static List<CutInfo> PreCollected(out IParsedElement parsed, bool lap = false, bool acrossTop = false)
+        {
+            List<FaceInfo> faces = null;
+            var element = parsed = lap ? LapBeam(out faces, acrossTop) : CutBeam(out faces);
             var cuts = new CutsPrecollector(new DocumentContainer(parsed.Doc)).CollectPossibleCuts(parsed, faces);
             cuts.ForEach(x => x.HostSolidData = element);
             return cuts;
@@ -143,6 +180,124 @@ namespace RalnoDor.Tests.GeometryAnalyzer
             Assert.Equal((CutType.RoundOpening, 0.08, 0.3), (drill.Type, System.Math.Round(drill.Diameter, 9), System.Math.Round(drill.Depth, 9)));
             AssertPoint(P(2.5, 0, H), drill.InsertionPoint);
             Assert.Empty(new RoundCutParserGeneral().Calculate(parsed, cuts[5]));
+        }
+        [Fact]
+        public void CleanCutVendorsMeasureTheSlantedEndAndNotALap()
+        {
+            var cuts = PreCollected(out var parsed);
+            var laps = PreCollected(out var lapBeam, true);
+
+            var bvx = (MachineOperation)new CleanCutParserBvxClt().Calculate(parsed, cuts[2]).Single();
+            var hundegger = (MachineOperation)new CleanCutParserHundegger().Calculate(parsed, cuts[0]).Single();
+            var rcs = (MachineOperation)new CleanCutParserRCS().Calculate(parsed, cuts[0]).Single();
+
+            Assert.Equal((2.55359, 2.158799, 0.982794), (System.Math.Round(bvx.Angle, 5), R(hundegger.Angle), R(rcs.Angle)));
+            AssertPoint(P(4, W, H), bvx.InsertionPoint);
+            Assert.Equal((4d, 0.1, 0.1), (R(bvx.DistanceFromStart1), R(hundegger.DistanceFromStart1), R(rcs.DistanceFromStart1)));
+            Assert.Null(new CleanCutParserBvxClt().Calculate(lapBeam, laps[2]));
+            Assert.Null(new CleanCutParserHundegger().Calculate(lapBeam, laps[2]));
+            Assert.Null(new CleanCutParserRCS().Calculate(lapBeam, laps[2]));
+        }
+
+        [Fact]
+        public void VCutVendorsTakeTheirVAndNotAnother()
+        {
+            var cuts = PreCollected(out var parsed);
+            var laps = PreCollected(out var lapBeam, true);
+
+            var wup = (VCutOperation)new VCutParserFrontBackWup().Calculate(parsed, cuts[3]).Single();
+            // BTLX measures a V whose joint runs up the beam where the joint meets the bottom; the lap's faces make one.
+            var btlx = (VCutOperation)new VCutParserFrontBackBTLX().Calculate(lapBeam, laps[2]).Single();
+
+            Assert.Equal((VectorDirection.Left, CutPosition.FenceSide, 0.1), (wup.Orientation, wup.ReferenceSide1, R(wup.DistanceFromStart1)));
+            Assert.Equal((CutPosition.FenceOpSide, 0.5), (btlx.ReferenceSide1, R(btlx.DistanceFromStart1)));
+            Assert.Empty(new VCutParserFrontBackWup().Calculate(parsed, cuts[5]));
+            Assert.Empty(new VCutParserFrontBackBTLX().Calculate(parsed, cuts[3]));
+        }
+
+        [Fact]
+        public void RectangularHoleVendorsPlaceTheHoleTheirWay()
+        {
+            var cuts = PreCollected(out var parsed);
+
+            var btl = (RectHoleCut)new RectHoleCutParserBTL().Calculate(parsed, cuts[5]).Single();
+            var btl1 = (MachineOperation)new RectHoleCutParserBTL1().Calculate(parsed, cuts[5]).Single();
+            var hundegger = (RectHoleCut)new RectHoleCutParserHundeggerWithAngle().Calculate(parsed, cuts[5]).Single();
+            var wup = (RectHoleCut)new RectHoleCutParserWUP().Calculate(parsed, cuts[5]).Single();
+
+            AssertPoint(P(1, -0.05, H), btl.InsertionPoint);
+            Assert.Equal((1d, 0.05), (R(btl.DistanceFromStart1), R(btl.DistanceFromReferenceSide)));
+            Assert.Equal((CutType.RectangularOpening, 0.1, 0.1), (btl1.Type, R(btl1.CrossMeas1), R(btl1.CrossMeas2)));
+            Assert.Equal(System.Math.PI / 2, hundegger.Angle, 9);
+            Assert.NotEmpty(wup.OpeningLoopOnPositionPlane);
+            Assert.Empty(new RectHoleCutParserBTL().Calculate(parsed, cuts[6]));
+            Assert.Empty(new RectHoleCutParserBTL1().Calculate(parsed, cuts[6]));
+            Assert.Empty(new RectHoleCutParserHundeggerWithAngle().Calculate(parsed, cuts[6]));
+            Assert.Empty(new RectHoleCutParserWUP().Calculate(parsed, cuts[6]));
+        }
+
+        [Fact]
+        public void RoundHoleIsTakenByTheOtherDrillRecognisers()
+        {
+            var cuts = PreCollected(out var parsed);
+            cuts[5].Type = cuts[6].Type = CutType.RoundHole;
+
+            var hundegger = (DrillCut)new RoundCutParserHundeggerWithLeftRight().Calculate(parsed, cuts[6]).Single();
+            var byFaces = (DrillCut)new DrillCutByCylindricalFacesInfoParser().Calculate(parsed, cuts[6]).Single();
+
+            Assert.Equal((0.08, 0.1, 0d), (R(hundegger.Diameter), R(hundegger.CrossMeas1), hundegger.CrossMeas2));
+            Assert.Equal((CutType.RoundHole, 0.08, 2.5), (byFaces.Type, R(byFaces.Diameter), R(byFaces.DistanceFromStart1)));
+            AssertPoint(P(2.5, 0, H), byFaces.InsertionPoint);
+            Assert.Empty(new RoundCutParserHundeggerWithLeftRight().Calculate(parsed, cuts[5]));
+            Assert.Empty(new DrillCutByCylindricalFacesInfoParser().Calculate(parsed, cuts[5]));
+        }
+
+        [Fact]
+        public void LapIsASeatOnceItsPositionIsTheSideItIsCutFrom()
+        {
+            var laps = PreCollected(out var lapBeam, true);
+            var cuts = PreCollected(out var parsed);
+
+            var seat = (SeatCut)new SeatCutParserHundeggerNew1().Calculate(lapBeam, laps[2]).Single();
+
+            Assert.Equal(CutPosition.TopSide, laps[2].Position);
+            Assert.Equal((CutType.SeatCut, 0.1, 0.3, 0.25), (seat.Type, R(seat.CutDepth), R(seat.CutWidth), R(seat.DistanceFromStart1)));
+            Assert.Equal(0.5 + 0.001 / 0.3048, seat.CutLenght, 9);
+            AssertPoint(P(0.25, 0, -H), seat.InsertionPoint);
+            Assert.Empty(new SeatCutParserHundeggerNew1().Calculate(parsed, cuts[5]));
+        }
+
+        [Fact]
+        public void LapIsAHousingForBothHousingRecognisers()
+        {
+            var laps = PreCollected(out var lapBeam, true);
+            var cuts = PreCollected(out var parsed);
+
+            var btl = (HousingCut)new HousingCutParserBTL().Calculate(lapBeam, laps[2]).Single();
+            var hundegger = (HousingCut)new HousingCutParserHundegger().Calculate(lapBeam, laps[2]).Single();
+
+            Assert.Equal((CutPosition.TopSide, 0.1, 0.5, 0.3, 0d), (btl.Position, R(btl.CutDepth), R(btl.CutLenght), R(btl.CutWidth), R(btl.Angle)));
+            AssertPoint(P(0, 0, -H), btl.InsertionPoint);
+            Assert.Equal((CutPosition.TopSide, 0.1, 0.5, 0.3), (hundegger.Position, R(hundegger.CutDepth), R(hundegger.CutLenght), R(hundegger.CutWidth)));
+            AssertPoint(P(1 / 3d, -W, 0), hundegger.InsertionPoint);
+            Assert.Empty(new HousingCutParserBTL().Calculate(parsed, cuts[5]));
+            Assert.Empty(new HousingCutParserHundegger().Calculate(parsed, cuts[5]));
+        }
+
+        [Fact]
+        public void LapAcrossTheBeamIsAProfileContour()
+        {
+            var laps = PreCollected(out var lapBeam, true);
+            var mirrored = PreCollected(out var acrossTop, true, true);
+            var cuts = PreCollected(out var parsed);
+
+            var btl = (ProfileContourCut)new ProfileContourCutParserBTL().Calculate(lapBeam, laps[2]).Single();
+            var contour = (ProfileContourCut)new ProfileContourCutParser(null).Calculate(acrossTop, mirrored[2]).Single();
+
+            Assert.Equal((CutType.ProfileCotour, CutPosition.FenceSide, true, 0.3), (btl.Type, btl.Position, btl.GoesThrough, R(btl.CutDepth)));
+            Assert.Equal((CutPosition.TableSide, false, 0.3, 0d), (contour.Position, contour.GoesThrough, R(contour.CutDepth), R(contour.DistanceFromStart1)));
+            Assert.Empty(new ProfileContourCutParserBTL().Calculate(parsed, cuts[5]));
+            Assert.Empty(new ProfileContourCutParser(null).Calculate(parsed, cuts[5]));
         }
     }
 }
