@@ -41,5 +41,10 @@ namespace RalnoDor.Utilities
         /// More than, or equal within the tolerance.
         /// </summary>
         public static bool IsMoreOrEqual(this double value1, double value2) => value1 > value2 || IsDoublesEqual(value1, value2);
+
+        /// <summary>
+        /// More than, and not equal within the tolerance.
+        /// </summary>
+        public static bool IsMoreAndNotEqual(this double value1, double value2) => value1 > value2 && !IsDoublesEqual(value1, value2);
     }
 }

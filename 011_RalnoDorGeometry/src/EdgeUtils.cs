@@ -22,7 +22,7 @@ namespace RalnoDor.Geometry
         /// <summary>
         /// The ends of the edges, each point once.
         /// </summary>
-        public static List<XYZ> GetPoints(List<Edge> edges)
+        public static List<XYZ> GetPoints(this List<Edge> edges)
         {
             return GetEdgesAsCurves(edges).GetPointsOfCurves(false, true);
         }

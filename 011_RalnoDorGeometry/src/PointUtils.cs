@@ -65,6 +65,23 @@ namespace RalnoDor.Geometry
         public static XYZ GetMiddlePoint(XYZ point1, XYZ point2) => GetMeanPoint(new[] { point1, point2 });
 
         /// <summary>
+        /// The point furthest from the curve (the first of those level with it).
+        /// </summary>
+        public static XYZ GetMostDistantPoint(this List<XYZ> points, Curve curve)
+        {
+            return points.OrderByDescending(x => curve.Distance(x)).FirstOrDefault();
+        }
+
+        /// <summary>
+        /// The two points furthest apart, in the order they are given.
+        /// </summary>
+        public static List<XYZ> GetMostDistantTwoPoints(this List<XYZ> points)
+        {
+            var pairs = points.SelectMany((p, i) => points.Skip(i + 1).Select(q => new List<XYZ>() { p, q }));
+            return pairs.OrderByDescending(x => x[0].DistanceTo(x[1])).First();
+        }
+
+        /// <summary>
         /// The point furthest back along the direction; of points level with it, the one furthest back along the
         /// second direction, then the third, where they are given.
         /// </summary>

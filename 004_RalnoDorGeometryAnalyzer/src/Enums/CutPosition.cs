@@ -15,5 +15,9 @@ namespace RalnoDor.GeometryAnalyzer.Enums
         TableSide = 8,
         FenceSide = 16,
         FenceOpSide = 32,
+        /// <summary>
+        /// All the sides and ends together.
+        /// </summary>
+        Total = Left | Right | TopSide | TableSide | FenceSide | FenceOpSide,
     }
 }

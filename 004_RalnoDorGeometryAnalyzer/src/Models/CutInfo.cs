@@ -55,6 +55,11 @@ namespace RalnoDor.GeometryAnalyzer.Models
         /// </summary>
         public List<FaceInfo> AllFaces => CutFaces.Union(CutFacesOnSamePlanes).ToList();
 
+        /// <summary>
+        /// Faces a parser adds to the cut while it makes it (the base face a tenon's seat cuts stand on).
+        /// </summary>
+        public List<FaceInfo> AddedFacesDuringParse { get; set; } = new List<FaceInfo>();
+
         #region Static methods
 
         /// <summary>

@@ -27,6 +27,11 @@ namespace RalnoDor.GeometryAnalyzer.ValueObjects
         }
 
         /// <summary>
+        /// Whether the face is one of the end faces, or, with sides, of any side face.
+        /// </summary>
+        public bool Contains(FaceInfo face, bool sides) => Contains(face, sides, sides, sides, sides);
+
+        /// <summary>
         /// Faces taken for bounding faces whose side is not known.
         /// </summary>
         public List<FaceInfo> UndefinedSideBoundingFaces { get; set; } = new List<FaceInfo>();

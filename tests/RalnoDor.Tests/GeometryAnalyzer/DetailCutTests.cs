@@ -119,6 +119,21 @@ namespace RalnoDor.Tests.GeometryAnalyzer
             Assert.Equal(4, tenon.DistanceFromStart1, 6);
         }
 
+        [Fact]
+        public void MortiseDetailOnTheEndGivesATenonReachingItsDepth()
+        {
+            var mortise = Detail("Mortise", new XYZ(4, 0, 0), XYZ.BasisY, XYZ.BasisZ, ("CNC Length", 0.1), ("CNC Depth", 0.05), ("CNC Width", 0.08));
+            var housing = Detail("Housing", new XYZ(4, 0, 0), XYZ.BasisY, XYZ.BasisX, ("CNC Length", 0.1), ("CNC Depth", 0.05), ("CNC Width", 0.08));
+
+            var tenon = (Tenon)new TenonByMortiseDetailCutParser(null).Calculate(_parsed, new CutInfo() { CuttingElement = mortise, Position = CutPosition.Right }).Single();
+
+            Assert.Equal((CutPosition.FenceOpSide, 0.1, 0.08, 0.05), (tenon.Position, tenon.Length, tenon.Width, tenon.Depth));
+            Assert.Equal((Math.PI / 2, 0.1, 4d), (tenon.Angle, Math.Round(tenon.Offset, 9), tenon.DistanceFromStart1));
+            Assert.True(tenon.Point.IsAlmostEqualTo(new XYZ(4, 0, -0.05)));
+            Assert.True(tenon.PointOposite.IsAlmostEqualTo(new XYZ(4.05, 0, 0)));
+            Assert.Empty(new TenonByMortiseDetailCutParser(null).Calculate(_parsed, new CutInfo() { CuttingElement = housing, Position = CutPosition.Right }));
+        }
+
         private class Parser : ICutParser
         {
             private readonly Func<IParsedElement, CutInfo, List<ICut>> _calculate;
