@@ -27,6 +27,11 @@ namespace RalnoDor.GeometryAnalyzer.ValueObjects
         }
 
         /// <summary>
+        /// Whether the face is one of the end faces, or, with sides, of any side face.
+        /// </summary>
+        public bool Contains(FaceInfo face, bool sides) => Contains(face, sides, sides, sides, sides);
+
+        /// <summary>
         /// Faces taken for bounding faces whose side is not known.
         /// </summary>
         public List<FaceInfo> UndefinedSideBoundingFaces { get; set; } = new List<FaceInfo>();
@@ -57,7 +62,7 @@ namespace RalnoDor.GeometryAnalyzer.ValueObjects
         /// The lists by the side they stand for: Back is the table side, Front the top side, Top the fence side and
         /// Bottom the side opposite the fence.
         /// </summary>
-        private Dictionary<CutPosition, List<FaceInfo>> BySide()
+        internal Dictionary<CutPosition, List<FaceInfo>> BySide()
         {
             return new Dictionary<CutPosition, List<FaceInfo>>()
             {
