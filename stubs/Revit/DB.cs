@@ -460,11 +460,6 @@ namespace Autodesk.Revit.DB
         /// </summary>
         public Units GetUnits() => _units;
 
-        /// <summary>
-        /// The documents of this stand-in are projects.
-        /// </summary>
-        public bool IsFamilyDocument => false;
-
         public FamilyManager FamilyManager => null;
 
         /// <summary>

@@ -34,8 +34,6 @@ namespace Autodesk.Revit.DB
 
         internal List<Edge> Edges { get; }
 
-        public int Size => Edges.Count;
-
         public IEnumerator GetEnumerator() => Edges.GetEnumerator();
     }
 

@@ -14,8 +14,6 @@ namespace Autodesk.Revit.DB
         public XYZ Max { get; set; }
 
         public bool Enabled { get; set; } = true;
-
-        public Transform Transform { get; set; } = Transform.Identity;
     }
 
     public partial class Outline
@@ -137,8 +135,6 @@ namespace Autodesk.Revit.DB
         public IList<Element> ToElements() => _elements.ToList();
 
         public ICollection<ElementId> ToElementIds() => _elements.Select(x => x.Id).ToList();
-
-        public Element FirstElement() => _elements.FirstOrDefault();
 
         public int GetElementCount() => _elements.Count();
 

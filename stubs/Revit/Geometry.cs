@@ -36,11 +36,6 @@ namespace Autodesk.Revit.DB
         public static XYZ operator *(XYZ a, double d) => new XYZ(a.X * d, a.Y * d, a.Z * d);
         public static XYZ operator *(double d, XYZ a) => a * d;
         public static XYZ operator /(XYZ a, double d) => new XYZ(a.X / d, a.Y / d, a.Z / d);
-
-        public XYZ Add(XYZ source) => this + source;
-        public XYZ Subtract(XYZ source) => this - source;
-        public XYZ Multiply(double value) => this * value;
-        public XYZ Divide(double value) => this / value;
         public XYZ Negate() => new XYZ(-X, -Y, -Z);
 
         public double GetLength() => Math.Sqrt(DotProduct(this));
@@ -61,8 +56,6 @@ namespace Autodesk.Revit.DB
         }
 
         public bool IsZeroLength() => GetLength() < 1e-9;
-
-        public bool IsUnitLength() => Math.Abs(GetLength() - 1) < 1e-9;
 
         public bool IsAlmostEqualTo(XYZ source) => IsAlmostEqualTo(source, 1e-9);
 
@@ -245,8 +238,6 @@ namespace Autodesk.Revit.DB
     public class IntersectionResultArray : IEnumerable
     {
         private readonly List<IntersectionResult> _results = new List<IntersectionResult>();
-
-        public int Size => _results.Count;
 
         public IntersectionResult get_Item(int index) => _results[index];
 
@@ -549,8 +540,6 @@ namespace Autodesk.Revit.DB
         private readonly List<Curve> _curves = new List<Curve>();
 
         public int Size => _curves.Count;
-
-        public bool IsEmpty => _curves.Count == 0;
 
         public void Append(Curve curve) => _curves.Add(curve);
 

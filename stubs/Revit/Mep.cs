@@ -64,8 +64,6 @@ namespace Autodesk.Revit.DB
             }
         }
 
-        public bool IsConnected => _connected.Count > 0;
-
         public ConnectorSet AllRefs => new ConnectorSet(_connected);
 
         public bool IsConnectedTo(Connector connector) => _connected.Contains(connector);
@@ -95,10 +93,6 @@ namespace Autodesk.Revit.DB
             _connectors = connectors.ToList();
         }
 
-        public int Size => _connectors.Count;
-
-        public bool IsEmpty => _connectors.Count == 0;
-
         public IEnumerator GetEnumerator() => _connectors.GetEnumerator();
     }
 
@@ -111,8 +105,6 @@ namespace Autodesk.Revit.DB
         {
             _owner = owner;
         }
-
-        public Element Owner => _owner;
 
         public ConnectorSet Connectors => new ConnectorSet(_connectors ?? (_connectors = _owner.Symbol.Connectors.Select((x, i) => new Connector(x, _owner, i + 1)).ToList()));
     }
