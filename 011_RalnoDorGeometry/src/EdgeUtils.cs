@@ -9,7 +9,7 @@ namespace RalnoDor.Geometry
     /// </summary>
     public static class EdgeUtils
     {
-        public static List<Curve> GetEdgesAsCurves(List<Edge> edges)
+        public static List<Curve> GetEdgesAsCurves(this List<Edge> edges)
         {
             return edges.Select(x => x.AsCurve()).ToList();
         }
@@ -25,6 +25,14 @@ namespace RalnoDor.Geometry
         public static List<XYZ> GetPoints(this List<Edge> edges)
         {
             return GetEdgesAsCurves(edges).GetPointsOfCurves(false, true);
+        }
+
+        /// <summary>
+        /// The loop of the edges longest in all.
+        /// </summary>
+        public static EdgeArray GetLongestEdgeLoop(this EdgeArrayArray loops)
+        {
+            return loops.Cast<EdgeArray>().OrderByDescending(x => x.Cast<Edge>().Sum(e => e.AsCurve().ApproximateLength)).First();
         }
 
         /// <summary>

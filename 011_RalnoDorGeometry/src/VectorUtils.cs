@@ -1,3 +1,4 @@
+using RalnoDor.Geometry.Extensions;
 using System;
 using Autodesk.Revit.DB;
 using RalnoDor.Geometry.Extensions;
@@ -10,17 +11,17 @@ namespace RalnoDor.Geometry
     public static class VectorUtils
     {
         /// <summary>
-        /// The unit vector from the curve's start to its end.
+        /// The unit vector from the curve's start to its end; a line's direction, bound or not.
         /// </summary>
         public static XYZ GetVectorOfCurve(this Curve curve)
         {
-            return (curve.GetEndPoint(1) - curve.GetEndPoint(0)).Normalize();
+            return curve is Line line ? line.Direction : (curve.GetEndPoint(1) - curve.GetEndPoint(0)).Normalize();
         }
 
         /// <summary>
         /// Whether the vector points to the side of the other: their dot product is over the tolerance.
         /// </summary>
-        public static bool IsVectorPointingToSide(XYZ vector, XYZ side, double tolerance)
+        public static bool IsVectorPointingToSide(this XYZ vector, XYZ side, double tolerance)
         {
             return vector.DotProduct(side) > tolerance;
         }

@@ -34,12 +34,10 @@ namespace Autodesk.Revit.DB
 
         internal List<Edge> Edges { get; }
 
-        public int Size => Edges.Count;
-
         public IEnumerator GetEnumerator() => Edges.GetEnumerator();
     }
 
-    public class EdgeArrayArray : IEnumerable
+    public partial class EdgeArrayArray : IEnumerable
     {
         internal EdgeArrayArray(IEnumerable<EdgeArray> loops)
         {

@@ -36,11 +36,6 @@ namespace Autodesk.Revit.DB
         public static XYZ operator *(XYZ a, double d) => new XYZ(a.X * d, a.Y * d, a.Z * d);
         public static XYZ operator *(double d, XYZ a) => a * d;
         public static XYZ operator /(XYZ a, double d) => new XYZ(a.X / d, a.Y / d, a.Z / d);
-
-        public XYZ Add(XYZ source) => this + source;
-        public XYZ Subtract(XYZ source) => this - source;
-        public XYZ Multiply(double value) => this * value;
-        public XYZ Divide(double value) => this / value;
         public XYZ Negate() => new XYZ(-X, -Y, -Z);
 
         public double GetLength() => Math.Sqrt(DotProduct(this));
@@ -61,8 +56,6 @@ namespace Autodesk.Revit.DB
         }
 
         public bool IsZeroLength() => GetLength() < 1e-9;
-
-        public bool IsUnitLength() => Math.Abs(GetLength() - 1) < 1e-9;
 
         public bool IsAlmostEqualTo(XYZ source) => IsAlmostEqualTo(source, 1e-9);
 
@@ -246,8 +239,6 @@ namespace Autodesk.Revit.DB
     {
         private readonly List<IntersectionResult> _results = new List<IntersectionResult>();
 
-        public int Size => _results.Count;
-
         public IntersectionResult get_Item(int index) => _results[index];
 
         public void Append(IntersectionResult item) => _results.Add(item);
@@ -396,6 +387,24 @@ namespace Autodesk.Revit.DB
             return SetComparisonResult.Overlap;
         }
 
+        /// <summary>
+        /// How two lines meet: Subset where this one lies on the other, Overlap where they cross or touch (or, on one
+        /// line, share a stretch), Disjoint where they don't meet. Other curves need the host's geometry kernel.
+        /// </summary>
+        public SetComparisonResult Intersect(Curve curve)
+        {
+            if (!(this is Line line) || !(curve is Line other))
+                throw new NotSupportedException("Intersecting curves other than lines needs the host's geometry kernel.");
+            if (!line.Direction.CrossProduct(other.Direction).IsZeroLength())
+                return Intersect(curve, out _);
+            Func<Curve, Curve, bool> endsOn = (c, on) => c.IsBound && on.Distance(c.GetEndPoint(0)) < 1e-9 && on.Distance(c.GetEndPoint(1)) < 1e-9;
+            if (endsOn(this, other))
+                return SetComparisonResult.Subset;
+            var touch = (IsBound && (other.Distance(GetEndPoint(0)) < 1e-9 || other.Distance(GetEndPoint(1)) < 1e-9))
+                || (other.IsBound && (Distance(other.GetEndPoint(0)) < 1e-9 || Distance(other.GetEndPoint(1)) < 1e-9));
+            return touch ? SetComparisonResult.Overlap : SetComparisonResult.Disjoint;
+        }
+
         private void CheckBound()
         {
             if (!IsBound)
@@ -526,13 +535,11 @@ namespace Autodesk.Revit.DB
         }
     }
 
-    public class CurveArray : IEnumerable
+    public partial class CurveArray : IEnumerable
     {
         private readonly List<Curve> _curves = new List<Curve>();
 
         public int Size => _curves.Count;
-
-        public bool IsEmpty => _curves.Count == 0;
 
         public void Append(Curve curve) => _curves.Add(curve);
 

@@ -2,7 +2,6 @@ using RalnoDor.ElementUtils.PartUtilities;
 using RalnoDor.Geometry;
 using RalnoDor.Geometry.DataClasses;
 using RalnoDor.GeometryAnalyzer.DataClasses;
-using RalnoDor.GeometryAnalyzer.Extensions;
 using RalnoDor.GeometryAnalyzer.Models;
 using RalnoDor.GeometryAnalyzer.ValueObjects;
 using RalnoDor.Utilities;
@@ -1314,7 +1313,7 @@ namespace RalnoDor.GeometryAnalyzer.Analyzers
                                     //from loops creating analyzers
                                     foreach (var l in loops)
                                     {
-                                        ContourAnalyzerByVectors cV = CreateContourAnalyzer(Doc, P, l, PV.Left, PV.Top);
+                                        ContourAnalyzerByVectors cV = CreateContourAnalyzer(Doc, P, l, PV.Right, PV.Top);
                                         cV.DefineGeneralBoundings();
                                         //here we should remove uneccesary loops
                                         if (cV.CalculateProfileFromCurves(false)) // we should avoid joining curces because there could be two loops instead of one
