@@ -1,7 +1,7 @@
 namespace RalnoDor.GeometryAnalyzer.Models
 {
     /// <summary>
-    /// The side of a profile's outline a curve lies on, or None.
+    /// The side of a profile's outline a curve lies on, or the side of a member a face looks to, or None.
     /// </summary>
     public enum PositionSide
     {
@@ -9,6 +9,10 @@ namespace RalnoDor.GeometryAnalyzer.Models
         LeftSide,
         RightSide,
         BottomSide,
-        TopSide
+        TopSide,
+        Front,
+        Back,
+        Top,
+        Bottom
     }
 }

@@ -23,11 +23,11 @@ namespace RalnoDor.Geometry.Extensions
         }
 
         /// <summary>
-        /// Where the curve, taken as endless, meets the plane: see IntersectionUtils.CurvePlaneIntersection.
+        /// Where the curve meets the plane, taken as endless with projection: see IntersectionUtils.CurvePlaneIntersection.
         /// </summary>
-        public static XYZ Intersect(this Curve curve, Plane plane)
+        public static XYZ Intersect(this Curve curve, Plane plane, bool projection = true)
         {
-            return curve.CurvePlaneIntersection(plane, true);
+            return curve.CurvePlaneIntersection(plane, projection);
         }
 
         /// <summary>

@@ -134,6 +134,20 @@ namespace RalnoDor.Tests.GeometryAnalyzer
             Assert.Empty(new TenonByMortiseDetailCutParser(null).Calculate(_parsed, new CutInfo() { CuttingElement = housing, Position = CutPosition.Right }));
         }
 
+        [Fact]
+        public void MortiseDetailGoesToTheGeneralTenonParserAndAShoulderMortiseIsCutByItsFaces()
+        {
+            var general = new List<Element>();
+            var parser = new TenonByMortiseDetailCutParserBTL(null, new Parser((e, c) => { general.Add(c.CuttingElement); return new List<ICut>(); }), new DrillCutByDetailParser());
+            var mortise = Detail("Mortise", new XYZ(4, 0, 0), XYZ.BasisY, XYZ.BasisZ, ("CNC Length", 0.1), ("CNC Depth", 0.05), ("CNC Width", 0.08));
+            var shoulder = Detail("Shoulder Mortise", new XYZ(4, 0, 0), XYZ.BasisY, XYZ.BasisZ, ("CNC Length", 0.1), ("CNC Depth", 0.05), ("CNC Width", 0.08));
+
+            parser.Calculate(_parsed, new CutInfo() { CuttingElement = mortise, Position = CutPosition.Right });
+
+            Assert.Empty(parser.Calculate(_parsed, new CutInfo() { CuttingElement = shoulder, Position = CutPosition.Right }));
+            Assert.Equal(new Element[] { mortise }, general);
+        }
+
         private class Parser : ICutParser
         {
             private readonly Func<IParsedElement, CutInfo, List<ICut>> _calculate;
