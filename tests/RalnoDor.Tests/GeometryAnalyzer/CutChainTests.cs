@@ -28,20 +28,8 @@ namespace RalnoDor.Tests.GeometryAnalyzer
 
             public List<ICut> Calculate(IParsedElement element, CutInfo cutInfo)
             {
-                return cutInfo.AllFaces.Any(x => x.F is CylindricalFace) ? new List<ICut>() : new List<ICut>() { new Cut() { Type = Type, CutData = cutInfo } };
+                return cutInfo.AllFaces.Any(x => x.F is CylindricalFace) ? new List<ICut>() : new List<ICut>() { new MachineOperation(cutInfo) { Type = Type } };
             }
-        }
-
-        private class Cut : ICut
-        {
-            public string GUID { get; set; }
-            public CutInfo CutData { get; set; }
-            public CutType Type { get; set; }
-            public double DistanceFromStart1 { get; set; }
-            public double DistanceFromEnd1 { get; set; }
-            public CutPosition Position { get; set; }
-            public bool AreEqual(ICut other) => Equals(other);
-            public bool Equals(ICut other) => ReferenceEquals(this, other);
         }
 
         private static IChainedCutParser Link(Func<IParsedElement, CutInfo, bool> predicate, CutType type, IChainedCutParser next)
