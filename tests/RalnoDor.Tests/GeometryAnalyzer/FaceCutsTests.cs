@@ -14,6 +14,7 @@ using RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.HousingCuts;
 using RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.ProfileCutParsers;
 using RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.RectangularHoleCuts;
 using RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.RoundHoleCuts;
+using RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.RectangularRotatedHoleCuts;
 using RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.SeatCuts.Hundegger;
 using RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.VCuts;
 using RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.CutTypes;
@@ -93,6 +94,30 @@ namespace RalnoDor.Tests.GeometryAnalyzer
             return parsed;
         }
 
+        /// <summary>
+        /// The same beam with no holes, square at both ends, and at the left a slot (y -0.05 to 0.05) from top to
+        /// bottom whose floor leans: 0.5 in at the top, 0.8 at the bottom.
+        /// </summary>
+        private static IParsedElement SlotBeam(out List<FaceInfo> faces)
+        {
+            const double S = 0.05;
+            var beam = Framing.Beam(new Document(), P(0, 0, 0), P(4, 0, 0));
+            var walls = new[] { Face(P(0, -S, -H), P(0, -S, H), P(0.5, -S, H), P(0.8, -S, -H)), Face(P(0, S, -H), P(0.8, S, -H), P(0.5, S, H), P(0, S, H)) };
+            var floor = Face(P(0.5, -S, H), P(0.5, S, H), P(0.8, S, -H), P(0.8, -S, -H));
+            var top = Face(P(0, -W, H), P(4, -W, H), P(4, W, H), P(0, W, H), P(0, S, H), P(0.5, S, H), P(0.5, -S, H), P(0, -S, H));
+            var bottom = Face(P(0, -W, -H), P(0, -S, -H), P(0.8, -S, -H), P(0.8, S, -H), P(0, S, -H), P(0, W, -H), P(4, W, -H), P(4, -W, -H));
+            var sides = new[] { Face(P(0, -W, -H), P(0, -W, H), P(0, -S, H), P(0, -S, -H)), Face(P(0, S, -H), P(0, S, H), P(0, W, H), P(0, W, -H)), Face(P(4, -W, -H), P(4, W, -H), P(4, W, H), P(4, -W, H)),
+                Face(P(0, -W, -H), P(4, -W, -H), P(4, -W, H), P(0, -W, H)), Face(P(0, W, -H), P(0, W, H), P(4, W, H), P(4, W, -H)) };
+            beam.SetGeometry(new GeometryElement(new[] { new Solid(new Face[] { floor, top, bottom }.Concat(walls).Concat(sides).ToList()) }));
+
+            var parsed = Framing.Parser(new BeamParser(null)).Parse(beam, Transform.Identity);
+            Join(parsed, floor, walls[0], walls[1], top, bottom);
+            Join(parsed, walls[0], top, bottom, sides[0]);
+            Join(parsed, walls[1], top, bottom, sides[1]);
+            faces = parsed.Faces.ToList();
+            return parsed;
+        }
+
         private static void Join(IParsedElement parsed, Face a, params Face[] others)
         {
             FaceInfo Info(Face face) => parsed.Faces.Single(x => x.F == face);
@@ -101,10 +126,10 @@ namespace RalnoDor.Tests.GeometryAnalyzer
 
         private static double R(double value) => System.Math.Round(value, 6);
 
-        private static List<CutInfo> PreCollected(out IParsedElement parsed, bool lap = false, bool acrossTop = false)
+        private static List<CutInfo> PreCollected(out IParsedElement parsed, bool lap = false, bool acrossTop = false, bool slot = false)
         {
             List<FaceInfo> faces = null;
-            var element = parsed = lap ? LapBeam(out faces, acrossTop) : CutBeam(out faces);
+            var element = parsed = slot ? SlotBeam(out faces) : lap ? LapBeam(out faces, acrossTop) : CutBeam(out faces);
             var cuts = new CutsPrecollector(new DocumentContainer(parsed.Doc)).CollectPossibleCuts(parsed, faces);
             cuts.ForEach(x => x.HostSolidData = element);
             return cuts;
@@ -298,6 +323,44 @@ namespace RalnoDor.Tests.GeometryAnalyzer
             Assert.Equal((CutPosition.TableSide, false, 0.3, 0d), (contour.Position, contour.GoesThrough, R(contour.CutDepth), R(contour.DistanceFromStart1)));
             Assert.Empty(new ProfileContourCutParserBTL().Calculate(parsed, cuts[5]));
             Assert.Empty(new ProfileContourCutParser(null).Calculate(parsed, cuts[5]));
+        }
+
+        [Fact]
+        public void SlotWithALeaningFloorIsARotatedHole()
+        {
+            var slots = PreCollected(out var slotBeam, slot: true);
+            var cuts = PreCollected(out var parsed);
+
+            var hole = (RectHoleCut)new GeneralRectRotatedHoleCutParser(false).Calculate(slotBeam, slots[2]).Single();
+
+            Assert.Equal((CutType.RectangularHole, CutPosition.Left, R(-System.Math.PI / 4)), (hole.Type, hole.EndCutPosition, R(hole.Rotation)));
+            AssertPoint(P(0.6, 0, H), hole.InsertionPoint);
+            Assert.Equal((0.6, 0.1, 0.5, 0.1, R(0.4 * System.Math.Sqrt(2))), (R(hole.DistanceFromStart1), R(hole.DistanceFromReferenceSide), R(hole.CutDepth), R(hole.CutWidth), R(hole.CutLenght)));
+            Assert.Empty(new GeneralRectRotatedHoleCutParser(false).Calculate(parsed, cuts[5]));
+        }
+
+        [Fact]
+        public void SlotAtTheEndIsACutoutRunningOutThroughIt()
+        {
+            var slots = PreCollected(out var slotBeam, slot: true);
+            var laps = PreCollected(out var lapBeam, true);
+
+            var cutout = (RectHoleCut)new RectCutoutOnEndParserWup().Calculate(slotBeam, slots[2]).Single();
+
+            Assert.Equal((CutType.EndRectCutout, System.Math.PI / 2, 0.8), (cutout.Type, cutout.Bevel, R(cutout.CutLenght)));
+            Assert.Empty(new RectCutoutOnEndParserWup().Calculate(lapBeam, laps[2]));
+        }
+
+        [Fact]
+        public void RotatedHoleTakesTheAngleOfItsLengthEdge()
+        {
+            var slots = PreCollected(out var slotBeam, slot: true);
+            var cuts = PreCollected(out var parsed);
+
+            var hole = (RectHoleCut)new RectRotatedHoleCutParserHundeggerWithAngle().Calculate(slotBeam, slots[2]).Single();
+
+            Assert.Equal(System.Math.PI / 2, hole.Angle, 9);
+            Assert.Empty(new RectRotatedHoleCutParserHundeggerWithAngle().Calculate(parsed, cuts[6]));
         }
     }
 }

@@ -61,14 +61,15 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.Cuts
         }
 
         /// <summary>
-        /// The faces grouped by their normals: equal normals together, with anySide opposite ones too.
+        /// The faces grouped by their normals: equal and opposite normals together (a hole's facing walls), with
+        /// sameSideOnly equal ones only.
         /// </summary>
-        public static List<List<FaceInfo>> GroupFacesByNormalsList(this List<FaceInfo> faces, bool anySide)
+        public static List<List<FaceInfo>> GroupFacesByNormalsList(this List<FaceInfo> faces, bool sameSideOnly)
         {
             var groups = new List<List<FaceInfo>>();
             foreach (var face in faces)
             {
-                var group = groups.Find(g => anySide ? g[0].N.IsVectorsEqualAnySide(face.N) : g[0].N.IsAlmostEqualTo(face.N));
+                var group = groups.Find(g => sameSideOnly ? g[0].N.IsAlmostEqualTo(face.N) : g[0].N.IsVectorsEqualAnySide(face.N));
                 if (group == null)
                     groups.Add(new List<FaceInfo>() { face });
                 else
