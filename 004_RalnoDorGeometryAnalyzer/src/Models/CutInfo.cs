@@ -123,11 +123,11 @@ namespace RalnoDor.GeometryAnalyzer.Models
         }
 
         /// <summary>
-        /// A planar face, on no bounding plane, whose plane cuts the element cleanly.
+        /// A planar face, on no bounding plane (BoundingPlanes.FaceIsOnSidePlane), whose plane cuts the element cleanly.
         /// </summary>
         public static bool IsCleanCutFace(FaceInfo face, BoundingPlanes bp, List<FaceInfo> faces)
         {
-            return face.F is PlanarFace && !bp.AllPlanes.Any(x => PlaneUtils.IsFaceOnPlane(face.F, x, false, 0.001)) && CheckIfFacePlaneCutIsClean(face, faces);
+            return face.F is PlanarFace && !bp.FaceIsOnSidePlane(face) && CheckIfFacePlaneCutIsClean(face, faces);
         }
 
         /// <summary>
