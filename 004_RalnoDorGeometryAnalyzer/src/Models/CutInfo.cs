@@ -4,6 +4,7 @@ using Autodesk.Revit.DB;
 using RalnoDor.Geometry;
 using RalnoDor.GeometryAnalyzer.Enums;
 using RalnoDor.GeometryAnalyzer.GeometryParsers.BeamParsers.Interfaces;
+using RalnoDor.GeometryAnalyzer.GeometryParsers.Cuts;
 using RalnoDor.GeometryAnalyzer.ValueObjects;
 
 namespace RalnoDor.GeometryAnalyzer.Models
@@ -157,20 +158,11 @@ namespace RalnoDor.GeometryAnalyzer.Models
             if (plane == null)
                 return CutType.None;
             var walls = cut.CutFaces.FindAll(x => !(x.F is PlanarFace && x.N.IsVectorsEqualAnySide(plane.Normal)));
-            if (walls.Count == 0 || !walls.All(x => IsAtRightAngles(x, plane)))
+            if (walls.Count == 0 || !walls.CheckIfFacesArePerpendicularToPositionPlane(plane))
                 return CutType.None;
             if (walls.All(x => x.F is PlanarFace) && walls.Count >= 3)
                 return CutType.RectangularOpening;
             return walls.All(x => x.F is CylindricalFace) ? CutType.RoundOpening : CutType.None;
-        }
-
-        #endregion
-
-        #region Private methods
-
-        private static bool IsAtRightAngles(FaceInfo face, Plane plane)
-        {
-            return face.F is CylindricalFace cylinder ? cylinder.Axis.IsVectorsEqualAnySide(plane.Normal) : System.Math.Abs(face.N.DotProduct(plane.Normal)) < CurveUtils.Tolerance;
         }
 
         #endregion
