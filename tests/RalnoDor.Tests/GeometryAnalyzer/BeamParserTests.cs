@@ -16,7 +16,7 @@ namespace RalnoDor.Tests.GeometryAnalyzer
             var beam = Framing.Beam(new Document(), new XYZ(0, 0, 0), new XYZ(4, 0, 0));
             beam.AddParameter(new Parameter("CNC Part Number", "12"));
 
-            var parsed = Framing.Parser(new BeamParser(null)).Parse(beam, Transform.Identity);
+            var parsed = Framing.Parse(beam);
 
             Assert.Equal(new[] { 4, 0.2, 0.3 }, new[] { parsed.L_by_Solids, parsed.W_by_Solids, parsed.H_by_Solids }.Select(x => System.Math.Round(x, 9)));
             Assert.Equal(new[] { 0.2, 0.3 }, new[] { parsed.b(), parsed.h() });
@@ -30,7 +30,7 @@ namespace RalnoDor.Tests.GeometryAnalyzer
         [Fact]
         public void SideCenterLinesAreOffsetOutOfTheirSides()
         {
-            var parsed = Framing.Parser(new BeamParser(null)).Parse(Framing.Beam(new Document(), new XYZ(0, 0, 0), new XYZ(4, 0, 0)), Transform.Identity);
+            var parsed = Framing.Parse(Framing.Beam(new Document(), new XYZ(0, 0, 0), new XYZ(4, 0, 0)));
 
             var lines = parsed.GetSideCenterLines(1, false);
 
@@ -42,7 +42,7 @@ namespace RalnoDor.Tests.GeometryAnalyzer
         [Fact]
         public void OriginalPlanesOutrankTheParsedOnes()
         {
-            var parsed = (ParsedBeam)Framing.Parser(new BeamParser(null)).Parse(Framing.Beam(new Document(), new XYZ(0, 0, 0), new XYZ(4, 0, 0)), Transform.Identity);
+            var parsed = (ParsedBeam)Framing.Parse(Framing.Beam(new Document(), new XYZ(0, 0, 0), new XYZ(4, 0, 0)));
             var original = parsed.BP;
             parsed.BPOriginal = parsed.BpByElementPv = new BoundingPlanesParser().Parse(parsed.PV, parsed.Faces, Transform.CreateTranslation(new XYZ(0, 0, 1)));
 
@@ -57,7 +57,7 @@ namespace RalnoDor.Tests.GeometryAnalyzer
         public void OnlyDetailsWhosePointIsInsideTheBeamAreFound()
         {
             var document = new Document();
-            var parsed = Framing.Parser(new BeamParser(null)).Parse(Framing.Beam(document, new XYZ(0, 0, 0), new XYZ(4, 0, 0)), Transform.Identity);
+            var parsed = Framing.Parse(Framing.Beam(document, new XYZ(0, 0, 0), new XYZ(4, 0, 0)));
             var inside = document.AddElement(new Element() { Location = new LocationPoint(new XYZ(1, 0.1, 0.15)) }).WithBox(new XYZ(0.9, 0, 0), new XYZ(1.1, 0.2, 0.2));
             document.AddElement(new Element() { Location = new LocationPoint(new XYZ(2, 0.3, 0)) }).WithBox(new XYZ(1.9, 0.1, 0), new XYZ(2.1, 0.4, 0.1));
 
@@ -68,7 +68,7 @@ namespace RalnoDor.Tests.GeometryAnalyzer
         public void CncPartNumberFallsBackToTheIdWhereItIsNoNumber()
         {
             var document = new Document();
-            var parsed = Framing.Parser(new BeamParser(null)).Parse(Framing.Beam(document, new XYZ(0, 0, 0), new XYZ(4, 0, 0)), Transform.Identity);
+            var parsed = Framing.Parse(Framing.Beam(document, new XYZ(0, 0, 0), new XYZ(4, 0, 0)));
             var id = parsed.E.Id.IntegerValue;
             var number = parsed.E.AddParameter(new Parameter("CNC Part Number", ""));
 
@@ -98,7 +98,7 @@ namespace RalnoDor.Tests.GeometryAnalyzer
             var beam = Framing.Beam(new Document(), new XYZ(0, 0, 0), new XYZ(4, 0, 0));
             beam.SetGeometry(null);
 
-            Assert.Null(Framing.Parser(new BeamParser(null)).Parse(beam, Transform.Identity));
+            Assert.Null(Framing.Parse(beam));
             Assert.Null(Framing.Parser(new BeamParserOnlyBoundingPlanes()).Parse(beam, Transform.Identity));
         }
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Autodesk.Revit.DB;
 using RalnoDor.GeometryAnalyzer.Enums;
-using RalnoDor.GeometryAnalyzer.GeometryParsers.BeamParsers.Implementations;
 using RalnoDor.GeometryAnalyzer.GeometryParsers.BeamParsers.Interfaces;
 using RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing;
 using RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts;
@@ -17,7 +16,7 @@ namespace RalnoDor.Tests.GeometryAnalyzer
 {
     public class CutChainTests
     {
-        private readonly IParsedBeam _beam = Framing.Parser(new BeamParser(null)).Parse(Framing.Beam(new Document(), new XYZ(0, 0, 0), new XYZ(4, 0, 0)), Transform.Identity);
+        private readonly IParsedBeam _beam = Framing.Parse(Framing.Beam(new Document(), new XYZ(0, 0, 0), new XYZ(4, 0, 0)));
 
         /// <summary>
         /// A cut parser that makes one cut of its type from a cutout without cylindrical faces.

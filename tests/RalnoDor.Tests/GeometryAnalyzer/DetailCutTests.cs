@@ -4,7 +4,6 @@ using System.Linq;
 using Autodesk.Revit.DB;
 using RalnoDor.ElementExtentions;
 using RalnoDor.GeometryAnalyzer.Enums;
-using RalnoDor.GeometryAnalyzer.GeometryParsers.BeamParsers.Implementations;
 using RalnoDor.GeometryAnalyzer.GeometryParsers.BeamParsers.Interfaces;
 using RalnoDor.GeometryAnalyzer.GeometryParsers.BeamParsers.Interfaces.CuttingDetailFacesParsers;
 using RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.HousingCuts;
@@ -33,7 +32,7 @@ namespace RalnoDor.Tests.GeometryAnalyzer
         public DetailCutTests()
         {
             _beam = Framing.Beam(_doc, XYZ.Zero, new XYZ(4, 0, 0));
-            _parsed = Framing.Parser(new BeamParser(null)).Parse(_beam, Transform.Identity);
+            _parsed = Framing.Parse(_beam);
         }
 
         /// <summary>

@@ -6,7 +6,6 @@ using RalnoDor.ElementUtils;
 using RalnoDor.ElementExtentions;
 using RalnoDor.Geometry;
 using RalnoDor.GeometryAnalyzer.Enums;
-using RalnoDor.GeometryAnalyzer.GeometryParsers.BeamParsers.Implementations;
 using RalnoDor.GeometryAnalyzer.GeometryParsers.BeamParsers.Interfaces;
 using RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts;
 using RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.CleanCuts;
@@ -22,6 +21,7 @@ using RalnoDor.GeometryAnalyzer.Models;
 using Xunit;
 using RalnoDor.Tests.Geometry;
 using static RalnoDor.Tests.Geometry.Shapes;
+using static RalnoDor.Tests.GeometryAnalyzer.Framing;
 
 namespace RalnoDor.Tests.GeometryAnalyzer
 {
@@ -33,8 +33,6 @@ namespace RalnoDor.Tests.GeometryAnalyzer
     public class FaceCutsTests
     {
         private const double W = 0.1, H = 0.15;
-
-        private static XYZ P(double x, double y, double z) => new XYZ(x, y, z);
 
         private static IParsedElement CutBeam(out List<FaceInfo> faces)
         {
@@ -58,7 +56,7 @@ namespace RalnoDor.Tests.GeometryAnalyzer
             var drill = new CylindricalFace(P(2.5, 0, 0), XYZ.BasisZ, P(0.04, 0, 0), Circle(H), Circle(-H));
             beam.SetGeometry(new GeometryElement(new[] { new Solid(new Face[] { top, bottom, front, back, vUp, vDown, end, drill }.Concat(walls).ToList()) }));
 
-            var parsed = Framing.Parser(new BeamParser(null)).Parse(beam, Transform.Identity);
+            var parsed = Framing.Parse(beam);
             Join(parsed, top, walls.Concat(new Face[] { drill, vUp }).ToArray());
             Join(parsed, bottom, walls.Concat(new Face[] { drill, vDown }).ToArray());
             Join(parsed, vUp, vDown);
@@ -87,7 +85,7 @@ namespace RalnoDor.Tests.GeometryAnalyzer
                 Face(P(0.5, -W, -H), P(4, -W, -H), P(4, -W, H), P(0.5, -W, H)), Face(P(0, W, -H), P(0, W, H), P(4, W, H), P(4, W, -H)) };
             beam.SetGeometry(new GeometryElement(new[] { new Solid(new Face[] { floor, seat, top, bottom }.Concat(sides).ToList()) }));
 
-            var parsed = Framing.Parser(new BeamParser(null)).Parse(beam, Transform.Identity);
+            var parsed = Framing.Parse(beam);
             Join(parsed, floor, seat, top, bottom, sides[0]);
             Join(parsed, seat, top, bottom, sides[2]);
             faces = parsed.Faces.ToList();
@@ -110,7 +108,7 @@ namespace RalnoDor.Tests.GeometryAnalyzer
                 Face(P(0, -W, -H), P(4, -W, -H), P(4, -W, H), P(0, -W, H)), Face(P(0, W, -H), P(0, W, H), P(4, W, H), P(4, W, -H)) };
             beam.SetGeometry(new GeometryElement(new[] { new Solid(new Face[] { floor, top, bottom }.Concat(walls).Concat(sides).ToList()) }));
 
-            var parsed = Framing.Parser(new BeamParser(null)).Parse(beam, Transform.Identity);
+            var parsed = Framing.Parse(beam);
             Join(parsed, floor, walls[0], walls[1], top, bottom);
             Join(parsed, walls[0], top, bottom, sides[0]);
             Join(parsed, walls[1], top, bottom, sides[1]);

@@ -34,6 +34,8 @@ namespace RalnoDor.Tests.GeometryAnalyzer
             return beam;
         }
 
+        public static XYZ P(double x, double y, double z) => new XYZ(x, y, z);
+
         public static PositionVectorsCalculatorsProvider BeamVectors() => new PositionVectorsCalculatorsProvider(new List<Tuple<Func<Element, bool>, IPositionVectorsCalculator>>());
 
         /// <summary>
@@ -48,5 +50,10 @@ namespace RalnoDor.Tests.GeometryAnalyzer
             parser.BoundaryFacesParserProvider = new FucValueProvider<Element, IBoundingFacesParser>(x => new BoundingFacesParser());
             return parser;
         }
+
+        /// <summary>
+        /// The beam parsed by the program's BeamParser, as Parser builds it.
+        /// </summary>
+        public static IParsedBeam Parse(Element beam) => Parser(new BeamParser(null)).Parse(beam, Transform.Identity);
     }
 }

@@ -8,13 +8,12 @@ using RalnoDor.GeometryAnalyzer.GeometryParsers.PartParsers.PartProfileProvider;
 using RalnoDor.GeometryAnalyzer.ValueObjects;
 using Xunit;
 using static RalnoDor.Tests.Geometry.Shapes;
+using static RalnoDor.Tests.GeometryAnalyzer.Framing;
 
 namespace RalnoDor.Tests.GeometryAnalyzer
 {
     public class PartContourTests
     {
-        private static XYZ P(double x, double y, double z) => new XYZ(x, y, z);
-
         private static readonly PositionVectors Vectors = new PositionVectors() { Right = XYZ.BasisX, Left = -XYZ.BasisX, Top = XYZ.BasisY, Bottom = -XYZ.BasisY, Front = XYZ.BasisZ, Back = -XYZ.BasisZ };
 
         /// <summary>
