@@ -252,10 +252,7 @@ namespace RalnoDor.ElementUtils
                 if (parameter == null || parameter.IsReadOnly)
                     return false;
                 if (value is Parameter source)
-                    value = source.StorageType == StorageType.Double ? source.AsDouble()
-                        : source.StorageType == StorageType.Integer ? source.AsInteger()
-                        : source.StorageType == StorageType.String ? source.AsString()
-                        : (object)source.AsElementId();
+                    value = GetParameterValue(source);
 
                 switch (parameter.StorageType)
                 {
