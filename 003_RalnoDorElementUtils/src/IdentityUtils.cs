@@ -9,7 +9,7 @@ namespace RalnoDor.ElementUtils
     {
         public static ParameterSet ParametersSet(Element element)
         {
-            return element.Parameters;
+            return element.ParametersSet();
         }
 
         /// <summary>

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using Autodesk.Revit.DB;
 
@@ -85,9 +84,9 @@ namespace RalnoDor.ElementUtils
         /// <summary>
         /// The parameters of the element.
         /// </summary>
-        public static List<Parameter> ParametersSet(this Element element)
+        public static ParameterSet ParametersSet(this Element element)
         {
-            return element.Parameters.Cast<Parameter>().ToList();
+            return element.Parameters;
         }
 
         /// <summary>
