@@ -28,7 +28,7 @@ namespace RalnoDor.ElementUtils
         /// </summary>
         public static void GetAllLowestLevelSubcomonents(Element element, ref List<Element> subcomponents, bool addSelfIfNone)
         {
-            var nested = (element as FamilyInstance)?.GetSubComponentIds().Select(x => element.Document.GetElement(x)).Where(x => x != null).ToList() ?? new List<Element>();
+            var nested = (element as FamilyInstance)?.GetSubComponents() ?? new List<Element>();
             if (nested.Count == 0)
             {
                 if (addSelfIfNone && !subcomponents.Any(x => x.Id == element.Id))

@@ -18,10 +18,9 @@ namespace RalnoDor.ElementUtils.GeometryUtils
         public static void GetSolidsAndTransforms(Element element, ref List<Tuple<Transform, Solid>> solidsAndTransforms, bool skipEmptySolids, Options options, Predicate<Element> recursivePredicate)
         {
             AddSolids(element.get_Geometry(options), null, solidsAndTransforms, skipEmptySolids);
-            foreach (var id in (element as FamilyInstance)?.GetSubComponentIds() ?? new List<ElementId>())
+            foreach (var subcomponent in (element as FamilyInstance)?.GetSubComponents() ?? new List<Element>())
             {
-                var subcomponent = element.Document.GetElement(id);
-                if (subcomponent != null && recursivePredicate != null && recursivePredicate(subcomponent))
+                if (recursivePredicate != null && recursivePredicate(subcomponent))
                     GetSolidsAndTransforms(subcomponent, ref solidsAndTransforms, skipEmptySolids, options, recursivePredicate);
             }
         }
