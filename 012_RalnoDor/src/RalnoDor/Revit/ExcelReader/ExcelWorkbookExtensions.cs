@@ -4,6 +4,7 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Xml;
 using OfficeOpenXml;
 using OfficeOpenXml.Packaging;
@@ -20,31 +21,20 @@ namespace RalnoDor.Revit.ExcelReader
         private const string DrawingNamespace = "http://schemas.openxmlformats.org/drawingml/2006/main";
         #endregion Constants
 
+        #region Fields
+        /// <summary>
+        /// Each workbook's theme, read the first time it is asked for: the sheet reader asks for it for every cell
+        /// filled in a theme colour.
+        /// </summary>
+        private static readonly ConditionalWeakTable<ExcelWorkbook, XmlDocument> ThemesXmlRead = new ConditionalWeakTable<ExcelWorkbook, XmlDocument>();
+        #endregion Fields
+
         extension(ExcelWorkbook workbook)
         {
             /// <summary>
             /// The workbook's theme part (xl/theme/theme1.xml as Excel writes it), or null when the workbook has none.
-            /// EPPlus 4.5 keeps its package parts internal, so the part is reached by reflection.
             /// </summary>
-            public XmlDocument ThemesXml
-            {
-                get
-                {
-                    var part = GetInternal(workbook, "Part");
-                    var relationship = ((IEnumerable<ZipPackageRelationship>)GetInternal(part, "GetRelationshipsByType", ThemeRelationshipType)).FirstOrDefault();
-                    if (relationship == null)
-                    {
-                        return null;
-                    }
-                    var themeUri = new Uri(new Uri(new Uri("package:///"), relationship.SourceUri), relationship.TargetUri);
-                    var themePart = GetInternal(GetInternal(part, "Package"), "GetPart", new Uri(themeUri.AbsolutePath, UriKind.Relative));
-                    var stream = (Stream)GetInternal(themePart, "GetStream");
-                    stream.Position = 0;
-                    var themesXml = new XmlDocument();
-                    themesXml.Load(stream);
-                    return themesXml;
-                }
-            }
+            public XmlDocument ThemesXml => ThemesXmlRead.GetValue(workbook, ReadThemesXml);
 
             /// <summary>
             /// The colour of the theme with the index given ("0" to "11"), lightened (tint above 0) or darkened (below
@@ -65,6 +55,26 @@ namespace RalnoDor.Revit.ExcelReader
         }
 
         #region Private Methods
+        /// <summary>
+        /// Reads the theme part. EPPlus 4.5 keeps its package parts internal, so the part is reached by reflection.
+        /// </summary>
+        private static XmlDocument ReadThemesXml(ExcelWorkbook workbook)
+        {
+            var part = GetInternal(workbook, "Part");
+            var relationship = ((IEnumerable<ZipPackageRelationship>)GetInternal(part, "GetRelationshipsByType", ThemeRelationshipType)).FirstOrDefault();
+            if (relationship == null)
+            {
+                return null;
+            }
+            var themeUri = new Uri(new Uri(new Uri("package:///"), relationship.SourceUri), relationship.TargetUri);
+            var themePart = GetInternal(GetInternal(part, "Package"), "GetPart", new Uri(themeUri.AbsolutePath, UriKind.Relative));
+            var stream = (Stream)GetInternal(themePart, "GetStream");
+            stream.Position = 0;
+            var themesXml = new XmlDocument();
+            themesXml.Load(stream);
+            return themesXml;
+        }
+
         /// <summary>
         /// Reads an internal property of EPPlus, or calls an internal method with the arguments.
         /// </summary>
