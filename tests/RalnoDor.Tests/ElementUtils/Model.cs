@@ -38,6 +38,6 @@ namespace RalnoDor.Tests.ElementUtils
             return document.AddElement(new FamilySymbol(document.AddElement(new Family() { Name = family }), type));
         }
 
-        public static void AssertPoint(XYZ expected, XYZ actual) => Xunit.Assert.True(actual != null && expected.IsAlmostEqualTo(actual, 1e-9), $"{actual} is not {expected}");
+        public static void AssertPoint(XYZ expected, XYZ actual) => Shapes.AssertPoint(expected, actual);
     }
 }

@@ -29,6 +29,6 @@ namespace RalnoDor.Tests.Geometry
 
         public static Plane PlaneZ(double z = 0) => Plane.CreateByNormalAndOrigin(XYZ.BasisZ, new XYZ(0, 0, z));
 
-        public static void AssertPoint(XYZ expected, XYZ actual) => Assert.True(expected.IsAlmostEqualTo(actual, 1e-9), $"{actual} is not {expected}");
+        public static void AssertPoint(XYZ expected, XYZ actual) => Assert.True(actual != null && expected.IsAlmostEqualTo(actual, 1e-9), $"{actual} is not {expected}");
     }
 }
