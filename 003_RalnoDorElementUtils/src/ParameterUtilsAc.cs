@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using Autodesk.Revit.DB;
 
@@ -85,9 +84,9 @@ namespace RalnoDor.ElementUtils
         /// <summary>
         /// The parameters of the element.
         /// </summary>
-        public static List<Parameter> ParametersSet(this Element element)
+        public static ParameterSet ParametersSet(this Element element)
         {
-            return element.Parameters.Cast<Parameter>().ToList();
+            return element.Parameters;
         }
 
         /// <summary>
@@ -252,10 +251,7 @@ namespace RalnoDor.ElementUtils
                 if (parameter == null || parameter.IsReadOnly)
                     return false;
                 if (value is Parameter source)
-                    value = source.StorageType == StorageType.Double ? source.AsDouble()
-                        : source.StorageType == StorageType.Integer ? source.AsInteger()
-                        : source.StorageType == StorageType.String ? source.AsString()
-                        : (object)source.AsElementId();
+                    value = GetParameterValue(source);
 
                 switch (parameter.StorageType)
                 {
