@@ -586,7 +586,7 @@ namespace Autodesk.Revit.DB
             }
         }
 
-        private void OnUndo(Action undo)
+        internal void OnUndo(Action undo)
         {
             if (_undo.Count > 0)
                 _undo.Peek().Add(undo);

@@ -73,8 +73,6 @@ namespace Autodesk.Revit.DB
         public Settings Settings => new Settings(this);
 
         public BindingMap ParameterBindings => _parameterBindings ?? (_parameterBindings = new BindingMap(this));
-
-        internal void Undoable(Action undo) => OnUndo(undo);
     }
 
     public partial class Element
@@ -326,12 +324,12 @@ namespace Autodesk.Revit.DB
                 return false;
             var entry = new KeyValuePair<Definition, Binding>(new InternalDefinition(key.Name, key.GetDataType(), parameterGroup, BuiltInParameter.INVALID) { Visible = (key as ExternalDefinition)?.Visible ?? true }, item);
             _items.Add(entry);
-            _document.Undoable(() => _items.Remove(entry));
+            _document.OnUndo(() => _items.Remove(entry));
             var categories = ((ElementBinding)item).Categories.Cast<Category>().Select(x => x.Id).ToList();
             foreach (var element in _document.Elements.Where(x => !(x is ElementType) && x.Category != null && categories.Contains(x.Category.Id)))
             {
                 var parameter = element.AddParameter(new Parameter(entry.Key));
-                _document.Undoable(() => element.RemoveParameter(parameter));
+                _document.OnUndo(() => element.RemoveParameter(parameter));
             }
             return true;
         }
