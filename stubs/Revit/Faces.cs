@@ -125,13 +125,8 @@ namespace Autodesk.Revit.DB
         /// </summary>
         public PlanarFace(CurveLoop outerLoop, params CurveLoop[] innerLoops)
         {
-            var points = Points(outerLoop);
-            var area = XYZ.Zero;
-            for (var i = 0; i < points.Count; i++)
-            {
-                area += points[i].CrossProduct(points[(i + 1) % points.Count]);
-            }
-            FaceNormal = area.Normalize();
+            var points = outerLoop.Points();
+            FaceNormal = CurveLoop.AreaVector(points).Normalize();
             Origin = points[0];
             XVector = (points[1] - points[0]).Normalize();
             YVector = FaceNormal.CrossProduct(XVector);
@@ -156,7 +151,7 @@ namespace Autodesk.Revit.DB
         {
             get
             {
-                var loops = GetEdgesAsCurveLoops().Select(Points).Select(x => Math.Abs(Enumerable.Range(0, x.Count).Aggregate(XYZ.Zero, (sum, i) => sum + x[i].CrossProduct(x[(i + 1) % x.Count])).DotProduct(FaceNormal)) / 2).ToList();
+                var loops = GetEdgesAsCurveLoops().Select(x => Math.Abs(CurveLoop.AreaVector(x.Points()).DotProduct(FaceNormal)) / 2).ToList();
                 return loops[0] - loops.Skip(1).Sum();
             }
         }
@@ -165,17 +160,14 @@ namespace Autodesk.Revit.DB
         {
             var distance = (point - Origin).DotProduct(FaceNormal);
             var onPlane = point - FaceNormal * distance;
-            var uv = new UV((onPlane - Origin).DotProduct(XVector), (onPlane - Origin).DotProduct(YVector));
+            var uv = ToUV(onPlane);
             var loops = GetEdgesAsCurveLoops();
             if (!IsInside(loops[0], uv) || loops.Skip(1).Any(x => IsInside(x, uv)))
                 return null;
             return new IntersectionResult() { XYZPoint = onPlane, Distance = Math.Abs(distance), UVPoint = uv };
         }
 
-        private static List<XYZ> Points(CurveLoop loop)
-        {
-            return loop.SelectMany(x => x.Tessellate().Take(x.Tessellate().Count - 1)).ToList();
-        }
+        private UV ToUV(XYZ point) => new UV((point - Origin).DotProduct(XVector), (point - Origin).DotProduct(YVector));
 
         /// <summary>
         /// Inside or on the boundary of the loop, in the face's UV coordinates.
@@ -183,17 +175,7 @@ namespace Autodesk.Revit.DB
         private bool IsInside(CurveLoop loop, UV uv)
         {
             var point = Evaluate(uv);
-            if (loop.Any(x => x.Distance(point) < 1e-9))
-                return true;
-            var polygon = Points(loop).Select(p => new UV((p - Origin).DotProduct(XVector), (p - Origin).DotProduct(YVector))).ToList();
-            var inside = false;
-            for (int i = 0, j = polygon.Count - 1; i < polygon.Count; j = i++)
-            {
-                if ((polygon[i].V > uv.V) != (polygon[j].V > uv.V)
-                    && uv.U < (polygon[j].U - polygon[i].U) * (uv.V - polygon[i].V) / (polygon[j].V - polygon[i].V) + polygon[i].U)
-                    inside = !inside;
-            }
-            return inside;
+            return loop.Any(x => x.Distance(point) < 1e-9) || loop.Encloses(uv, ToUV);
         }
     }
 

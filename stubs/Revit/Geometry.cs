@@ -585,13 +585,42 @@ namespace Autodesk.Revit.DB
         {
             if (IsOpen())
                 throw new InvalidOperationException("The loop is open.");
-            var points = _curves.SelectMany(x => x.Tessellate().Take(x.Tessellate().Count - 1)).ToList();
+            return AreaVector(Points()).DotProduct(normal) > 0;
+        }
+
+        /// <summary>
+        /// The points the loop is drawn with, each once.
+        /// </summary>
+        internal List<XYZ> Points() => _curves.SelectMany(x => x.Tessellate().Take(x.Tessellate().Count - 1)).ToList();
+
+        /// <summary>
+        /// Twice the area vector of the closed polygon through the points: it points along the normal about which they
+        /// turn counterclockwise.
+        /// </summary>
+        internal static XYZ AreaVector(IList<XYZ> points)
+        {
             var area = XYZ.Zero;
             for (var i = 0; i < points.Count; i++)
             {
                 area += points[i].CrossProduct(points[(i + 1) % points.Count]);
             }
-            return area.DotProduct(normal) > 0;
+            return area;
+        }
+
+        /// <summary>
+        /// Whether the point, given in a plane's coordinates, is inside the loop mapped to that plane (by ray casting).
+        /// </summary>
+        internal bool Encloses(UV point, Func<XYZ, UV> toPlane)
+        {
+            var polygon = Points().Select(toPlane).ToList();
+            var inside = false;
+            for (int i = 0, j = polygon.Count - 1; i < polygon.Count; j = i++)
+            {
+                if ((polygon[i].V > point.V) != (polygon[j].V > point.V)
+                    && point.U < (polygon[j].U - polygon[i].U) * (point.V - polygon[i].V) / (polygon[j].V - polygon[i].V) + polygon[i].U)
+                    inside = !inside;
+            }
+            return inside;
         }
 
         public IEnumerator<Curve> GetEnumerator() => _curves.GetEnumerator();

@@ -1,13 +1,11 @@
 // Stand-in of the Revit API (rooms, spaces and areas, Autodesk.Revit.DB.Architecture and .Mechanical): a room or space holds
 // the volume above its boundary on its level, up to its height.
-using System.Collections.Generic;
-using System.Linq;
 
 namespace Autodesk.Revit.DB
 {
     public abstract class SpatialElement : Element
     {
-        private readonly List<Curve> _boundary;
+        private readonly CurveLoop _boundary;
 
         /// <summary>
         /// Host side: the element on the level, inside the closed boundary, up to the height above the level.
@@ -15,7 +13,7 @@ namespace Autodesk.Revit.DB
         protected SpatialElement(Level level, CurveLoop boundary, double height)
         {
             Level = level;
-            _boundary = boundary.ToList();
+            _boundary = boundary;
             UnboundedHeight = height;
             LevelId = level.Id;
         }
@@ -38,15 +36,7 @@ namespace Autodesk.Revit.DB
         {
             if (point.Z < Level.Elevation - 1e-9 || point.Z > Level.Elevation + UnboundedHeight + 1e-9)
                 return false;
-            var polygon = _boundary.SelectMany(x => x.Tessellate().Take(x.Tessellate().Count - 1)).ToList();
-            var inside = false;
-            for (int i = 0, j = polygon.Count - 1; i < polygon.Count; j = i++)
-            {
-                if ((polygon[i].Y > point.Y) != (polygon[j].Y > point.Y)
-                    && point.X < (polygon[j].X - polygon[i].X) * (point.Y - polygon[i].Y) / (polygon[j].Y - polygon[i].Y) + polygon[i].X)
-                    inside = !inside;
-            }
-            return inside;
+            return _boundary.Encloses(new UV(point.X, point.Y), p => new UV(p.X, p.Y));
         }
     }
 }
