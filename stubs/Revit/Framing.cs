@@ -106,23 +106,12 @@ namespace Autodesk.Revit.DB
     }
 
     /// <summary>
-    /// Elements whose box, grown by the tolerance, holds the point.
+    /// Elements whose box, grown by the tolerance, holds the point: the box meets the point's outline.
     /// </summary>
-    public class BoundingBoxContainsPointFilter : ElementFilter
+    public class BoundingBoxContainsPointFilter : BoundingBoxIntersectsFilter
     {
-        private readonly XYZ _point;
-        private readonly double _tolerance;
-
-        public BoundingBoxContainsPointFilter(XYZ point, double tolerance = 0)
+        public BoundingBoxContainsPointFilter(XYZ point, double tolerance = 0) : base(new Outline(point, point), tolerance)
         {
-            _point = point;
-            _tolerance = tolerance;
-        }
-
-        public override bool PassesFilter(Element element)
-        {
-            var box = element.get_BoundingBox(null);
-            return box != null && new Outline(box.Min, box.Max).Intersects(new Outline(_point, _point), _tolerance);
         }
     }
 
