@@ -33,15 +33,12 @@ namespace Autodesk.Revit.DB
             Direction = flowDirection;
         }
 
-        internal Connector(Connector definition, FamilyInstance owner, int id) : this(definition._origin, definition._direction, definition.Direction)
+        internal Connector(Connector definition, FamilyInstance owner) : this(definition._origin, definition._direction, definition.Direction)
         {
             Owner = owner;
-            Id = id;
         }
 
         public Element Owner { get; }
-
-        public int Id { get; }
 
         public FlowDirectionType Direction { get; }
 
@@ -106,7 +103,7 @@ namespace Autodesk.Revit.DB
             _owner = owner;
         }
 
-        public ConnectorSet Connectors => new ConnectorSet(_connectors ?? (_connectors = _owner.Symbol.Connectors.Select((x, i) => new Connector(x, _owner, i + 1)).ToList()));
+        public ConnectorSet Connectors => new ConnectorSet(_connectors ?? (_connectors = _owner.Symbol.Connectors.Select(x => new Connector(x, _owner)).ToList()));
     }
 
     public class MEPModel

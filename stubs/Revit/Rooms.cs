@@ -23,11 +23,6 @@ namespace Autodesk.Revit.DB
         public double UnboundedHeight { get; }
 
         /// <summary>
-        /// Host side: the number.
-        /// </summary>
-        public string Number { get; set; }
-
-        /// <summary>
         /// Host side: the phase the element is in.
         /// </summary>
         public Phase Phase { get; set; }

@@ -133,18 +133,15 @@ namespace Autodesk.Revit.DB
     /// </summary>
     public class ExternalDefinition : Definition
     {
-        internal ExternalDefinition(string name, ForgeTypeId dataType, Guid guid, bool visible, DefinitionGroup ownerGroup) : base(name, dataType, null)
+        internal ExternalDefinition(string name, ForgeTypeId dataType, Guid guid, bool visible) : base(name, dataType, null)
         {
             GUID = guid;
             Visible = visible;
-            OwnerGroup = ownerGroup;
         }
 
         public Guid GUID { get; }
 
         public bool Visible { get; }
-
-        public DefinitionGroup OwnerGroup { get; }
     }
 
     /// <summary>
@@ -152,14 +149,15 @@ namespace Autodesk.Revit.DB
     /// </summary>
     public abstract class DefinitionFileItems<T> where T : class
     {
-        private readonly DefinitionFile _file;
         private readonly Func<T, string> _name;
 
         internal DefinitionFileItems(DefinitionFile file, Func<T, string> name)
         {
-            _file = file;
+            File = file;
             _name = name;
         }
+
+        protected DefinitionFile File { get; }
 
         internal List<T> Items { get; } = new List<T>();
 
@@ -171,25 +169,22 @@ namespace Autodesk.Revit.DB
                 throw new Exceptions.ArgumentException($"'{name}' is in the shared-parameter file already.");
             var item = create();
             Items.Add(item);
-            _file.Write();
+            File.Write();
             return item;
         }
     }
 
     public class Definitions : DefinitionFileItems<ExternalDefinition>
     {
-        private readonly DefinitionGroup _group;
-
-        internal Definitions(DefinitionGroup group) : base(group.File, x => x.Name)
+        internal Definitions(DefinitionFile file) : base(file, x => x.Name)
         {
-            _group = group;
         }
 
         public Definition get_Item(string name) => Find(name);
 
         public Definition Create(ExternalDefinitionCreationOptions options)
         {
-            return Add(options.Name, () => new ExternalDefinition(options.Name, options.Type, Guid.NewGuid(), options.Visible, _group));
+            return Add(options.Name, () => new ExternalDefinition(options.Name, options.Type, Guid.NewGuid(), options.Visible));
         }
     }
 
@@ -197,12 +192,9 @@ namespace Autodesk.Revit.DB
     {
         internal DefinitionGroup(DefinitionFile file, string name)
         {
-            File = file;
             Name = name;
-            Definitions = new Definitions(this);
+            Definitions = new Definitions(file);
         }
-
-        internal DefinitionFile File { get; }
 
         public string Name { get; }
 
@@ -211,16 +203,13 @@ namespace Autodesk.Revit.DB
 
     public class DefinitionGroups : DefinitionFileItems<DefinitionGroup>
     {
-        private readonly DefinitionFile _file;
-
         internal DefinitionGroups(DefinitionFile file) : base(file, x => x.Name)
         {
-            _file = file;
         }
 
         public DefinitionGroup get_Item(string name) => Find(name);
 
-        public DefinitionGroup Create(string name) => Add(name, () => new DefinitionGroup(_file, name));
+        public DefinitionGroup Create(string name) => Add(name, () => new DefinitionGroup(File, name));
     }
 
     /// <summary>
@@ -238,7 +227,7 @@ namespace Autodesk.Revit.DB
                 if (fields[0] == "GROUP")
                     Groups.Items.Add(groups[fields[1]] = new DefinitionGroup(this, fields[2]));
                 else if (fields[0] == "PARAM")
-                    groups[fields[4]].Definitions.Items.Add(new ExternalDefinition(fields[2], new ForgeTypeId(fields[3]), new Guid(fields[1]), fields[5] == "1", groups[fields[4]]));
+                    groups[fields[4]].Definitions.Items.Add(new ExternalDefinition(fields[2], new ForgeTypeId(fields[3]), new Guid(fields[1]), fields[5] == "1"));
             }
         }
 
