@@ -34,7 +34,7 @@ namespace RalnoDor.Tests.RevitExtentions
             _document.ProjectInformation.Name = "School";
         }
 
-        public void Dispose() => Directory.Delete(Path.GetDirectoryName(_folder), true);
+        public void Dispose() => Directory.Delete(_folder, true);
 
         private Wall AddWall(Document document, string keynote, double squareMetres)
         {
