@@ -43,7 +43,7 @@ namespace RalnoDor.Geometry
         /// </summary>
         public static bool AreConnected(this Curve curve1, Curve curve2)
         {
-            return curve1.GetEndPoints().Any(x => curve2.GetEndPoints().Any(p => p.IsAlmostEqualTo(x, Tolerance)));
+            return GetConnectionPoint(curve1, curve2) != null;
         }
 
         /// <summary>
@@ -57,7 +57,7 @@ namespace RalnoDor.Geometry
             while (rest.Count > 0)
             {
                 var end = chain.Last().GetEndPoint(1);
-                var next = rest.Find(x => x.GetEndPoints().Any(p => p.IsAlmostEqualTo(end, Tolerance)));
+                var next = GetCurveByEndPointEqualToPoint(rest, end);
                 if (next == null)
                     return null;
                 rest.Remove(next);
@@ -115,9 +115,7 @@ namespace RalnoDor.Geometry
                 }
             }
 
-            return removeDuplicates
-                ? points.Where((point, i) => !points.Take(i).Any(x => x.IsAlmostEqualTo(point, Tolerance))).ToList()
-                : points;
+            return removeDuplicates ? points.GetDistinctPoints() : points;
         }
 
         /// <summary>
@@ -134,8 +132,7 @@ namespace RalnoDor.Geometry
             if (unbound.Distance(line2.GetEndPoint(0)) > Tolerance || unbound.Distance(line2.GetEndPoint(1)) > Tolerance)
                 return false;
 
-            var ends2 = new[] { line2.GetEndPoint(0), line2.GetEndPoint(1) };
-            commonPoint = new[] { line1.GetEndPoint(0), line1.GetEndPoint(1) }.FirstOrDefault(x => ends2.Any(y => y.IsAlmostEqualTo(x, Tolerance)));
+            commonPoint = GetConnectionPoint(line1, line2);
             return true;
         }
 
@@ -167,8 +164,7 @@ namespace RalnoDor.Geometry
         /// </summary>
         public static List<Curve> GetConnectedCurvesOnEndsOfCurve(this List<Curve> curves, Curve curve, double tolerance = Tolerance)
         {
-            var ends = new[] { curve.GetEndPoint(0), curve.GetEndPoint(1) };
-            return curves.Where(x => x != curve && new[] { x.GetEndPoint(0), x.GetEndPoint(1) }.Any(p => ends.Any(e => e.IsAlmostEqualTo(p, tolerance)))).ToList();
+            return curves.Where(x => x != curve && GetConnectionPoint(x, curve, tolerance) != null).ToList();
         }
 
         /// <summary>
@@ -316,12 +312,13 @@ namespace RalnoDor.Geometry
         }
 
         /// <summary>
-        /// The end the curves share; null where they share none.
+        /// The end the curves share (the first curve's, where within the tolerance of one of the second's); null where
+        /// they share none.
         /// </summary>
-        public static XYZ GetConnectionPoint(this Curve curve1, Curve curve2)
+        public static XYZ GetConnectionPoint(this Curve curve1, Curve curve2, double tolerance = Tolerance)
         {
             var ends2 = new[] { curve2.GetEndPoint(0), curve2.GetEndPoint(1) };
-            return new[] { curve1.GetEndPoint(0), curve1.GetEndPoint(1) }.FirstOrDefault(x => ends2.Any(y => y.IsAlmostEqualTo(x, Tolerance)));
+            return new[] { curve1.GetEndPoint(0), curve1.GetEndPoint(1) }.FirstOrDefault(x => ends2.Any(y => y.IsAlmostEqualTo(x, tolerance)));
         }
 
         /// <summary>
