@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Autodesk.Revit.DB;
+using RalnoDor.Geometry.Extensions;
 
 namespace RalnoDor.Geometry
 {
@@ -65,9 +66,7 @@ namespace RalnoDor.Geometry
         /// </summary>
         public static XYZ GetLinesIntersectionPoint(Line line1, Line line2)
         {
-            var unbound1 = LineUtils.MakeLineUnbound(line1);
-            var unbound2 = LineUtils.MakeLineUnbound(line2);
-            return unbound1.Intersect(unbound2, out var results) == SetComparisonResult.Overlap ? results.get_Item(0).XYZPoint : null;
+            return LineUtils.MakeLineUnbound(line1).GetIntersectionPoint(LineUtils.MakeLineUnbound(line2));
         }
 
         /// <summary>
@@ -81,7 +80,7 @@ namespace RalnoDor.Geometry
                 curve1 = ProjectionUtils.CurveProjectionOnPlane(curve1, plane);
                 curve2 = ProjectionUtils.CurveProjectionOnPlane(curve2, plane);
             }
-            return curve1.Intersect(curve2, out var results) == SetComparisonResult.Overlap ? results.get_Item(0).XYZPoint : null;
+            return curve1.GetIntersectionPoint(curve2);
         }
 
         /// <summary>
