@@ -20,8 +20,7 @@ namespace RalnoDor.Geometry
         /// </summary>
         public static XYZ GetFaceCenter(Face face, Transform transform = null)
         {
-            var points = GetPointsOfFaceEadges(face);
-            var center = points.Aggregate(XYZ.Zero, (sum, x) => sum + x) / points.Count;
+            var center = GetPointsOfFaceEadges(face).GetMeanPoint();
             return transform == null ? center : transform.OfPoint(center);
         }
 
