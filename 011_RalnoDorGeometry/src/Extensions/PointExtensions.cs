@@ -11,16 +11,16 @@ namespace RalnoDor.Geometry.Extensions
     {
         public static Line NewLine(this XYZ start, XYZ end)
         {
-            return Line.CreateBound(start, end);
+            return LineUtils.NewLine(start, end);
         }
 
         /// <summary>
         /// With bound, the line from this point to the other; else the endless line through this point along the
-        /// other, a direction.
+        /// other, a direction: see LineUtils.NewLine.
         /// </summary>
         public static Line NewLine(this XYZ start, XYZ endOrDirection, bool bound)
         {
-            return bound ? Line.CreateBound(start, endOrDirection) : Line.CreateUnbound(start, endOrDirection);
+            return LineUtils.NewLine(start, endOrDirection, bound);
         }
 
         public static Plane NewPlane(this XYZ origin, XYZ normal)
