@@ -18,7 +18,7 @@ namespace RalnoDor.Geometry
 
         public static XYZ GetCenter(Line line)
         {
-            return line.Evaluate(0.5, true);
+            return CurveUtils.GetMiddlePointOfCurve(line);
         }
 
         /// <summary>
