@@ -24,7 +24,7 @@ namespace RalnoDor.Geometry
         /// </summary>
         public static List<Curve> CurvesProjectionOnPlane(Plane plane, IEnumerable<Curve> curves)
         {
-            return curves.Select(x => CurveProjectionOnPlane(x, plane)).ToList();
+            return Extensions.PlaneExtensions.Project(plane, curves);
         }
 
         /// <summary>
