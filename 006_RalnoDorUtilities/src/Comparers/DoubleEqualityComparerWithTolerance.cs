@@ -17,7 +17,7 @@ namespace RalnoDor.Utilities.Comparers
 
         public bool Equals(double x, double y)
         {
-            return Math.Abs(x - y) < _tolerance;
+            return DoubleUtilities.IsDoublesEqual(x, y, _tolerance);
         }
 
         /// <summary>
