@@ -35,9 +35,6 @@ namespace RalnoDor.Geometry
         }
 
         /// <summary>
-        /// Whether the point lies on the face: it projects onto the face, from nearer than the threshold.
-        /// </summary>
-        /// <summary>
         /// Whether the points are equal coordinate by coordinate, within the treshold.
         /// </summary>
         public static bool IsTwoPointsEqualByDoubleComparison(this XYZ point1, XYZ point2, double treshold = CurveUtils.Tolerance)
@@ -125,6 +122,9 @@ namespace RalnoDor.Geometry
             return sorted;
         }
 
+        /// <summary>
+        /// Whether the point lies on the face: it projects onto the face, from nearer than the threshold.
+        /// </summary>
         public static bool IsPointOnFaceByPointDoubleCompare(Face face, XYZ point, double treshold)
         {
             var projection = face.Project(point);

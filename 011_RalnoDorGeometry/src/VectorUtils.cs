@@ -1,4 +1,3 @@
-using RalnoDor.Geometry.Extensions;
 using System;
 using Autodesk.Revit.DB;
 using RalnoDor.Geometry.Extensions;

@@ -62,9 +62,6 @@ namespace RalnoDor.Geometry.Extensions
         }
 
         /// <summary>
-        /// The unit vector from this point to the other.
-        /// </summary>
-        /// <summary>
         /// The distance from the plane: see PlaneUtils.GetDistanceToPlaneWithRegardOfPlaneNormal; with absolute, without
         /// its sign.
         /// </summary>
@@ -82,6 +79,9 @@ namespace RalnoDor.Geometry.Extensions
             return point.DistanceTo(point.NewLine(direction, false).CurvePlaneIntersection(plane, true));
         }
 
+        /// <summary>
+        /// The unit vector from this point to the other.
+        /// </summary>
         public static XYZ GetVector(this XYZ from, XYZ to)
         {
             return (to - from).Normalize();
