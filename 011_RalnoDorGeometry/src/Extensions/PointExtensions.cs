@@ -11,16 +11,16 @@ namespace RalnoDor.Geometry.Extensions
     {
         public static Line NewLine(this XYZ start, XYZ end)
         {
-            return Line.CreateBound(start, end);
+            return LineUtils.NewLine(start, end);
         }
 
         /// <summary>
         /// With bound, the line from this point to the other; else the endless line through this point along the
-        /// other, a direction.
+        /// other, a direction: see LineUtils.NewLine.
         /// </summary>
         public static Line NewLine(this XYZ start, XYZ endOrDirection, bool bound)
         {
-            return bound ? Line.CreateBound(start, endOrDirection) : Line.CreateUnbound(start, endOrDirection);
+            return LineUtils.NewLine(start, endOrDirection, bound);
         }
 
         public static Plane NewPlane(this XYZ origin, XYZ normal)
@@ -62,9 +62,6 @@ namespace RalnoDor.Geometry.Extensions
         }
 
         /// <summary>
-        /// The unit vector from this point to the other.
-        /// </summary>
-        /// <summary>
         /// The distance from the plane: see PlaneUtils.GetDistanceToPlaneWithRegardOfPlaneNormal; with absolute, without
         /// its sign.
         /// </summary>
@@ -82,6 +79,9 @@ namespace RalnoDor.Geometry.Extensions
             return point.DistanceTo(point.NewLine(direction, false).CurvePlaneIntersection(plane, true));
         }
 
+        /// <summary>
+        /// The unit vector from this point to the other.
+        /// </summary>
         public static XYZ GetVector(this XYZ from, XYZ to)
         {
             return (to - from).Normalize();
