@@ -119,9 +119,9 @@ namespace Autodesk.Revit.DB
         private readonly EdgeArrayArray _edgeLoops;
 
         /// <summary>
-        /// Host side: the face inside the outer loop and outside the others. Its normal is the one about which the
-        /// outer loop turns counterclockwise; its origin is the loop's first point, XVector the direction of its first
-        /// curve.
+        /// Host side: the face inside the outer loop and outside the others, with all their edges. Its normal is the one
+        /// about which the outer loop turns counterclockwise; its origin is the loop's first point, XVector the direction
+        /// of its first curve.
         /// </summary>
         public PlanarFace(CurveLoop outerLoop, params CurveLoop[] innerLoops)
         {
@@ -162,7 +162,7 @@ namespace Autodesk.Revit.DB
             var onPlane = point - FaceNormal * distance;
             var uv = ToUV(onPlane);
             var loops = GetEdgesAsCurveLoops();
-            if (!IsInside(loops[0], uv) || loops.Skip(1).Any(x => IsInside(x, uv)))
+            if (!IsInside(loops[0], uv) || loops.Skip(1).Any(x => !IsOnEdge(x, uv) && x.Encloses(uv, ToUV)))
                 return null;
             return new IntersectionResult() { XYZPoint = onPlane, Distance = Math.Abs(distance), UVPoint = uv };
         }
@@ -172,11 +172,9 @@ namespace Autodesk.Revit.DB
         /// <summary>
         /// Inside or on the boundary of the loop, in the face's UV coordinates.
         /// </summary>
-        private bool IsInside(CurveLoop loop, UV uv)
-        {
-            var point = Evaluate(uv);
-            return loop.Any(x => x.Distance(point) < 1e-9) || loop.Encloses(uv, ToUV);
-        }
+        private bool IsInside(CurveLoop loop, UV uv) => IsOnEdge(loop, uv) || loop.Encloses(uv, ToUV);
+
+        private bool IsOnEdge(CurveLoop loop, UV uv) => loop.Any(x => x.Distance(Evaluate(uv)) < 1e-9);
     }
 
     /// <summary>

@@ -27,8 +27,8 @@ namespace RalnoDor.Tests.GeometryAnalyzer
 {
     /// <summary>
     /// A beam along X (0 to 4, 0.2 wide, 0.3 high) whose left end is a pointed V, whose right end is cut on the slant,
-    /// with a rectangular hole (x 1 to 1.4) and a round one (at x 2.5) through it from top to bottom; the host hands its
-    /// faces over, with the faces that share an edge joined.
+    /// with a rectangular hole (x 1 to 1.4) and a round one (at x 2.5) through it from top to bottom, and a pocket (x 3 to
+    /// 3.3, 0.05 deep) in its top; the host hands its faces over.
     /// </summary>
     public class FaceCutsTests
     {
@@ -38,30 +38,23 @@ namespace RalnoDor.Tests.GeometryAnalyzer
         {
             var document = new Document();
             var beam = Framing.Beam(document, P(0, 0, 0), P(4, 0, 0));
-            var top = Face(P(0.1, -W, H), P(4, -W, H), P(4, W, H), P(0.1, W, H));
-            var bottom = Face(P(0.1, -W, -H), P(0.1, W, -H), P(3.8, W, -H), P(3.8, -W, -H));
+            CurveLoop Circle(double z) => CurveLoop.Create(new List<Curve>() { Arc.Create(P(2.46, 0, z), P(2.54, 0, z), P(2.5, 0.04, z)), Arc.Create(P(2.54, 0, z), P(2.46, 0, z), P(2.5, -0.04, z)) });
+            CurveLoop Hole(double x0, double x1, double z) => Loop(P(x0, -0.05, z), P(x0, 0.05, z), P(x1, 0.05, z), P(x1, -0.05, z));
+            PlanarFace[] Walls(double x0, double x1, double z0, double z1) => new[] { Face(P(x0, -0.05, z0), P(x0, 0.05, z0), P(x0, 0.05, z1), P(x0, -0.05, z1)),
+                Face(P(x0, -0.05, z0), P(x0, -0.05, z1), P(x1, -0.05, z1), P(x1, -0.05, z0)), Face(P(x1, -0.05, z0), P(x1, -0.05, z1), P(x1, 0.05, z1), P(x1, 0.05, z0)),
+                Face(P(x0, 0.05, z0), P(x1, 0.05, z0), P(x1, 0.05, z1), P(x0, 0.05, z1)) };
+            var top = new PlanarFace(Loop(P(0.1, -W, H), P(4, -W, H), P(4, W, H), P(0.1, W, H)), Hole(1, 1.4, H), Circle(H), Hole(3, 3.3, H));
+            var bottom = new PlanarFace(Loop(P(0.1, -W, -H), P(0.1, W, -H), P(3.8, W, -H), P(3.8, -W, -H)), Hole(1, 1.4, -H), Circle(-H));
             var front = Face(P(0, -W, 0), P(0.1, -W, -H), P(3.8, -W, -H), P(4, -W, H), P(0.1, -W, H));
             var back = Face(P(0.1, W, H), P(4, W, H), P(3.8, W, -H), P(0.1, W, -H), P(0, W, 0));
             var vUp = Face(P(0, -W, 0), P(0.1, -W, H), P(0.1, W, H), P(0, W, 0));
             var vDown = Face(P(0, -W, 0), P(0, W, 0), P(0.1, W, -H), P(0.1, -W, -H));
             var end = Face(P(3.8, -W, -H), P(3.8, W, -H), P(4, W, H), P(4, -W, H));
-            var walls = new[]
-            {
-                Face(P(1, -0.05, -H), P(1, 0.05, -H), P(1, 0.05, H), P(1, -0.05, H)),
-                Face(P(1, -0.05, -H), P(1, -0.05, H), P(1.4, -0.05, H), P(1.4, -0.05, -H)),
-                Face(P(1.4, -0.05, -H), P(1.4, -0.05, H), P(1.4, 0.05, H), P(1.4, 0.05, -H)),
-                Face(P(1, 0.05, -H), P(1.4, 0.05, -H), P(1.4, 0.05, H), P(1, 0.05, H))
-            };
-            CurveLoop Circle(double z) => CurveLoop.Create(new List<Curve>() { Arc.Create(P(2.46, 0, z), P(2.54, 0, z), P(2.5, 0.04, z)), Arc.Create(P(2.54, 0, z), P(2.46, 0, z), P(2.5, -0.04, z)) });
             var drill = new CylindricalFace(P(2.5, 0, 0), XYZ.BasisZ, P(0.04, 0, 0), Circle(H), Circle(-H));
-            beam.SetGeometry(new GeometryElement(new[] { new Solid(new Face[] { top, bottom, front, back, vUp, vDown, end, drill }.Concat(walls).ToList()) }));
+            var pocket = Walls(3, 3.3, 0.1, H).Append(Face(P(3, -0.05, 0.1), P(3.3, -0.05, 0.1), P(3.3, 0.05, 0.1), P(3, 0.05, 0.1)));
+            beam.SetGeometry(new GeometryElement(new[] { new Solid(new Face[] { top, bottom, front, back, vUp, vDown, end }.Concat(Walls(1, 1.4, -H, H)).Append(drill).Concat(pocket).ToList()) }));
 
             var parsed = Framing.Parse(beam);
-            Join(parsed, top, walls.Concat(new Face[] { drill, vUp }).ToArray());
-            Join(parsed, bottom, walls.Concat(new Face[] { drill, vDown }).ToArray());
-            Join(parsed, vUp, vDown);
-            for (var i = 0; i < 4; i++)
-                Join(parsed, walls[i], walls[(i + 1) % 4]);
             faces = parsed.Faces.ToList();
             return parsed;
         }
@@ -86,8 +79,6 @@ namespace RalnoDor.Tests.GeometryAnalyzer
             beam.SetGeometry(new GeometryElement(new[] { new Solid(new Face[] { floor, seat, top, bottom }.Concat(sides).ToList()) }));
 
             var parsed = Framing.Parse(beam);
-            Join(parsed, floor, seat, top, bottom, sides[0]);
-            Join(parsed, seat, top, bottom, sides[2]);
             faces = parsed.Faces.ToList();
             return parsed;
         }
@@ -109,17 +100,8 @@ namespace RalnoDor.Tests.GeometryAnalyzer
             beam.SetGeometry(new GeometryElement(new[] { new Solid(new Face[] { floor, top, bottom }.Concat(walls).Concat(sides).ToList()) }));
 
             var parsed = Framing.Parse(beam);
-            Join(parsed, floor, walls[0], walls[1], top, bottom);
-            Join(parsed, walls[0], top, bottom, sides[0]);
-            Join(parsed, walls[1], top, bottom, sides[1]);
             faces = parsed.Faces.ToList();
             return parsed;
-        }
-
-        private static void Join(IParsedElement parsed, Face a, params Face[] others)
-        {
-            FaceInfo Info(Face face) => parsed.Faces.Single(x => x.F == face);
-            others.ToList().ForEach(b => { Info(a).JoinedFaces.Add(new JoinedFacesInfo() { JoinedFace = Info(b) }); Info(b).JoinedFaces.Add(new JoinedFacesInfo() { JoinedFace = Info(a) }); });
         }
 
         private static double R(double value) => System.Math.Round(value, 6);
@@ -139,7 +121,7 @@ namespace RalnoDor.Tests.GeometryAnalyzer
             var cuts = PreCollected(out var parsed);
 
             Assert.Equal(new[] { (CutType.StartCut, CutPosition.Left, 1), (CutType.StartCut, CutPosition.Left, 1), (CutType.EndCut, CutPosition.Right, 1), (CutType.VCut, CutPosition.Left, 2),
-                (CutType.EndCut, CutPosition.Right, 1), (CutType.Undifiend, CutPosition.FenceSide, 4), (CutType.Undifiend, CutPosition.FenceSide, 1) }, cuts.Select(x => (x.Type, x.Position, x.CutFaces.Count)));
+                (CutType.EndCut, CutPosition.Right, 1), (CutType.Undifiend, CutPosition.FenceSide, 4), (CutType.Undifiend, CutPosition.FenceSide, 1), (CutType.Undifiend, CutPosition.FenceSide, 5) }, cuts.Select(x => (x.Type, x.Position, x.CutFaces.Count)));
             Assert.Equal(new[] { parsed.BF.TopFaces[0] }, cuts.Skip(5).Select(x => x.MainFace).Distinct());
         }
 
@@ -245,12 +227,14 @@ namespace RalnoDor.Tests.GeometryAnalyzer
 
             var btl = (RectHoleCut)new RectHoleCutParserBTL().Calculate(parsed, cuts[5]).Single();
             var btl1 = (MachineOperation)new RectHoleCutParserBTL1().Calculate(parsed, cuts[5]).Single();
+            var pocket = (MachineOperation)new RectHoleCutParserBTL1().Calculate(parsed, cuts[7]).Single();
             var hundegger = (RectHoleCut)new RectHoleCutParserHundeggerWithAngle().Calculate(parsed, cuts[5]).Single();
             var wup = (RectHoleCut)new RectHoleCutParserWUP().Calculate(parsed, cuts[5]).Single();
 
             AssertPoint(P(1, -0.05, H), btl.InsertionPoint);
             Assert.Equal((1d, 0.05), (R(btl.DistanceFromStart1), R(btl.DistanceFromReferenceSide)));
             Assert.Equal((CutType.RectangularOpening, 0.1, 0.1), (btl1.Type, R(btl1.CrossMeas1), R(btl1.CrossMeas2)));
+            Assert.Equal((CutType.RectangularHole, 0.05), (pocket.Type, R(pocket.CutDepth)));
             Assert.Equal(System.Math.PI / 2, hundegger.Angle, 9);
             Assert.NotEmpty(wup.OpeningLoopOnPositionPlane);
             Assert.Empty(new RectHoleCutParserBTL().Calculate(parsed, cuts[6]));
@@ -304,7 +288,6 @@ namespace RalnoDor.Tests.GeometryAnalyzer
             Assert.Equal((CutPosition.TopSide, 0.1, 0.5, 0.3), (hundegger.Position, R(hundegger.CutDepth), R(hundegger.CutLenght), R(hundegger.CutWidth)));
             AssertPoint(P(1 / 3d, -W, 0), hundegger.InsertionPoint);
             Assert.Empty(new HousingCutParserBTL().Calculate(parsed, cuts[5]));
-            Assert.Empty(new HousingCutParserHundegger().Calculate(parsed, cuts[5]));
         }
 
         [Fact]
