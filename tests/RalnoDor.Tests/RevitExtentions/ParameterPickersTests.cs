@@ -73,13 +73,14 @@ namespace RalnoDor.Tests.RevitExtentions
         }
 
         [Fact]
-        public void ASharedParameterBoundToACategoryWithoutElementsIsFoundByTheSearchOnly()
+        public void ASharedParameterBoundToACategoryWithoutElementsIsFoundByTheSearchOnlyAndAHiddenOneNotAtAll()
         {
             var doors = Model.Category(BuiltInCategory.OST_Doors);
             var categories = new CategorySet();
             categories.Insert(doors);
             SharedParameters.CreateSharedParametersNew(_model.Document, "shared.txt", "Doors", new Dictionary<string, SharedParameters.Definition>()
-                { { "Fire Rating", new SharedParameters.Definition("Fire Rating", SpecTypeId.String.Text, categories, GroupTypeId.Data, true) } });
+                { { "Fire Rating", new SharedParameters.Definition("Fire Rating", SpecTypeId.String.Text, categories, GroupTypeId.Data, true) },
+                  { "BID_Door_Data", new SharedParameters.Definition("BID_Door_Data", SpecTypeId.String.Text, categories, false) } });
 
             Assert.Empty(InstaceTextParametersGetter.GetAllVisibleInstanceParameters(_model.Document, doors, SpecTypeId.String.Text));
             var found = InstaceTextParametersGetter.GetAllVisibleInstanceParameters(_model.Document, doors, SpecTypeId.String.Text, false, false, true);

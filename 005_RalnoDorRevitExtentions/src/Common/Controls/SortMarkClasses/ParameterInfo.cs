@@ -32,7 +32,7 @@ namespace RalnoDor.Revit.Extentions.Common.Controls.SortMarkClasses
             DefinitionBindingMapIterator iterator = doc.ParameterBindings.ForwardIterator();
             while (iterator.MoveNext())
             {
-                if (iterator.Current is ElementBinding binding && iterator.Key.GetDataType() == parameterType)
+                if (iterator.Current is ElementBinding binding && iterator.Key.GetDataType() == parameterType && (iterator.Key as InternalDefinition)?.Visible != false)
                 {
                     foreach (Category category in binding.Categories)
                     {
