@@ -34,12 +34,12 @@ namespace RalnoDor.ElementUtils
 
         public static List<Element> GetElementsOfCategory(this Document document, BuiltInCategory category)
         {
-            return new FilteredElementCollector(document).OfCategory(category).ToElements().ToList();
+            return new FilteredElementCollector(document).OfCategory(category).WhereElementIsNotElementType().ToElements().ToList();
         }
 
         public static List<Element> GetElementsOfCategory(Document document, Category category)
         {
-            return new FilteredElementCollector(document).OfCategoryId(category.Id).ToElements().ToList();
+            return new FilteredElementCollector(document).OfCategoryId(category.Id).WhereElementIsNotElementType().ToElements().ToList();
         }
 
         /// <summary>

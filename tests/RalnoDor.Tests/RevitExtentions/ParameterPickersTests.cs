@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Autodesk.Revit.DB;
+using RalnoDor.Common.ValueProviders.Implementations.ElementValues;
 using RalnoDor.Revit.Extentions.Common.Controls.SortMarkClasses;
 using RalnoDor.Revit.Extentions.Common.Forms;
 using RalnoDor.Revit.Extentions.Utilities;
@@ -85,6 +86,17 @@ namespace RalnoDor.Tests.RevitExtentions
             Assert.Empty(InstaceTextParametersGetter.GetAllVisibleInstanceParameters(_model.Document, doors, SpecTypeId.String.Text));
             var found = InstaceTextParametersGetter.GetAllVisibleInstanceParameters(_model.Document, doors, SpecTypeId.String.Text, false, false, true);
             Assert.Equal("Fire Rating", found.Single().Value.Name);
+        }
+
+        [Fact]
+        public void TheTypesOfTheCategoryAreNotTakenForItsInstances()
+        {
+            _model.Document.AddElement(new WallType() { Category = Walls }).AddParameter(new Parameter("Type Comments", ""));
+            _model.Beam.Symbol.Category = _model.Beam.Category;
+
+            Assert.Equal(new[] { "Comments" }, InstaceTextParametersGetter.GetAllVisibleInstanceParameters(_model.Document, Walls, SpecTypeId.String.Text).Keys);
+            Assert.Equal(new[] { "Comments" }, InstaceTextParametersGetter.GetAllVisibleParametersInfoForCalculateValue(_model.Document, Walls, StorageType.String).Keys);
+            Assert.Equal(new Element[] { _model.Beam }, new StructuralFramingBeamsProvider().Provide(_model.Document));
         }
 
         [Fact]
