@@ -152,7 +152,7 @@ namespace RalnoDor.Tests.RevitExtentions
             var walls = Model.Category(BuiltInCategory.OST_Walls);
             var repository = new SMConfigRepository(_folder, walls, "SortMark", false);
             var placeholder = repository.Configurations.Single();
-            Assert.Equal("-1", placeholder.Item.ConfigurationGUID);
+            Assert.Equal(("-1", "<Please select a configuration>"), (placeholder.Item.ConfigurationGUID, placeholder.Item.ConfigurationName));
 
             var a = repository.New(placeholder, "A");
             Assert.True(File.Exists(Path.Combine(_folder, "OST_Walls", "A.xml")));
