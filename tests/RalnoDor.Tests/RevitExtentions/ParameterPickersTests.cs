@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Autodesk.Revit.DB;
+using RalnoDor.Common.ValueProviders.Implementations.ElementValues;
 using RalnoDor.Revit.Extentions.Common.Controls.SortMarkClasses;
 using RalnoDor.Revit.Extentions.Common.Forms;
 using RalnoDor.Revit.Extentions.Utilities;
@@ -73,17 +74,29 @@ namespace RalnoDor.Tests.RevitExtentions
         }
 
         [Fact]
-        public void ASharedParameterBoundToACategoryWithoutElementsIsFoundByTheSearchOnly()
+        public void ASharedParameterBoundToACategoryWithoutElementsIsFoundByTheSearchOnlyAndAHiddenOneNotAtAll()
         {
             var doors = Model.Category(BuiltInCategory.OST_Doors);
             var categories = new CategorySet();
             categories.Insert(doors);
             SharedParameters.CreateSharedParametersNew(_model.Document, "shared.txt", "Doors", new Dictionary<string, SharedParameters.Definition>()
-                { { "Fire Rating", new SharedParameters.Definition("Fire Rating", SpecTypeId.String.Text, categories, GroupTypeId.Data, true) } });
+                { { "Fire Rating", new SharedParameters.Definition("Fire Rating", SpecTypeId.String.Text, categories, GroupTypeId.Data, true) },
+                  { "BID_Door_Data", new SharedParameters.Definition("BID_Door_Data", SpecTypeId.String.Text, categories, false) } });
 
             Assert.Empty(InstaceTextParametersGetter.GetAllVisibleInstanceParameters(_model.Document, doors, SpecTypeId.String.Text));
             var found = InstaceTextParametersGetter.GetAllVisibleInstanceParameters(_model.Document, doors, SpecTypeId.String.Text, false, false, true);
             Assert.Equal("Fire Rating", found.Single().Value.Name);
+        }
+
+        [Fact]
+        public void TheTypesOfTheCategoryAreNotTakenForItsInstances()
+        {
+            _model.Document.AddElement(new WallType() { Category = Walls }).AddParameter(new Parameter("Type Comments", ""));
+            _model.Beam.Symbol.Category = _model.Beam.Category;
+
+            Assert.Equal(new[] { "Comments" }, InstaceTextParametersGetter.GetAllVisibleInstanceParameters(_model.Document, Walls, SpecTypeId.String.Text).Keys);
+            Assert.Equal(new[] { "Comments" }, InstaceTextParametersGetter.GetAllVisibleParametersInfoForCalculateValue(_model.Document, Walls, StorageType.String).Keys);
+            Assert.Equal(new Element[] { _model.Beam }, new StructuralFramingBeamsProvider().Provide(_model.Document));
         }
 
         [Fact]
