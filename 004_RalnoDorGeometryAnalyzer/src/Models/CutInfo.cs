@@ -140,11 +140,13 @@ namespace RalnoDor.GeometryAnalyzer.Models
         }
 
         /// <summary>
-        /// A clean cut face whose plane crosses the element's centre line within its length: a cut across an end.
+        /// A clean cut face whose plane crosses the element's centre line within its length, or beyond an end by no more
+        /// than half the section's diagonal (a V whose tip is off the centre line): a cut across an end.
         /// </summary>
         public static bool IsCutFaceIsEndCut(FaceInfo face, BoundingPlanes bp, List<FaceInfo> faces)
         {
-            return IsCleanCutFace(face, bp, faces) && IntersectionUtils.CurvePlaneIntersection(bp.CenterL, face.PlaneByCenter, false) != null;
+            return IsCleanCutFace(face, bp, faces) && IntersectionUtils.CurvePlaneIntersection(bp.CenterL, face.PlaneByCenter, true) is XYZ crossing
+                && bp.CenterL.Distance(crossing) <= bp.CenterL.GetEndPoint(0).DistanceTo(bp.TableFenceL.GetEndPoint(0));
         }
 
         /// <summary>

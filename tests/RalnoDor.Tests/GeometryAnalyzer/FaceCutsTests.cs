@@ -26,15 +26,15 @@ using static RalnoDor.Tests.GeometryAnalyzer.Framing;
 namespace RalnoDor.Tests.GeometryAnalyzer
 {
     /// <summary>
-    /// A beam along X (0 to 4, 0.2 wide, 0.3 high) whose left end is a pointed V, whose right end is cut on the slant,
-    /// with a rectangular hole (x 1 to 1.4) and a round one (at x 2.5) through it from top to bottom, and a pocket (x 3 to
-    /// 3.3, 0.05 deep) in its top; the host hands its faces over.
+    /// A beam along X (0 to 4, 0.2 wide, 0.3 high) whose left end is a pointed V (its tip at z 0, or at tip), whose right
+    /// end is cut on the slant, with a rectangular hole (x 1 to 1.4) and a round one (at x 2.5) through it from top to
+    /// bottom, and a pocket (x 3 to 3.3, 0.05 deep) in its top; the host hands its faces over.
     /// </summary>
     public class FaceCutsTests
     {
         private const double W = 0.1, H = 0.15;
 
-        private static IParsedElement CutBeam(out List<FaceInfo> faces)
+        private static IParsedElement CutBeam(out List<FaceInfo> faces, double tip)
         {
             var document = new Document();
             var beam = Framing.Beam(document, P(0, 0, 0), P(4, 0, 0));
@@ -45,10 +45,10 @@ namespace RalnoDor.Tests.GeometryAnalyzer
                 Face(P(x0, 0.05, z0), P(x1, 0.05, z0), P(x1, 0.05, z1), P(x0, 0.05, z1)) };
             var top = new PlanarFace(Loop(P(0.1, -W, H), P(4, -W, H), P(4, W, H), P(0.1, W, H)), Hole(1, 1.4, H), Circle(H), Hole(3, 3.3, H));
             var bottom = new PlanarFace(Loop(P(0.1, -W, -H), P(0.1, W, -H), P(3.8, W, -H), P(3.8, -W, -H)), Hole(1, 1.4, -H), Circle(-H));
-            var front = Face(P(0, -W, 0), P(0.1, -W, -H), P(3.8, -W, -H), P(4, -W, H), P(0.1, -W, H));
-            var back = Face(P(0.1, W, H), P(4, W, H), P(3.8, W, -H), P(0.1, W, -H), P(0, W, 0));
-            var vUp = Face(P(0, -W, 0), P(0.1, -W, H), P(0.1, W, H), P(0, W, 0));
-            var vDown = Face(P(0, -W, 0), P(0, W, 0), P(0.1, W, -H), P(0.1, -W, -H));
+            var front = Face(P(0, -W, tip), P(0.1, -W, -H), P(3.8, -W, -H), P(4, -W, H), P(0.1, -W, H));
+            var back = Face(P(0.1, W, H), P(4, W, H), P(3.8, W, -H), P(0.1, W, -H), P(0, W, tip));
+            var vUp = Face(P(0, -W, tip), P(0.1, -W, H), P(0.1, W, H), P(0, W, tip));
+            var vDown = Face(P(0, -W, tip), P(0, W, tip), P(0.1, W, -H), P(0.1, -W, -H));
             var end = Face(P(3.8, -W, -H), P(3.8, W, -H), P(4, W, H), P(4, -W, H));
             var drill = new CylindricalFace(P(2.5, 0, 0), XYZ.BasisZ, P(0.04, 0, 0), Circle(H), Circle(-H));
             var pocket = Walls(3, 3.3, 0.1, H).Append(Face(P(3, -0.05, 0.1), P(3.3, -0.05, 0.1), P(3.3, 0.05, 0.1), P(3, 0.05, 0.1)));
@@ -106,10 +106,10 @@ namespace RalnoDor.Tests.GeometryAnalyzer
 
         private static double R(double value) => System.Math.Round(value, 6);
 
-        private static List<CutInfo> PreCollected(out IParsedElement parsed, bool lap = false, bool acrossTop = false, bool slot = false)
+        private static List<CutInfo> PreCollected(out IParsedElement parsed, bool lap = false, bool acrossTop = false, bool slot = false, double tip = 0)
         {
             List<FaceInfo> faces = null;
-            var element = parsed = slot ? SlotBeam(out faces) : lap ? LapBeam(out faces, acrossTop) : CutBeam(out faces);
+            var element = parsed = slot ? SlotBeam(out faces) : lap ? LapBeam(out faces, acrossTop) : CutBeam(out faces, tip);
             var cuts = new CutsPrecollector(new DocumentContainer(parsed.Doc)).CollectPossibleCuts(parsed, faces);
             cuts.ForEach(x => x.HostSolidData = element);
             return cuts;
@@ -123,6 +123,7 @@ namespace RalnoDor.Tests.GeometryAnalyzer
             Assert.Equal(new[] { (CutType.StartCut, CutPosition.Left, 1), (CutType.StartCut, CutPosition.Left, 1), (CutType.EndCut, CutPosition.Right, 1), (CutType.VCut, CutPosition.Left, 2),
                 (CutType.EndCut, CutPosition.Right, 1), (CutType.Undifiend, CutPosition.FenceSide, 4), (CutType.Undifiend, CutPosition.FenceSide, 1), (CutType.Undifiend, CutPosition.FenceSide, 5) }, cuts.Select(x => (x.Type, x.Position, x.CutFaces.Count)));
             Assert.Equal(new[] { parsed.BF.TopFaces[0] }, cuts.Skip(5).Select(x => x.MainFace).Distinct());
+            Assert.Equal(cuts.Select(x => (x.Type, x.Position)), PreCollected(out _, tip: 0.04).Select(x => (x.Type, x.Position)));
         }
 
         [Fact]
