@@ -26,8 +26,10 @@ namespace RalnoDor.GeometryAnalyzer.Analyzers
         }
 
         /// <summary>
-        /// The contour from the start curve on: each next curve is the one that has an end where the last ends, turned
-        /// round where it runs the other way, until none is left there or the contour is back at its start.
+        /// The contour through the start curve: each next curve is the one that has an end where the last ends, turned
+        /// round where it runs the other way, until none is left there or the contour is back at its start; where it
+        /// stops open, the curves back from the start curve's start are put before it, turned the same way, so the
+        /// contour runs on from its first curve's start.
         /// </summary>
         public static List<Curve> FindContourLoopAndReverse(Curve startCurve, List<Curve> curves)
         {
@@ -42,6 +44,7 @@ namespace RalnoDor.GeometryAnalyzer.Analyzers
                 rest.Remove(next);
                 loop.Add(next.GetEndPoint(0).IsAlmostEqualTo(end, CurveUtils.Tolerance) ? next : next.CreateReversed());
             }
+            Walk(loop, rest, startCurve.GetEndPoint(0), CurveUtils.Tolerance, x => loop.Insert(0, x.GetEndPoint(1).IsAlmostEqualTo(loop[0].GetEndPoint(0), CurveUtils.Tolerance) ? x : x.CreateReversed()));
             return loop;
         }
 

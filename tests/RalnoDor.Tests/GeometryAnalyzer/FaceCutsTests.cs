@@ -94,12 +94,15 @@ namespace RalnoDor.Tests.GeometryAnalyzer
 
         /// <summary>
         /// The same beam with no holes, square at both ends, and at the left a slot (y -0.05 to 0.05) from top to
-        /// bottom whose floor leans: 0.5 in at the top, 0.8 at the bottom.
+        /// bottom whose floor leans: 0.5 in at the top, 0.8 at the bottom; atEnd turns it round (x to 4 - x, y and z
+        /// swapped), so the slot is at the right end, from front to back, its floor 0.5 in at the back and 0.8 at the
+        /// front.
         /// </summary>
-        private static IParsedElement SlotBeam(out List<FaceInfo> faces)
+        private static IParsedElement SlotBeam(out List<FaceInfo> faces, bool atEnd = false)
         {
+            XYZ P(double x, double y, double z) => atEnd ? new XYZ(4 - x, z, y) : new XYZ(x, y, z);
             const double S = 0.05;
-            var beam = Framing.Beam(new Document(), P(0, 0, 0), P(4, 0, 0));
+            var beam = Framing.Beam(new Document(), XYZ.Zero, new XYZ(4, 0, 0));
             var walls = new[] { Face(P(0, -S, -H), P(0, -S, H), P(0.5, -S, H), P(0.8, -S, -H)), Face(P(0, S, -H), P(0.8, S, -H), P(0.5, S, H), P(0, S, H)) };
             var floor = Face(P(0.5, -S, H), P(0.5, S, H), P(0.8, S, -H), P(0.8, -S, -H));
             var top = Face(P(0, -W, H), P(4, -W, H), P(4, W, H), P(0, W, H), P(0, S, H), P(0.5, S, H), P(0.5, -S, H), P(0, -S, H));
@@ -127,7 +130,7 @@ namespace RalnoDor.Tests.GeometryAnalyzer
         private static List<CutInfo> PreCollected(out IParsedElement parsed, bool lap = false, bool acrossTop = false, bool slot = false)
         {
             List<FaceInfo> faces = null;
-            var element = parsed = slot ? SlotBeam(out faces) : lap ? LapBeam(out faces, acrossTop) : CutBeam(out faces);
+            var element = parsed = slot ? SlotBeam(out faces, acrossTop) : lap ? LapBeam(out faces, acrossTop) : CutBeam(out faces);
             var cuts = new CutsPrecollector(new DocumentContainer(parsed.Doc)).CollectPossibleCuts(parsed, faces);
             cuts.ForEach(x => x.HostSolidData = element);
             return cuts;
@@ -321,6 +324,19 @@ namespace RalnoDor.Tests.GeometryAnalyzer
             Assert.Equal((CutPosition.TableSide, false, 0.3, 0d), (contour.Position, contour.GoesThrough, R(contour.CutDepth), R(contour.DistanceFromStart1)));
             Assert.Empty(new ProfileContourCutParserBTL().Calculate(parsed, cuts[5]));
             Assert.Empty(new ProfileContourCutParser(null).Calculate(parsed, cuts[5]));
+        }
+
+        [Fact]
+        public void SlotThroughTheEndFromFrontToBackIsAProfileOfAllItsEdges()
+        {
+            var slots = PreCollected(out var slotBeam, acrossTop: true, slot: true);
+
+            var contour = (ProfileContourCut)new ProfileContourCutParser(null).Calculate(slotBeam, slots[2]).Single();
+            var btl = (ProfileContourCut)new ProfileContourCutParserBTL().Calculate(slotBeam, slots[2]).Single();
+
+            IEnumerable<(double, double, double, double)> Path(ProfileContourCut cut) => cut.ProfileCurves.Select(c => (R(c.GetEndPoint(0).X), R(c.GetEndPoint(0).Z), R(c.GetEndPoint(1).X), R(c.GetEndPoint(1).Z)));
+            Assert.Equal(new[] { (4d, -0.05, 3.5, -0.05), (3.5, -0.05, 3.5, 0.05), (3.5, 0.05, 4d, 0.05) }, Path(contour));
+            Assert.Equal(new[] { (4d, 0.05, 3.2, 0.05), (3.2, 0.05, 3.2, -0.05), (3.2, -0.05, 4d, -0.05) }, Path(btl));
         }
 
         [Fact]
