@@ -6,7 +6,8 @@ namespace RalnoDor.Geometry.Comparers
 {
     /// <summary>
     /// Orders curves by their end that comes first along the first direction (the curve whose end is furthest
-    /// against it first); curves level there are ordered by that end along the second direction.
+    /// against it first); curves level there are ordered by that end along the second direction, and curves whose
+    /// nearer ends are level both ways by their other ends in the same way.
     /// </summary>
     public class CurveByMultipleDirectionComparerByNearestEndPoint : IComparer<Curve>
     {
@@ -24,15 +25,17 @@ namespace RalnoDor.Geometry.Comparers
 
         public int Compare(Curve x, Curve y)
         {
-            var endX = NearestEnd(x);
-            var endY = NearestEnd(y);
-            var result = _first.Compare(endX, endY);
-            return result != 0 ? result : _second.Compare(endX, endY);
+            var endsX = Ends(x);
+            var endsY = Ends(y);
+            return new[] { 0, 1 }.SelectMany(i => new[] { _first, _second }.Select(c => c.Compare(endsX[i], endsY[i]))).FirstOrDefault(r => r != 0);
         }
 
-        private XYZ NearestEnd(Curve curve)
+        /// <summary>
+        /// The curve's ends, the nearer along the first direction first.
+        /// </summary>
+        private List<XYZ> Ends(Curve curve)
         {
-            return new List<XYZ>() { curve.GetEndPoint(0), curve.GetEndPoint(1) }.OrderBy(p => p, _first).First();
+            return new List<XYZ>() { curve.GetEndPoint(0), curve.GetEndPoint(1) }.OrderBy(p => p, _first).ToList();
         }
     }
 }

@@ -64,6 +64,30 @@ namespace RalnoDor.Tests.GeometryAnalyzer
             Assert.Empty(Parse(null, false).ProfileContour.InnerLoops);
         }
 
+        /// <summary>
+        /// A panel 0.16 thick, its top on the datum plane a trapezoid with a hip edge at the left: as a roof's part and
+        /// as a plain part, left is the hip edge, then bottom, right and top edges.
+        /// </summary>
+        [Fact]
+        public void TrapezoidPanelSplitsIntoItsFourSides()
+        {
+            var outline = new[] { P(0, 0, 0), P(5, 0, 0), P(5, 2.4, 0), P(1.2, 2.4, 0) };
+            XYZ Down(XYZ p) => p - XYZ.BasisZ * 0.16;
+            var faces = new List<Face>() { Face(outline), Face(outline.Reverse().Select(Down).ToArray()) };
+            faces.AddRange(outline.Select((p, i) => Face(Down(p), Down(outline[(i + 1) % 4]), outline[(i + 1) % 4], p)));
+            foreach (var host in new Element[] { new RoofBase(), null })
+            {
+                var document = new Document();
+                var part = document.AddElement(new Part());
+                part.SetGeometry(new GeometryElement(new[] { new Solid(faces) }));
+
+                var contour = new PartProfileByVectorsProvider(new DocumentContainer(document)).Provide(new PartParserArgs(part, host, Vectors, PlaneZ(), false, false, false));
+
+                var sides = new[] { contour.LeftSide, contour.BottomSide, contour.RightSide, contour.TopSide };
+                Assert.Equal(new[] { true, true, true, true }, sides.Select((x, i) => x.Count == 1 && x[0].IsCurvesEqualAnyDirection(Line.CreateBound(outline[(i + 3) % 4], outline[i]))));
+            }
+        }
+
         [Fact]
         public void RoofPartIsTracedFromItsCleanCutsOnItsTopPlane()
         {
