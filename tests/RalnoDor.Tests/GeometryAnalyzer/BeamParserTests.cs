@@ -44,7 +44,8 @@ namespace RalnoDor.Tests.GeometryAnalyzer
         {
             var parsed = (ParsedBeam)Framing.Parse(Framing.Beam(new Document(), new XYZ(0, 0, 0), new XYZ(4, 0, 0)));
             var original = parsed.BP;
-            parsed.BPOriginal = parsed.BpByElementPv = new BoundingPlanesParser().Parse(parsed.PV, parsed.Faces, Transform.CreateTranslation(new XYZ(0, 0, 1)));
+            parsed.BPOriginal = parsed.BpByElementPv = new BoundingPlanesParser().Parse(parsed.PV, parsed.Faces, null);
+            parsed.BPOriginal.ApplyTransform(Transform.CreateTranslation(new XYZ(0, 0, 1)));
 
             parsed.BP = null;
 
@@ -100,6 +101,16 @@ namespace RalnoDor.Tests.GeometryAnalyzer
 
             Assert.Null(Framing.Parse(beam));
             Assert.Null(Framing.Parser(new BeamParserOnlyBoundingPlanes()).Parse(beam, Transform.Identity));
+        }
+
+        [Fact]
+        public void BeamMovedByTheTransformIsBoundedWhereItWasMovedTo()
+        {
+            var beam = Framing.Beam(new Document(), new XYZ(0, 0, 0), new XYZ(4, 0, 0));
+
+            var parsed = Framing.Parser(new BeamParserOnlyBoundingPlanes()).Parse(beam, Transform.CreateTranslation(new XYZ(10, 0, 0)));
+
+            AssertPoint(new XYZ(12, 0, 0), parsed.BP.CenterL.Evaluate(0.5, true));
         }
 
         [Fact]

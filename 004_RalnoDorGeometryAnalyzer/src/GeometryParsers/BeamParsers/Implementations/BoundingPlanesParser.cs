@@ -9,19 +9,14 @@ using RalnoDor.GeometryAnalyzer.ValueObjects;
 namespace RalnoDor.GeometryAnalyzer.GeometryParsers.BeamParsers.Implementations
 {
     /// <summary>
-    /// The planes that bound the faces' edges in the directions of the position vectors, moved by the transform
-    /// where it is not the identity.
+    /// The planes that bound the faces' edges in the directions of the position vectors. The faces come already
+    /// placed by the transform (the solids are taken with it), so the planes are not moved again.
     /// </summary>
     public class BoundingPlanesParser : IBoundingPlanesParser
     {
         public BoundingPlanes Parse(PositionVectors pv, List<FaceInfo> referenceData, Transform t)
         {
-            var bp = BoundingPlanes.Create(referenceData.SelectMany(x => x.F.GetEdgesAsCurves()).ToList(), pv);
-            if (bp != null && t != null && !t.IsIdentity)
-            {
-                bp.ApplyTransform(t);
-            }
-            return bp;
+            return BoundingPlanes.Create(referenceData.SelectMany(x => x.F.GetEdgesAsCurves()).ToList(), pv);
         }
     }
 }
