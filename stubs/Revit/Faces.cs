@@ -162,7 +162,7 @@ namespace Autodesk.Revit.DB
             var onPlane = point - FaceNormal * distance;
             var uv = ToUV(onPlane);
             var loops = GetEdgesAsCurveLoops();
-            if (!IsInside(loops[0], uv) || loops.Skip(1).Any(x => !IsOnEdge(x, uv) && x.Encloses(uv, ToUV)))
+            if (!IsInside(loops[0], uv) || loops.Skip(1).Any(x => !IsOnEdge(x, onPlane) && x.Encloses(uv, ToUV)))
                 return null;
             return new IntersectionResult() { XYZPoint = onPlane, Distance = Math.Abs(distance), UVPoint = uv };
         }
@@ -172,9 +172,9 @@ namespace Autodesk.Revit.DB
         /// <summary>
         /// Inside or on the boundary of the loop, in the face's UV coordinates.
         /// </summary>
-        private bool IsInside(CurveLoop loop, UV uv) => IsOnEdge(loop, uv) || loop.Encloses(uv, ToUV);
+        private bool IsInside(CurveLoop loop, UV uv) => IsOnEdge(loop, Evaluate(uv)) || loop.Encloses(uv, ToUV);
 
-        private bool IsOnEdge(CurveLoop loop, UV uv) => loop.Any(x => x.Distance(Evaluate(uv)) < 1e-9);
+        private static bool IsOnEdge(CurveLoop loop, XYZ point) => loop.Any(x => x.Distance(point) < 1e-9);
     }
 
     /// <summary>
