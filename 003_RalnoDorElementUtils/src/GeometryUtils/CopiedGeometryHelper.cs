@@ -122,7 +122,8 @@ namespace RalnoDor.ElementUtils.GeometryUtils
                 opt.View = V;
             oGeometry = oElement.get_Geometry(opt);
             // Stops finalization of the geometry element for the rest of its life.
-            GC.SuppressFinalize(oGeometry);
+            if (oGeometry != null)
+                GC.SuppressFinalize(oGeometry);
             _Faces = new List<Face>();
             References = new List<string>();
             T = null;
@@ -193,12 +194,12 @@ namespace RalnoDor.ElementUtils.GeometryUtils
                                         }
                                     }
 
-                                    // This check sits inside the Solid branch, so a Line can never
-                                    // get here and lines from inside instances are never added.
-                                    if (gObtempject is Line && _getLines)
-                                    {
-                                        Lines.Add(gObtempject as Line);
-                                    }
+                                }
+                                // This check sits outside the Solid branch, so lines from inside
+                                // instances are added too.
+                                if (gObtempject is Line && _getLines)
+                                {
+                                    Lines.Add(gObtempject as Line);
                                 }
                             }
                         }
