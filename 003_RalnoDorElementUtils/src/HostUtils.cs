@@ -235,9 +235,9 @@ namespace RalnoDor.ElementUtils
 
                 BoundingBoxIntersectsFilter intersectsFilter = new BoundingBoxIntersectsFilter(outline);
                 var modelElementsCollector = new FilteredElementCollector(hostElement.Document);
-                // Only curve-driven instances are collected, so point-placed instances hosted on
-                // this element are not returned.
-                modelElementsCollector.OfClass(typeof(FamilyInstance)).WhereElementIsCurveDriven().
+                // Both curve-driven and point-placed instances are collected, and the host check
+                // below keeps only those hosted on this element.
+                modelElementsCollector.OfClass(typeof(FamilyInstance)).
                     WhereElementIsNotElementType().WherePasses(intersectsFilter);
 
                 foreach (var familyInstance in modelElementsCollector)
