@@ -451,13 +451,12 @@ namespace RalnoDor.ElementUtils
                                     isSucceed = true;
                                 }
 
-                                // When an extra check is given, its result replaces the instance
-                                // test instead of being combined with it. With chekForInstance
-                                // set, a non-FamilyInstance still passes if the extra check
-                                // returns true.
+                                // When an extra check is given, its result is combined with the
+                                // instance test. With chekForInstance set, a non-FamilyInstance
+                                // is rejected whatever the extra check returns.
                                 if (AdditionalElementCheck != null)
                                 {
-                                    isSucceed = AdditionalElementCheck(element);
+                                    isSucceed = isSucceed && AdditionalElementCheck(element);
                                 }
 
                                 return isSucceed;
