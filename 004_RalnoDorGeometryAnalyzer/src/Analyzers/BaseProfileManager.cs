@@ -499,7 +499,7 @@ namespace RalnoDor.GeometryAnalyzer.Analyzers
 											}
 											else if (currentZ.IsDoublesEqual(maxZ))
 											{
-												pointsByZ[currentZ].Add(p);
+												pointsByZ[maxZ].Add(p);
 											}
 										}
 										catch { }
@@ -543,14 +543,15 @@ namespace RalnoDor.GeometryAnalyzer.Analyzers
 										// and the highest local Z is found there. The returned
 										// points stay in local coordinates.
 										XYZ newP = t.Inverse.OfPoint(p);
-										if (newP.Z > maxZ)
+										double currentZ = newP.Z.RoundOff(5);
+										if (currentZ > maxZ)
 										{
-											maxZ = newP.Z;
-											pointsByZ.Add(newP.Z, new List<XYZ>() { newP });
+											maxZ = currentZ;
+											pointsByZ.Add(currentZ, new List<XYZ>() { newP });
 										}
-										else if (newP.Z == maxZ)
+										else if (currentZ.IsDoublesEqual(maxZ))
 										{
-											pointsByZ[newP.Z].Add(newP);
+											pointsByZ[maxZ].Add(newP);
 										}
 									}
 								}
