@@ -18,7 +18,7 @@ namespace RalnoDor.GeometryAnalyzer.Analyzers
         public FaceInfo FI { get; set; }
 
         public Transform AppliedTransform { get; set; }
-        public Curve LeftToRightLine => faceProfileModel.LeftToRightLine;
+        public Curve LeftToRightLine => faceProfileModel?.LeftToRightLine;
 
         public HostBaseProfileAnalyzer(Document doc, FaceInfo faceI, FrameVectorBase frameVectors) : base(faceI.F as PlanarFace, frameVectors)
         {
@@ -66,10 +66,13 @@ namespace RalnoDor.GeometryAnalyzer.Analyzers
                         }
                         else
                         {
-                            // Last fallback. The result can be null, which makes the next line
-                            // throw; the empty catch then leaves faceProfileModel unset.
+                            // Last fallback. The result can be null, in which case faceProfileModel
+                            // stays unset and LeftToRightLine returns null.
                             faceProfileModel = GetHostProfileCurveModel(_doc, _face, _frameVectors.LeftToRight, _frameVectors.BottomToTop);
-                            faceProfileModel.LeftToRightLine = CalculateLeftToRightLineByFaceOriginAndCurves(faceProfileModel.AllCurves);
+                            if (faceProfileModel != null)
+                            {
+                                faceProfileModel.LeftToRightLine = CalculateLeftToRightLineByFaceOriginAndCurves(faceProfileModel.AllCurves);
+                            }
                         }
                     }
                 }
