@@ -82,6 +82,7 @@ namespace RalnoDor.GeometryAnalyzer.DataClasses
             Opening = ho.Opening;
             OpeningOutline = ho.OpeningOutline;
             Orientation = ho.Orientation;
+            ProfileCurves = ho.ProfileCurves != null ? new List<Curve>(ho.ProfileCurves) : null;
         }
 
 
