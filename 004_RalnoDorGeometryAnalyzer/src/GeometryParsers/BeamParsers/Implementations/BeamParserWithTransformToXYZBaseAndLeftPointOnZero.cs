@@ -50,7 +50,7 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.BeamParsers.Implementations
                 {
                     var trR = TransformUtils.GetTransformToXPlane(PV.Right, null);
                     PV.GetTransformTo(trR);
-                    tr = tr * trR;
+                    tr = trR * tr;
                     PV.AppliedTransform = tr;
                 }
 
