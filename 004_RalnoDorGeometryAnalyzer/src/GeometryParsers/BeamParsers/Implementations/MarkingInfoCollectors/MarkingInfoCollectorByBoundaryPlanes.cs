@@ -22,8 +22,8 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.BeamParsers.Implementations.
     }
 
     /// <summary>
-    /// Any exception anywhere yields an empty list, so one bad connected beam drops the markings
-    /// for all of them.
+    /// A connected beam whose geometry throws is skipped; the markings of the other connected
+    /// beams are kept.
     /// </summary>
     public List<MarkingInfo> CalculateBeamMarkings(IParsedBeam parsedBeam)
     {
@@ -34,6 +34,8 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.BeamParsers.Implementations.
         {
           foreach (var connected in parsedBeam.ConnectedBeams)
           {
+            try
+            {
             // Keeps the faces of this beam that the connected beam's center line meets; the end
             // faces Left and Right are filtered out next, and only the first remaining face is
             // marked.
@@ -163,6 +165,10 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.BeamParsers.Implementations.
                   }
                 }
               }
+            }
+            }
+            catch (Exception)
+            {
             }
 
           }
