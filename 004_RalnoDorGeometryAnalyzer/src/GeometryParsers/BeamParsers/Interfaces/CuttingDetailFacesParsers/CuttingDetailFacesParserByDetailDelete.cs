@@ -32,6 +32,7 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.BeamParsers.Interfaces.Cutti
         public List<FaceInfo> AnalyzeDetailForFaces(IParsedElement parsedElement, Element hosted, Transform t)
         {
             var res = new List<FaceInfo>();
+            bool subTransactionOpen = false;
 
             try
             {
@@ -40,9 +41,10 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.BeamParsers.Interfaces.Cutti
                 var parsedBeamJSClon = SolidUtils.Clone(parsedElement.JoinedSolid);
                 Solid dSolid = null;
                 _docH.StartSubTransaction();
+                subTransactionOpen = true;
                 // The delete happens inside the sub-transaction so that CommitSubTransaction(true)
-                // can undo it; every step up to that call must run in order, or the detail stays
-                // deleted.
+                // can undo it; if a step up to that call throws, the sub-transaction is closed in
+                // the catch below so the detail is restored.
                 DocumentUtils.DeleteElement(hosted);
                 _docH.RegenerateDocument();
 
@@ -63,6 +65,7 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.BeamParsers.Interfaces.Cutti
 
                 // The detail has to be back before the faces are compared, since the parsed faces
                 // refer to the member as it is with the detail.
+                subTransactionOpen = false;
                 _docH.CommitSubTransaction(true);
                 _docH.RegenerateDocument();
 
@@ -201,6 +204,17 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.BeamParsers.Interfaces.Cutti
             }
             catch (Exception e)
             {
+                if (subTransactionOpen)
+                {
+                    try
+                    {
+                        _docH.CommitSubTransaction(true);
+                        _docH.RegenerateDocument();
+                    }
+                    catch (Exception)
+                    {
+                    }
+                }
             }
 
             // Any exception returns the faces collected so far, possibly an empty list, and never
