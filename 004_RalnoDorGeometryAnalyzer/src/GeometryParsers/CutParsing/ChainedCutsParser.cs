@@ -66,7 +66,11 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing
                                     p.CutFaces.RemoveAll(fi => fi.F is Autodesk.Revit.DB.CylindricalFace);
                                     p.CutFacesOnSamePlanes.RemoveAll(fi => fi.F is Autodesk.Revit.DB.CylindricalFace);
 
-                                    Cuts.AddRange(ParserRules.Calculate(parsedElement, p));
+                                    var retryRes = ParserRules.Calculate(parsedElement, p);
+                                    if (retryRes != null)
+                                    {
+                                        Cuts.AddRange(retryRes);
+                                    }
                                 }
                             }
                         });
