@@ -75,6 +75,7 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.CleanCuts
                         if (!PlaneUtils.IsPointInFrontOfPlaneByNormal(testPointForCutLine, beamM.BP.Front, false))
                         {
                             cutDirVector = cutDirVector.Negate();
+                            testPointForCutLine = cutPoint + cutDirVector * 1000000;
                         }
 
                         switch (cut.Position)
