@@ -138,7 +138,7 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.DovtailCuts.
 									seatCut2.Position = beamM.BP.FindPositionByNormal(pLeft.Normal);
 									seatCut2.Angle = Math.PI / 2;
 									seatCut2.Bevel = dCone;
-									seatCut2.CutDepth = ipoint1D1.DistanceTo(ProjectionUtils.PointProjectionOnPlane(pLeft, ipoint1D1));
+									seatCut2.CutDepth = ipointD1.DistanceTo(ProjectionUtils.PointProjectionOnPlane(pLeft, ipointD1));
 									seatCut2.CutLenght = depth;
 									seatCut2.DistanceFromStart1 = CutParsingHelperUtils.DistanceFromStart(location1, beamM.BP.StartPlaneForDistance);
 									result.Add(seatCut2);
