@@ -43,8 +43,8 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.RectangularH
                     var doc = BeamData.E.Document;
                     var cutType = CutInfo.DefinePosibleOpeningCutTypeByFaces(cut);
                     // Any opening type other than None passes this check. The rectangular
-                    // measuring at the end only runs for RectangularOpening; a RoundOpening builds
-                    // an operation but still returns an empty list.
+                    // measuring at the end only runs for RectangularOpening; a RoundOpening returns
+                    // the operation built from its centre.
                     if (cutType != CutType.None)
                     {
                         List<Edge> edges = FaceInfo.ExtractEagesOnFace(cut.MainFace, cut.CutFaces);
@@ -236,6 +236,10 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.RectangularH
                                                             mrcutPart.CrossMeas2 = proj2.DistanceTo(firstP);
                                                             return new List<ICut>() { mrcutPart };
                                                         }
+                                                    }
+                                                    else if (cutType == CutType.RoundOpening)
+                                                    {
+                                                        return new List<ICut>() { mrcutPart };
                                                     }
                                                 }
                                             }
