@@ -58,6 +58,8 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.RipCuts
                             // commit call, because the document geometry it came from can change
                             // once the transaction ends and the document regenerates.
                             _docH.StartSubTransaction();
+                            try
+                            {
                             DocumentUtils.DeleteElement(cut.CuttingElement);
                             _docH.RegenerateDocument();
                             var solids = _solidsExtractor.Get(beamM.E, Transform.Identity, SolidUtilities.GetVisibleSolids);
@@ -71,8 +73,11 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.RipCuts
                                     ripCutSolid = SolidUtils.Clone(solids.FirstOrDefault());
                                 }
                             }
-
-                            _docH.CommitSubTransaction(true, false);
+                            }
+                            finally
+                            {
+                                _docH.CommitSubTransaction(true, false);
+                            }
                             _docH.RegenerateDocument();
                             if (ripCutSolid != null)
                             {
