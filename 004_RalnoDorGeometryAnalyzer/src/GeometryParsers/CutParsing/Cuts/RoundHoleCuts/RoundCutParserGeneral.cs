@@ -132,7 +132,7 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.RoundHoleCut
                                                     // The radius vector at parameter zero is measured by
                                                     // its length, so the sign or direction of the vector
                                                     // does not matter.
-                                                    XYZ radius = (cut.CutFaces[0].F as CylindricalFace).get_Radius(0);
+                                                    XYZ radius = cylindricalFace.get_Radius(0);
                                                     drillCut.Radius = conterLinePosition.DistanceTo(conterLinePosition + radius);
                                                     drillCut.Diameter = drillCut.Radius * 2;
                                                     return new List<ICut>() { drillCut };
