@@ -80,6 +80,17 @@ namespace Autodesk.Revit.DB
         /// </summary>
         public abstract IntersectionResult Project(XYZ point);
 
+        /// <summary>
+        /// The bounds in UV of the face's edges; a face with no edges is unbounded here.
+        /// </summary>
+        public BoundingBoxUV GetBoundingBox()
+        {
+            var uvs = EdgeLoops.Loops.SelectMany(l => l.Edges.SelectMany(e => e.AsCurve().Tessellate())).Select(x => Project(x).UVPoint).ToList();
+            if (uvs.Count == 0)
+                throw new NotSupportedException("The bounds of a face with no edges need the host's geometry kernel.");
+            return new BoundingBoxUV(uvs.Min(x => x.U), uvs.Min(x => x.V), uvs.Max(x => x.U), uvs.Max(x => x.V));
+        }
+
         public IList<CurveLoop> GetEdgesAsCurveLoops()
         {
             return EdgeLoops.Loops.Select(x => CurveLoop.Create(x.Edges.Select(e => e.AsCurve()).ToList())).ToList();

@@ -102,6 +102,18 @@ namespace Autodesk.Revit.DB
         public double V { get; }
     }
 
+    public class BoundingBoxUV
+    {
+        public BoundingBoxUV(double minU, double minV, double maxU, double maxV)
+        {
+            Min = new UV(minU, minV);
+            Max = new UV(maxU, maxV);
+        }
+
+        public UV Min { get; }
+        public UV Max { get; }
+    }
+
     /// <summary>
     /// An affine map: a point p goes to Origin + BasisX * p.X + BasisY * p.Y + BasisZ * p.Z.
     /// </summary>

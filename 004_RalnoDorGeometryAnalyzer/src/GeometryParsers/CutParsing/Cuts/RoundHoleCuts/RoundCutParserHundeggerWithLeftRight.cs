@@ -122,6 +122,32 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.RoundHoleCut
 
                                                     }
 
+                                                    // A blind hole has no wall across its axis, so its
+                                                    // depth is taken from how far the cylinder reaches.
+                                                    if (isDepthValid)
+                                                    {
+                                                        try
+                                                        {
+                                                            XYZ inward = cutPositionPlane.Normal.Negate();
+                                                            double reach = 0;
+                                                            foreach (FaceInfo cyllFace in cf)
+                                                            {
+                                                                BoundingBoxUV uvBox = cyllFace.F.GetBoundingBox();
+                                                                foreach (UV uv in new[] { uvBox.Min, uvBox.Max, new UV(uvBox.Min.U, uvBox.Max.V), new UV(uvBox.Max.U, uvBox.Min.V) })
+                                                                {
+                                                                    reach = Math.Max(reach, (cyllFace.F.Evaluate(uv) - conterLinePosition).DotProduct(inward));
+                                                                }
+                                                            }
+                                                            if (reach > 0 && reach < depth - doc.Application.ShortCurveTolerance)
+                                                            {
+                                                                depth = reach;
+                                                                depthPoint = conterLinePosition + inward * reach;
+                                                                isDepthValid = false;
+                                                            }
+                                                        }
+                                                        catch { }
+                                                    }
+
                                                     DrillCut drillCut = new DrillCut() { CutData = cut };
                                                    
                                                     // End holes get a fixed angle of plus or minus a
