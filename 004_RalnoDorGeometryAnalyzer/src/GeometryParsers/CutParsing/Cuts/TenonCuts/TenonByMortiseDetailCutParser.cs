@@ -182,7 +182,7 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.TenonCuts
 
                                     // Bevels above a half turn are moved down by a full turn.
                                     // Example: 5.5 rad becomes about -0.78 rad.
-                                    if (tenonCut.Bevel > UtilConstants.HALF_PI)
+                                    if (tenonCut.Bevel > UtilConstants.PI)
                                     {
                                         tenonCut.Bevel -= UtilConstants.PI * 2;
                                     }
