@@ -1016,7 +1016,7 @@ namespace RalnoDor.GeometryAnalyzer.ValueObjects
 				{
 					// Returns the first point that satisfies the per-plane test for every plane.
 					// An empty or null list gives null.
-					return points.Find(p => AllPlanes.All(plane => PlaneUtils.IsPointInFrontOfPlaneByNormal(p, plane, false, 0.017)));
+					return points.Find(p => AllPlanes.All(plane => !PlaneUtils.IsPointInFrontOfPlaneByNormal(p, plane, false, 0.017)));
 				}
 			}
 			catch
@@ -1213,7 +1213,7 @@ namespace RalnoDor.GeometryAnalyzer.ValueObjects
 						position = CutPosition.TableSide;
 					}
 
-					if (excludePositions.All(pos => pos != CutPosition.Left) && Left != null)
+					if (excludePositions.All(pos => pos != CutPosition.Left) && Left != null && DoubleUtilities.IsLessOrEqual(GeometryExtensions.VectorExtentions.GetAngleOnPlane(Left.Normal, v, Right.Normal, getMinAngle, false, false), minAngle))
 					{
 						minAngle = GeometryExtensions.VectorExtentions.GetAngleOnPlane(Left.Normal, v, Right.Normal, getMinAngle, false, false);
 						selectedPlane = Left;
