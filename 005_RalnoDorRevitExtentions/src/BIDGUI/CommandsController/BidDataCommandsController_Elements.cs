@@ -332,11 +332,11 @@ namespace RalnoDor.Revit.Extentions.BIDGUI.CommandsController
                          || cIds.Contains(-2000023)));
                     SetVisibleCommand(GlobalConstants.menuItemCalculateOrientation,
                         (cIds.Contains(-2000023)
-                         || cIds.Contains(-2000151)
+                         || cIds.Contains(-2000011)
                          || cIds.Contains(-2000014)));
                     SetVisibleCommand(GlobalConstants.menuItemCalculateOrientationConf,
                         (cIds.Contains(-2000023)
-                         || cIds.Contains(-2000151)
+                         || cIds.Contains(-2000011)
                          || cIds.Contains(-2000014)));
 
                     // Runs last so that it sees the final visibility of every item and can drop
