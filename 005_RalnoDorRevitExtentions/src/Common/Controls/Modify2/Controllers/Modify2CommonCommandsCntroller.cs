@@ -79,8 +79,7 @@ namespace RalnoDor.Revit.Extentions.Common.Controls.Modify2.Controllers
 
             foreach (Element el in selectedElements)
             {
-                // Null entries are skipped here but not in the category loop below, which
-                // dereferences every element.
+                // Null entries are skipped here and in the category loop below.
                 if (el is null) continue;
 
                 if (!DocumentUtils.IsActiveUIDocument(uiApp, el.Document))
@@ -110,6 +109,8 @@ namespace RalnoDor.Revit.Extentions.Common.Controls.Modify2.Controllers
             // other element is a window.
             foreach (Element el in selectedElements)
             {
+                if (el is null) continue;
+
                 if (el.Category is null)
                 {
                     return false;
