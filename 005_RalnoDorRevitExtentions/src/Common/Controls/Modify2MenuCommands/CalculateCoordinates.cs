@@ -743,7 +743,7 @@ namespace RalnoDor.Revit.Extentions.Common.Controls.Modify2MenuCommands
                 XYZ xyz1 = new XYZ(eastWest, northSouth, elevation);
                 double length = Math.Sqrt(Math.Pow(lp.Point.X, 2) + Math.Pow(lp.Point.Y, 2));
                 double aRadians = 0;
-                if (Math.Abs(lp.Point.X) < 0.01)
+                if (lp.Point.X == 0)
                 {
                     aRadians = Math.PI / 2;
                 }
@@ -775,8 +775,8 @@ namespace RalnoDor.Revit.Extentions.Common.Controls.Modify2MenuCommands
             XYZ xyz1 = new XYZ(eastWest, northSouth, elevation);
             double length = Math.Sqrt(Math.Pow(point.X, 2) + Math.Pow(point.Y, 2));
             double aRadians = 0;
-            // When X is near zero, Atan(|X|/|Y|) is skipped and a bearing of 90 degrees is used.
-            if (Math.Abs(point.X) < 0.01)
+            // When X is exactly zero, Atan(|X|/|Y|) is skipped and a bearing of 90 degrees is used.
+            if (point.X == 0)
             {
                 aRadians = Math.PI / 2;
             }
