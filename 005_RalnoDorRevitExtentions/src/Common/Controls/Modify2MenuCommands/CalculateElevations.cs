@@ -125,8 +125,8 @@ namespace RalnoDor.Revit.Extentions.Common.Controls.Modify2MenuCommands
         }
 
         /// <summary>
-        /// Handles only the B, T, PB and PT codes; any other code writes 0. Unlike
-        /// CalculateElevationss, it does not check IsReadOnly before calling Set.
+        /// Handles only the B, T, PB and PT codes; any other code writes 0. Like
+        /// CalculateElevationss, it skips parameters that are read-only.
         /// </summary>
         public static void RecalculateElevations(string code, List<Element> elements, string parameterName, UIApplication uiApp, BoundingBoxXYZ precalculatedBBox = null)
         {
@@ -134,7 +134,7 @@ namespace RalnoDor.Revit.Extentions.Common.Controls.Modify2MenuCommands
             foreach (Element el in elements)
             {
                 Parameter parameter = ParameterUtilsAc.GetParameter(el, parameterName);
-                if (parameter != null)
+                if (parameter != null && !parameter.IsReadOnly)
                 {
                     if (parameter.Definition.GetDataType() == SpecTypeId.Length)
                     {
@@ -249,6 +249,7 @@ namespace RalnoDor.Revit.Extentions.Common.Controls.Modify2MenuCommands
 					if (firstSelectedElement.Category != null)
 					{
 						category = firstSelectedElement.Category;
+						elements.Add(firstSelectedElement);
 					}
 					if (category != null)
 					{
