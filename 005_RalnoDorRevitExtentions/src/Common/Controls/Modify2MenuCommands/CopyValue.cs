@@ -84,6 +84,7 @@ namespace RalnoDor.Revit.Extentions.Common.Controls.Modify2MenuCommands
 					firstSelectedElement = CollectorUtils.GetElement(doc, (int)dg.Rows[dg.SelectedCells[0].RowIndex].Cells["Id"].Value);
 					if (firstSelectedElement.Category != null)
 					{
+						elements.Add(firstSelectedElement);
 						category = firstSelectedElement.Category;
 					}
 					if (category != null)
