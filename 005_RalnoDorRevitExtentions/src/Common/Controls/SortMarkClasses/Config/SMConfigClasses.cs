@@ -105,9 +105,9 @@ namespace RalnoDor.Revit.Extentions.Common.Controls.SortMarkClasses.Config
 
                 // The getter always hands back exactly three filter slots: blank entries (no
                 // FilterBy and no criteria) are dropped first, a list with more than three
-                // survivors is discarded whole, and anything shorter than three is replaced by
-                // three fresh empty filters. So one blank and two real filters become two real
-                // filters, then three new empty ones, losing the real ones; callers must keep the
+                // survivors is discarded whole, and anything shorter than three is padded with
+                // fresh empty filters up to three. So one blank and two real filters become two real
+                // filters plus one new empty one; callers must keep the
                 // three-slot layout intact.
                 if (_elementsFilter?.Count > 3)
                 {
@@ -116,7 +116,11 @@ namespace RalnoDor.Revit.Extentions.Common.Controls.SortMarkClasses.Config
 
                 if (_elementsFilter.IsNullOrEmptyIList() || _elementsFilter.Count < 3)
                 {
-                    _elementsFilter = new List<SMFilter> { new SMFilter(), new SMFilter(), new SMFilter() };
+                    _elementsFilter = _elementsFilter ?? new List<SMFilter>();
+                    while (_elementsFilter.Count < 3)
+                    {
+                        _elementsFilter.Add(new SMFilter());
+                    }
                 }
 
                 return _elementsFilter;
