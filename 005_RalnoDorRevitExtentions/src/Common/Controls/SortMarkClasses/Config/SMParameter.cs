@@ -112,7 +112,12 @@ namespace RalnoDor.Revit.Extentions.Common.Controls.SortMarkClasses.Config
         {
             // The getter adds the postfix, while the setter stores the name without it.
             get { return _displayName + DisplayNamePostfix; }
-            set { _displayName = value; }
+            set
+            {
+                _displayName = !string.IsNullOrEmpty(DisplayNamePostfix) && value != null && value.EndsWith(DisplayNamePostfix, StringComparison.Ordinal)
+                    ? value.Substring(0, value.Length - DisplayNamePostfix.Length)
+                    : value;
+            }
         }
 
         /// <summary>
