@@ -323,7 +323,8 @@ using RalnoDor.Utilities;
             if (itemFrom != null)
             {
                /// first serialize items from
-               string path = GetFullPath(itemFrom.Item.GetConfigurationFileName(configurationName));
+               string fileName = FileNameUtils.IsFileNameValid(configurationName, false) ? configurationName : FileNameUtils.FixFileNameValid(configurationName);
+               string path = GetFullPath(itemFrom.Item.GetConfigurationFileName(fileName));
 
                /// first save current items, if not valid, they will be invalid as well
                itemFrom.Item.Save(path);
@@ -407,16 +408,19 @@ using RalnoDor.Utilities;
             if (itemFrom != null)
             {
                itemFrom.Item.ConfigurationName = newName;
-               try
-               {
-                  // The old file is deleted before the new one is written, so a failed save leaves
-                  // neither file; FileInformation still points to the old path afterwards.
-                  itemFrom.FileInformation.Delete();
-               }
-               catch { }
                string path = GetFullPath(itemFrom.Item.GetConfigurationFileName());
                /// configuration file name is now different, but file info is not updated
                itemFrom.Item.Save(path);
+               try
+               {
+                  // The old file is deleted only after the new one is written; FileInformation
+                  // still points to the old path afterwards.
+                  if (!String.Equals(itemFrom.FileInformation.FullName, Path.GetFullPath(path), StringComparison.OrdinalIgnoreCase))
+                  {
+                     itemFrom.FileInformation.Delete();
+                  }
+               }
+               catch { }
             }
          }
          catch { }
