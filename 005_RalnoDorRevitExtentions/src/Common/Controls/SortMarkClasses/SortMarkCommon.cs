@@ -158,6 +158,7 @@ namespace RalnoDor.Revit.Extentions.Common.Controls.SortMarkClasses
                         if (element.Category != null)
                         {
                             category = element.Category;
+                            elements.Add(element);
                         }
                         if (category != null)
                         {
