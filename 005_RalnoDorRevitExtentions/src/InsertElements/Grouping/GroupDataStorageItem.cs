@@ -79,11 +79,13 @@ namespace RalnoDor.Revit.Extentions.InsertElements.Grouping
 
         /// <summary>
         /// Writes a fresh entity that replaces the whole field, so the map only ever holds the
-        /// single "GroupsData" key. Any failure, for example calling it outside an open
-        /// transaction, is swallowed, and nothing is saved.
+        /// single "GroupsData" key. A failure before the entity is set, for example calling it
+        /// outside an open transaction, is thrown on to the caller, and nothing is saved; a failed
+        /// regeneration after it is set leaves the groups saved.
         /// </summary>
         public void Serialize()
         {
+            bool stored = false;
             try
             {
 
@@ -99,12 +101,14 @@ namespace RalnoDor.Revit.Extentions.InsertElements.Grouping
 
                 entityL.Set<IDictionary<string, string>>(fieldL, toSerialize);
                 dataStorage.SetEntity(entityL);
+                stored = true;
                 // Regenerates so the change to the document takes effect straight away.
                 DocumentRefreshUtils.RegenerateDocument(dataStorage.Document);
             }
             catch
             {
-
+                if (!stored)
+                    throw;
             }
         }
 
