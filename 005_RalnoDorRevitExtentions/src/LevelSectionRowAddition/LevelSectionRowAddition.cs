@@ -52,6 +52,10 @@ namespace RalnoDor.Revit.Extentions.LevelSectionRowAddition
                 XYZ min = null;
                 XYZ max = null;
                 var box = element.get_BoundingBox(view3d);
+                if (box == null)
+                {
+                    continue;
+                }
                 min = box.Min;
                 max = box.Max;
 
