@@ -79,7 +79,10 @@ namespace RalnoDor.Revit.Extentions.Utilities
                 // replacement cannot be created the list is empty and null comes back.
                 dimension = DimensionUtilities.RemoveZeroSegments(new List<Dimension>() { dimension }, view).FirstOrDefault();
 
-                dimension = FlipIfIsOrdinateAndFlipped(dimension, view);
+                if (dimension != null)
+                {
+                    dimension = FlipIfIsOrdinateAndFlipped(dimension, view);
+                }
             }
             return dimension;
         }
@@ -485,6 +488,15 @@ namespace RalnoDor.Revit.Extentions.Utilities
                 {
                     if (dim1.NumberOfSegments == dim2.NumberOfSegments)
                     {
+                        // Single-segment dimensions have no segments, so their values are compared directly.
+                        if (dim1.NumberOfSegments == 0)
+                        {
+                            if (dim1.Value.HasValue && dim2.Value.HasValue)
+                            {
+                                return dim1.Value.Value.IsDoublesEqual(dim2.Value.Value);
+                            }
+                            return dim1.Value.HasValue == dim2.Value.HasValue;
+                        }
                         // Segment 0 is skipped, so two dimensions that differ only in their first
                         // segment are equal.
                         for (int i = 1; i < dim1.Segments.Size; i++)
