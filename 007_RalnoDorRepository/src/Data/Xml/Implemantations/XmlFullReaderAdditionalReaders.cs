@@ -34,8 +34,15 @@ namespace RalnoDor.Repository.Data.Xml.Implemantations
             {
                 if (InputOutputUtilities.FileExists(XmlFilePath))
                 {
-                    result = Serializer.DeserializeXml(typeof(T), XmlFilePath,
-                                        false, _checkForCanDeserialize) as T;
+                    try
+                    {
+                        result = Serializer.DeserializeXml(typeof(T), XmlFilePath,
+                                            false, _checkForCanDeserialize) as T;
+                    }
+                    catch
+                    {
+                        result = null;
+                    }
                 }
 
                 // Fallbacks run only when the main file produced nothing.
