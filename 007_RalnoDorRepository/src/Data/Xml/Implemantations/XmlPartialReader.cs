@@ -56,8 +56,8 @@ namespace RalnoDor.Repository.Data.Xml.Implemantations
 
                 var serializedItem = Serialize(item);
 
-                // On a failed serialization the file is left untouched, yet the method still
-                // returns true.
+                // On a failed serialization the file is left untouched and the method returns
+                // false.
                 if (!String.IsNullOrWhiteSpace(serializedItem))
                 {
                     // Throws when the target file does not exist; the outer catch returns false.
@@ -76,7 +76,12 @@ namespace RalnoDor.Repository.Data.Xml.Implemantations
                             File.Delete(_repositoryPath);
 
                         File.Move(fileName, _repositoryPath);
+                        throw;
                     }
+                }
+                else
+                {
+                    return false;
                 }
 
                 return true;
