@@ -102,7 +102,7 @@ namespace RalnoDor.Repository.Repositories.Implementations
 
             // Fallback picks the first entry whose name is not "-1"; this can still throw if
             // Configurations is null.
-            return Configurations.FirstOrDefault(x => x.Item.ConfigurationName != "-1");
+            return Configurations.FirstOrDefault(x => x != null && x.Item != null && x.Item.ConfigurationName != "-1");
         }
 
         /// <summary>
