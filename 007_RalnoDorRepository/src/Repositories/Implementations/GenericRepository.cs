@@ -120,9 +120,9 @@ namespace RalnoDor.Repository.Repositories.Implementations
         {
             try
             {
-                // A null DefaultConfigInfo or Item throws here and is caught, falling through to
-                // the fallback below.
-                DeserializedObjectFromFile<T> result = Configurations.FirstOrDefault(x => x.Item.ConfigurationName == _defaultConfigInfo.ConfigurationName);
+                // A null DefaultConfigInfo throws here and is caught, falling through to the
+                // fallback below; entries whose Item is null are passed over.
+                DeserializedObjectFromFile<T> result = Configurations.FirstOrDefault(x => x.Item != null && x.Item.ConfigurationName == _defaultConfigInfo.ConfigurationName);
                 if (result != null && result.Item != null)
                     return result;
             }
@@ -130,7 +130,7 @@ namespace RalnoDor.Repository.Repositories.Implementations
             {
             }
 
-            return Configurations.FirstOrDefault(x => x.Item.ConfigurationName != "-1");
+            return Configurations?.FirstOrDefault(x => x.Item != null && x.Item.ConfigurationName != "-1");
         }
 
         public T GetDefaultConfiggg()
@@ -197,7 +197,7 @@ namespace RalnoDor.Repository.Repositories.Implementations
             {
                 // An unknown name makes FirstOrDefault return null, and .Item then throws; the
                 // catch turns that into default(T).
-                result = Configurations.FirstOrDefault(x => x.Item.ConfigurationName == name).Item;
+                result = Configurations.FirstOrDefault(x => x.Item != null && x.Item.ConfigurationName == name).Item;
             }
             catch
             {
