@@ -22,8 +22,8 @@ namespace RalnoDor.ElementExtentions
         public static void InsertFittingConnectors(Connector mainConnector, FamilySymbol connectorSymbol, Document document, FlowDirectionType direction, FormExitCodes connectionType, bool onlyHorizontalConnectors, 
             ref FamilyInstance fittingInstance, ref Connector connected2, bool check2SpaceElement = false)
         {
-            // Each step after placement has its own empty catch, so a failed rotate, move or
-            // connect leaves a fitting placed but not aligned or connected.
+            // Each step after placement has its own catch; a failed rotate removes the fitting,
+            // while a failed move or connect leaves it placed but not aligned or connected.
             try
             {
                 var element = mainConnector.Owner;
@@ -72,6 +72,11 @@ namespace RalnoDor.ElementExtentions
                                 }
                                 catch
                                 {
+                                    ElementId placedId = fittingInstance.Id;
+                                    fittingInstance = null;
+                                    connected2 = null;
+                                    document.Delete(placedId);
+                                    return;
                                 }
 
                                 // move crossed elements by distance between origin and connector
@@ -241,7 +246,7 @@ namespace RalnoDor.ElementExtentions
                 Dictionary<int, Connector> inOutPerpendicular = ConnectorUtils.GetInOutConnector(fittingInstance, fittingConnectors);
 
                 // Assumes e is a FamilyInstance; any other element throws here, and the caller's
-                // empty catch then leaves the fitting unrotated.
+                // catch then handles the unrotated fitting.
                 XYZ directionPipe = (e as FamilyInstance).FacingOrientation.Normalize();
                 if (check2SpaceElement)
                 {
