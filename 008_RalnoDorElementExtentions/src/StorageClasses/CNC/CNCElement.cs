@@ -1488,7 +1488,13 @@ namespace RalnoDor.ElementExtentions.StorageClasses.CNC
         /// </summary>
         private bool IsConnectionPerpendicullar(CNCElement connectedMember)
         {
-            return Math.Abs((Math.Round(this.Slope, 5) % (Math.PI / 2))) < 0.001 && Math.Abs((Math.Round(connectedMember.Slope, 5) % (Math.PI / 2))) < 0.001;
+            return IsNearRightAngleMultiple(this.Slope) && IsNearRightAngleMultiple(connectedMember.Slope);
+        }
+
+        private static bool IsNearRightAngleMultiple(double slope)
+        {
+            double remainder = Math.Abs(Math.Round(slope, 5) % (Math.PI / 2));
+            return remainder < 0.001 || Math.PI / 2 - remainder < 0.001;
         }
 
         /// <summary>
