@@ -236,7 +236,7 @@ namespace RalnoDor.Geometry
                 }
                 else
                 {
-                    if (lookingVec.IsAlmostEqualTo(-clockOrientation))
+                    if (!lookingVec.IsAlmostEqualTo(-clockOrientation))
                     {
                         leftPoint = CurveUtils.GetEndPoint(locLineCurve, 1);
                         return 1;
