@@ -88,6 +88,20 @@ namespace RalnoDor.Tests.RevitExtentions
         }
 
         [Fact]
+        public void SingleSegmentDimensionsAreDuplicatesOnlyOfTheSameLength()
+        {
+            var kept = _document.Create.NewDimension(_view, _along, At(0, 2), _linear);
+            var duplicate = _document.Create.NewDimension(_view, _along, At(1, 3), _linear);
+            var longer = _document.Create.NewDimension(_view, _along, At(0, 3), _linear);
+            var list = new List<Dimension>() { duplicate, longer };
+
+            DimensionUtilities.DeleteEqualDimensions(list, new List<Dimension>() { kept });
+
+            Assert.Equal(new[] { longer }, list);
+            Assert.Null(_document.GetElement(duplicate.Id));
+        }
+
+        [Fact]
         public void AGridsReferenceIsTakenFromItsLine()
         {
             var grid = _document.AddElement(new Grid() { Curve = Line.CreateBound(new XYZ(3, 0, 0), new XYZ(3, 1, 0)) });
