@@ -76,6 +76,17 @@ namespace RalnoDor.Tests.Repository
         }
 
         [Fact]
+        public void ADamagedMainFileIsReadFromAFallback()
+        {
+            WriteLayout("fallback.xml", "A", 3);
+            File.WriteAllText(PathOf("main.xml"), "<Layout><ConfigurationName>B");
+            var withFallbacks = new XmlFullReaderAdditionalReaders<Layout>(PathOf("main.xml"),
+                new List<IXmlReader<Layout>>() { new XmlFullReader<Layout>(PathOf("fallback.xml")) }, false, false);
+
+            Assert.Equal("A", withFallbacks.DeserializeItem().ConfigurationName);
+        }
+
+        [Fact]
         public void APartialReaderReadsAndReplacesOneElementOfALargerFile()
         {
             File.WriteAllText(PathOf("project.xml"), "<?xml version=\"1.0\"?><Project><Name>P</Name><Layout><ConfigurationName>A</ConfigurationName><Width>3</Width></Layout></Project>");
@@ -88,6 +99,16 @@ namespace RalnoDor.Tests.Repository
             Assert.Equal(("P", "B", 7), (project.Name, project.Layout.ConfigurationName, project.Layout.Width));
             Assert.Single(Directory.GetFiles(_folder));
             Assert.Null(new XmlPartialReader<Layout>(PathOf("missing.xml"), "Layout").DeserializeItem());
+        }
+
+        [Fact]
+        public void APartialReaderReportsAFileItCouldNotRewrite()
+        {
+            var text = "<?xml version=\"1.0\"?><Project><Layout><Width>3</Width></Layout><Name>P</Project>";
+            File.WriteAllText(PathOf("project.xml"), text);
+
+            Assert.False(new XmlPartialReader<Layout>(PathOf("project.xml"), "Layout").SerializeItem(new Layout() { Width = 7 }));
+            Assert.Equal(text, File.ReadAllText(PathOf("project.xml")));
         }
 
         [Theory]
@@ -176,6 +197,21 @@ namespace RalnoDor.Tests.Repository
             repository.ReLoad();
             Assert.Equal(4, repository.GetConfiguration("Walls").Width);
             Assert.Equal("Walls", repository.GetDefaultConfig().Item.ConfigurationName);
+        }
+
+        [Fact]
+        public void AConfigurationRepositoryPassesOverAFileItCannotRead()
+        {
+            LayoutFolderRepository.Folder = PathOf("layouts");
+            Directory.CreateDirectory(PathOf("layouts"));
+            File.WriteAllText(PathOf(@"layouts/a.xml"), "<Layout><ConfigurationName>");
+            new XmlFullReader<Layout>(PathOf(@"layouts/b.xml")).SerializeItem(new Layout() { ConfigurationName = "Floors", Width = 2 });
+            new XmlFullReader<Layout>(PathOf(@"layouts/c.xml")).SerializeItem(new Layout() { ConfigurationName = "Walls", Width = 4 });
+            new XmlFullReader<DefaultConfigurationNameProvider>(PathOf(@"layouts/" + DefaultConfigurationNameProvider.FileName)).SerializeItem(new DefaultConfigurationNameProvider() { ConfigurationName = "Walls" });
+            var repository = new LayoutFolderRepository();
+
+            Assert.Equal("Walls", repository.GetDefaultConfig().Item.ConfigurationName);
+            Assert.Equal(2, repository.GetConfiguration("Floors").Width);
         }
     }
 }
