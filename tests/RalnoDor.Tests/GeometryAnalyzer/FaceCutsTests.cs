@@ -232,6 +232,7 @@ namespace RalnoDor.Tests.GeometryAnalyzer
             var btl = (RectHoleCut)new RectHoleCutParserBTL().Calculate(parsed, cuts[5]).Single();
             var btl1 = (MachineOperation)new RectHoleCutParserBTL1().Calculate(parsed, cuts[5]).Single();
             var pocket = (MachineOperation)new RectHoleCutParserBTL1().Calculate(parsed, cuts[7]).Single();
+            var round = (MachineOperation)new RectHoleCutParserBTL1().Calculate(parsed, cuts[6]).Single();
             var hundegger = (RectHoleCut)new RectHoleCutParserHundeggerWithAngle().Calculate(parsed, cuts[5]).Single();
             var wup = (RectHoleCut)new RectHoleCutParserWUP().Calculate(parsed, cuts[5]).Single();
 
@@ -242,7 +243,7 @@ namespace RalnoDor.Tests.GeometryAnalyzer
             Assert.Equal(System.Math.PI / 2, hundegger.Angle, 9);
             Assert.NotEmpty(wup.OpeningLoopOnPositionPlane);
             Assert.Empty(new RectHoleCutParserBTL().Calculate(parsed, cuts[6]));
-            Assert.Empty(new RectHoleCutParserBTL1().Calculate(parsed, cuts[6]));
+            Assert.Equal((CutType.RoundOpening, 0.3), (round.Type, R(round.CutDepth)));
             Assert.Empty(new RectHoleCutParserHundeggerWithAngle().Calculate(parsed, cuts[6]));
             Assert.Empty(new RectHoleCutParserWUP().Calculate(parsed, cuts[6]));
         }
