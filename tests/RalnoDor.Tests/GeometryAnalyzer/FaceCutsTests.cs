@@ -208,6 +208,31 @@ namespace RalnoDor.Tests.GeometryAnalyzer
             Assert.Null(new CleanCutParserRCS().Calculate(lapBeam, laps[2]));
         }
 
+        /// <summary>
+        /// A right end slanted in plan (from x 3.8 at y -0.1 to x 4 at y 0.1) and its mirror: RCS turns the cut
+        /// line to the front, so the two bevels are 45 and 135 degrees.
+        /// </summary>
+        [Fact]
+        public void RcsBevelOfARightEndSlantedInPlanFollowsItsSlant()
+        {
+            double Bevel(bool mirror)
+            {
+                XYZ Q(double x, double y, double z) => new XYZ(x, mirror ? -y : y, z);
+                PlanarFace F(params XYZ[] points) => Face(mirror ? points.Reverse().ToArray() : points);
+                var beam = Framing.Beam(new Document(), P(0, 0, 0), P(4, 0, 0));
+                beam.SetGeometry(new GeometryElement(new[] { new Solid(new List<Face>() { F(Q(0, -W, H), Q(3.8, -W, H), Q(4, W, H), Q(0, W, H)), F(Q(0, W, -H), Q(4, W, -H), Q(3.8, -W, -H), Q(0, -W, -H)),
+                    F(Q(0, -W, -H), Q(3.8, -W, -H), Q(3.8, -W, H), Q(0, -W, H)), F(Q(0, W, -H), Q(0, W, H), Q(4, W, H), Q(4, W, -H)), F(Q(0, -W, -H), Q(0, -W, H), Q(0, W, H), Q(0, W, -H)),
+                    F(Q(3.8, -W, -H), Q(4, W, -H), Q(4, W, H), Q(3.8, -W, H)) }) }));
+                var parsed = Framing.Parse(beam);
+                var cuts = new CutsPrecollector(new DocumentContainer(parsed.Doc)).CollectPossibleCuts(parsed, parsed.Faces.ToList());
+                cuts.ForEach(x => x.HostSolidData = parsed);
+                var end = cuts.First(x => x.Position == CutPosition.Right);
+                return System.Math.Round(((MachineOperation)new CleanCutParserRCS().Calculate(parsed, end).Single()).Bevel * 180 / System.Math.PI, 6);
+            }
+
+            Assert.Equal((45d, 135d), (Bevel(false), Bevel(true)));
+        }
+
         [Fact]
         public void VCutVendorsTakeTheirVAndNotAnother()
         {
