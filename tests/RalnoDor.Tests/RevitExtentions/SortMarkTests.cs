@@ -130,7 +130,7 @@ namespace RalnoDor.Tests.RevitExtentions
 
             var config = new SMConfig() { ElementsFilter = new List<SMFilter>() { new SMFilter(), filter, new SMFilter() } };
             Assert.Equal(3, config.ElementsFilter.Count);
-            Assert.DoesNotContain(filter, config.ElementsFilter);
+            Assert.Contains(filter, config.ElementsFilter);
         }
 
         [Fact]
