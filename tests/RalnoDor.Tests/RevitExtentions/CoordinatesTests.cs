@@ -69,5 +69,13 @@ namespace RalnoDor.Tests.RevitExtentions
             Model.AssertPoint(new XYZ(column.EastWest, column.NorthSouth, column.Elevation), coordinates.CalculateSharedCoordinates(_model.Column, PointType.SharedStartPoint));
             Model.AssertPoint(new XYZ(-3, 4, 1), coordinates.CalculateProjectCoordinatesColumns(_model.Column));
         }
+
+        [Fact]
+        public void APointNearlyOnTheYAxisIsTurnedLikeAnyOther()
+        {
+            var point = new XYZ(0.005, 40, 1);
+            var shared = _model.Document.ActiveProjectLocation.GetProjectPosition(point);
+            Model.AssertPoint(new XYZ(shared.EastWest, shared.NorthSouth, shared.Elevation), new CalculateCoordinates(_model.Application).CalculateSharedCoordinates(point));
+        }
     }
 }

@@ -43,5 +43,16 @@ namespace RalnoDor.Tests.RevitExtentions
         {
             Assert.False(Read((0, "Comments"), (1, "Elevation")).Taken);
         }
+
+        [Fact]
+        public void CellsOfOneRowGiveTheRowsElement()
+        {
+            using (new DialogCloser(form => GridModel.Choose(form, "Comments")))
+            {
+                var read = Read((1, "Elevation"), (1, "Comments"));
+                Assert.Equal((true, "Comments"), (read.Taken, read.Parameter));
+                Assert.Equal(new[] { _model.Beam }, read.Elements);
+            }
+        }
     }
 }

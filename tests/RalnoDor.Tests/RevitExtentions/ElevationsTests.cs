@@ -83,6 +83,16 @@ namespace RalnoDor.Tests.RevitExtentions
         }
 
         [Fact]
+        public void RecalculatingSkipsAReadOnlyParameterAndGoesOn()
+        {
+            _model.Beam.LookupParameter("Elevation").IsReadOnly = true;
+            CalculateElevations.RecalculateElevations("PB", new List<Element>() { _model.Beam, _model.Wall }, "Elevation", _model.Application);
+
+            Assert.Equal(0, _model.Elevation(_model.Beam));
+            Assert.Equal(2, _model.Elevation(_model.Wall));
+        }
+
+        [Fact]
         public void TheMenuIsForElementsOfTheActiveDocumentOnly()
         {
             Assert.True(CalculateElevations.SetCalculateElevationsMenu(new List<Element>() { _model.Wall, _model.Beam }, _model.Application));
@@ -107,6 +117,17 @@ namespace RalnoDor.Tests.RevitExtentions
         public void CellsOfOneColumnOnElementsOfTwoCategoriesAreRefused()
         {
             Assert.False(_model.Read(CalculateElevations.CalculateElevationsGetDataFromDataGrid, (0, "Elevation"), (1, "Elevation")).Taken);
+        }
+
+        [Fact]
+        public void CellsOfOneRowGiveTheRowsElement()
+        {
+            using (new DialogCloser(form => GridModel.Choose(form, "Elevation")))
+            {
+                var read = _model.Read(CalculateElevations.CalculateElevationsGetDataFromDataGrid, (0, "Elevation"), (0, "Comments"));
+                Assert.Equal((true, "Elevation"), (read.Taken, read.Parameter));
+                Assert.Equal(new[] { _model.Wall }, read.Elements);
+            }
         }
     }
 }

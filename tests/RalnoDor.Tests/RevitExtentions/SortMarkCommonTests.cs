@@ -48,5 +48,16 @@ namespace RalnoDor.Tests.RevitExtentions
             Assert.Equal((true, "Comments"), (read.Taken, read.Parameter));
             Assert.Equal(new[] { _model.Wall }, read.Elements);
         }
+
+        [Fact]
+        public void CellsOfOneRowGiveTheRowsElement()
+        {
+            using (new DialogCloser(form => GridModel.Choose(form, "Comments")))
+            {
+                var read = _model.Read(SortMarkCommon.SortMarkGetDataFromDataGrid, (0, "Elevation"), (0, "Comments"));
+                Assert.Equal((true, "Comments"), (read.Taken, read.Parameter));
+                Assert.Equal(new[] { _model.Wall }, read.Elements);
+            }
+        }
     }
 }

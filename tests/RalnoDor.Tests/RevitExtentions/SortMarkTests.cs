@@ -176,6 +176,17 @@ namespace RalnoDor.Tests.RevitExtentions
         }
 
         [Fact]
+        public void ANameThatCannotNameAFileLosesNoConfiguration()
+        {
+            var repository = new SMConfigRepository(_folder, Model.Category(BuiltInCategory.OST_Walls), "SortMark", false);
+            var a = repository.New(repository.Configurations.Single(), "A");
+
+            Assert.NotSame(a, repository.New(a, "A/B"));
+            repository.Rename(a, "A/C");
+            Assert.True(File.Exists(Path.Combine(_folder, "OST_Walls", "A.xml")));
+        }
+
+        [Fact]
         public void TheTemplatesAreCopiedOnce()
         {
             var template = Directory.CreateDirectory(Path.Combine(_folder, "tmpl", "Configurations", "Common", "OST_Walls")).FullName;
