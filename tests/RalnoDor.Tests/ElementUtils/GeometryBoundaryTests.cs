@@ -94,6 +94,29 @@ namespace RalnoDor.Tests.ElementUtils
             }
         }
 
+        [Fact]
+        public void CopiedGeometryOfAnElementWithoutGeometryHasNoFaces()
+        {
+            using (var helper = new CopiedGeometryHelper(_document.AddElement(new Wall()), _document.AddElement(new View())))
+            {
+                Assert.Empty(helper.Faces);
+            }
+        }
+
+        [Fact]
+        public void CopiedGeometryTakesTheLinesInsideAnInstance()
+        {
+            var symbol = Model.Symbol(_document, "Brace", "Line");
+            var line = Line.CreateBound(XYZ.Zero, new XYZ(4, 0, 0));
+            var instance = _document.AddElement(new FamilyInstance(symbol) { Transform = Transform.Identity });
+            instance.SetGeometry(new GeometryElement(new GeometryObject[] { new GeometryInstance(symbol, new GeometryElement(new GeometryObject[] { Model.Box(XYZ.Zero, new XYZ(4, 1, 2)), line }), Transform.Identity) }));
+
+            using (var helper = new CopiedGeometryHelper(instance, _document.AddElement(new View()), true))
+            {
+                Assert.Same(line, Assert.Single(helper.Lines));
+            }
+        }
+
         /// <summary>
         /// Whether solids meet needs the host's geometry kernel; where it cannot tell, the check counts no clash.
         /// </summary>

@@ -45,6 +45,16 @@ namespace RalnoDor.Tests.ElementUtils
         }
 
         [Fact]
+        public void TheInstancesPlacedAtAPointOnAHostAreHostedOnIt()
+        {
+            _wall.WithBox(XYZ.Zero, new XYZ(10, 1, 3));
+            var door = Insert(_wall, BuiltInCategory.OST_Doors).WithBox(new XYZ(2, 0, 0), new XYZ(3, 1, 2));
+            door.Location = new LocationPoint(new XYZ(2.5, 0.5, 0));
+
+            Assert.Equal(new[] { door.Id }, HostUtils.GetHostedFamilyInstanceElementsSimple(_wall).Select(x => x.Id));
+        }
+
+        [Fact]
         public void TheSimpleHostIsTheHostIdParameterBeforeTheInstancesOwn()
         {
             var other = _document.AddElement(new Wall());
