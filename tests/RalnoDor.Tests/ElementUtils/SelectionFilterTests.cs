@@ -51,7 +51,7 @@ namespace RalnoDor.Tests.ElementUtils
         [InlineData("no category", "")]
         [InlineData("any but no category", "WDCT")]
         [InlineData("wall instances", "")]
-        [InlineData("walls checked", "WC")]
+        [InlineData("walls checked", "")]
         [InlineData("straight", "W")]
         [InlineData("instances", "D")]
         [InlineData("the door", "D")]

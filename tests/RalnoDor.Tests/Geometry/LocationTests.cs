@@ -107,7 +107,7 @@ namespace RalnoDor.Tests.Geometry
         [InlineData(true, 1)]
         public void TheLeftEndOfAWallFollowsItsOrientation(bool flipped, int leftEnd)
         {
-            var wall = NewWall(XYZ.Zero, new XYZ(10, 0, 0));
+            var wall = NewWall(XYZ.Zero, new XYZ(10, 0, 0), flipped ? -XYZ.BasisY : XYZ.BasisY);
             wall.Flipped = flipped;
             XYZ leftPoint = null;
 

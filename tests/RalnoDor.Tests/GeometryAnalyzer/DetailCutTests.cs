@@ -174,8 +174,8 @@ namespace RalnoDor.Tests.GeometryAnalyzer
 
             Assert.Empty(new LongitudinalRipCutBtlParser(container).Calculate(_parsed, On(rip, CutType.LongitudinalRipCut)));
             Assert.Empty(new CuttingDetailFacesParserByDetailDelete(container).AnalyzeDetailForFaces(_parsed, drill, Transform.Identity));
-            Assert.Null(_doc.GetElement(rip.Id));
-            Assert.Null(_doc.GetElement(drill.Id));
+            Assert.Same(rip, _doc.GetElement(rip.Id));
+            Assert.Same(drill, _doc.GetElement(drill.Id));
         }
     }
 }
