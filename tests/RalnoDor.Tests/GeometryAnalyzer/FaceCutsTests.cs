@@ -28,13 +28,14 @@ namespace RalnoDor.Tests.GeometryAnalyzer
     /// <summary>
     /// A beam along X (0 to 4, 0.2 wide, 0.3 high) whose left end is a pointed V (its tip at z 0, or at tip), whose right
     /// end is cut on the slant, with a rectangular hole (x 1 to 1.4) and a round one (at x 2.5) through it from top to
-    /// bottom, and a pocket (x 3 to 3.3, 0.05 deep) in its top; the host hands its faces over.
+    /// bottom (blind: down to a floor at z 0), and a pocket (x 3 to 3.3, 0.05 deep) in its top; the host hands its faces
+    /// over.
     /// </summary>
     public class FaceCutsTests
     {
         private const double W = 0.1, H = 0.15;
 
-        private static IParsedElement CutBeam(out List<FaceInfo> faces, double tip)
+        private static IParsedElement CutBeam(out List<FaceInfo> faces, double tip, bool blind = false)
         {
             var document = new Document();
             var beam = Framing.Beam(document, P(0, 0, 0), P(4, 0, 0));
@@ -44,15 +45,16 @@ namespace RalnoDor.Tests.GeometryAnalyzer
                 Face(P(x0, -0.05, z0), P(x0, -0.05, z1), P(x1, -0.05, z1), P(x1, -0.05, z0)), Face(P(x1, -0.05, z0), P(x1, -0.05, z1), P(x1, 0.05, z1), P(x1, 0.05, z0)),
                 Face(P(x0, 0.05, z0), P(x1, 0.05, z0), P(x1, 0.05, z1), P(x0, 0.05, z1)) };
             var top = new PlanarFace(Loop(P(0.1, -W, H), P(4, -W, H), P(4, W, H), P(0.1, W, H)), Hole(1, 1.4, H), Circle(H), Hole(3, 3.3, H));
-            var bottom = new PlanarFace(Loop(P(0.1, -W, -H), P(0.1, W, -H), P(3.8, W, -H), P(3.8, -W, -H)), Hole(1, 1.4, -H), Circle(-H));
+            var bottom = new PlanarFace(Loop(P(0.1, -W, -H), P(0.1, W, -H), P(3.8, W, -H), P(3.8, -W, -H)), blind ? new[] { Hole(1, 1.4, -H) } : new[] { Hole(1, 1.4, -H), Circle(-H) });
             var front = Face(P(0, -W, tip), P(0.1, -W, -H), P(3.8, -W, -H), P(4, -W, H), P(0.1, -W, H));
             var back = Face(P(0.1, W, H), P(4, W, H), P(3.8, W, -H), P(0.1, W, -H), P(0, W, tip));
             var vUp = Face(P(0, -W, tip), P(0.1, -W, H), P(0.1, W, H), P(0, W, tip));
             var vDown = Face(P(0, -W, tip), P(0, W, tip), P(0.1, W, -H), P(0.1, -W, -H));
             var end = Face(P(3.8, -W, -H), P(3.8, W, -H), P(4, W, H), P(4, -W, H));
-            var drill = new CylindricalFace(P(2.5, 0, 0), XYZ.BasisZ, P(0.04, 0, 0), Circle(H), Circle(-H));
+            var drill = new CylindricalFace(P(2.5, 0, 0), XYZ.BasisZ, P(0.04, 0, 0), Circle(H), Circle(blind ? 0 : -H));
+            var floor = new PlanarFace(CurveLoop.Create(new List<Curve>() { Arc.Create(P(2.54, 0, 0), P(2.46, 0, 0), P(2.5, 0.04, 0)), Arc.Create(P(2.46, 0, 0), P(2.54, 0, 0), P(2.5, -0.04, 0)) }));
             var pocket = Walls(3, 3.3, 0.1, H).Append(Face(P(3, -0.05, 0.1), P(3.3, -0.05, 0.1), P(3.3, 0.05, 0.1), P(3, 0.05, 0.1)));
-            beam.SetGeometry(new GeometryElement(new[] { new Solid(new Face[] { top, bottom, front, back, vUp, vDown, end }.Concat(Walls(1, 1.4, -H, H)).Append(drill).Concat(pocket).ToList()) }));
+            beam.SetGeometry(new GeometryElement(new[] { new Solid(new Face[] { top, bottom, front, back, vUp, vDown, end }.Concat(Walls(1, 1.4, -H, H)).Concat(blind ? new Face[] { drill, floor } : new Face[] { drill }).Concat(pocket).ToList()) }));
 
             var parsed = Framing.Parse(beam);
             faces = parsed.Faces.ToList();
@@ -109,10 +111,10 @@ namespace RalnoDor.Tests.GeometryAnalyzer
 
         private static double R(double value) => System.Math.Round(value, 6);
 
-        private static List<CutInfo> PreCollected(out IParsedElement parsed, bool lap = false, bool acrossTop = false, bool slot = false, double tip = 0)
+        private static List<CutInfo> PreCollected(out IParsedElement parsed, bool lap = false, bool acrossTop = false, bool slot = false, double tip = 0, bool blind = false)
         {
             List<FaceInfo> faces = null;
-            var element = parsed = slot ? SlotBeam(out faces, acrossTop) : lap ? LapBeam(out faces, acrossTop) : CutBeam(out faces, tip);
+            var element = parsed = slot ? SlotBeam(out faces, acrossTop) : lap ? LapBeam(out faces, acrossTop) : CutBeam(out faces, tip, blind);
             var cuts = new CutsPrecollector(new DocumentContainer(parsed.Doc)).CollectPossibleCuts(parsed, faces);
             cuts.ForEach(x => x.HostSolidData = element);
             return cuts;
@@ -189,6 +191,19 @@ namespace RalnoDor.Tests.GeometryAnalyzer
             Assert.Equal((CutType.RoundOpening, 0.08, 0.3), (drill.Type, System.Math.Round(drill.Diameter, 9), System.Math.Round(drill.Depth, 9)));
             AssertPoint(P(2.5, 0, H), drill.InsertionPoint);
             Assert.Empty(new RoundCutParserGeneral().Calculate(parsed, cuts[5]));
+        }
+
+        [Fact]
+        public void BlindRoundHoleIsMeasuredToItsFloor()
+        {
+            var cuts = PreCollected(out var parsed, blind: true);
+            var hole = cuts.Single(x => x.CutFaces.Any(f => f.F is CylindricalFace));
+            hole.CutFaces.Reverse();
+
+            var general = (DrillCut)new RoundCutParserGeneral().Calculate(parsed, hole).Single();
+            var hundegger = (DrillCut)new RoundCutParserHundeggerWithLeftRight().Calculate(parsed, hole).Single();
+
+            Assert.Equal(new[] { (CutType.RoundHole, 0.08, H), (CutType.RoundHole, 0.08, H) }, new[] { general, hundegger }.Select(x => (x.Type, R(x.Diameter), R(x.Depth))));
         }
         [Fact]
         public void CleanCutVendorsMeasureTheSlantedEndAndNotALap()
