@@ -130,7 +130,7 @@ namespace RalnoDor.Tests.RevitExtentions
 
             var config = new SMConfig() { ElementsFilter = new List<SMFilter>() { new SMFilter(), filter, new SMFilter() } };
             Assert.Equal(3, config.ElementsFilter.Count);
-            Assert.DoesNotContain(filter, config.ElementsFilter);
+            Assert.Contains(filter, config.ElementsFilter);
         }
 
         [Fact]
@@ -173,6 +173,17 @@ namespace RalnoDor.Tests.RevitExtentions
             repository.Delete(repository.GetDefaultConfig());
             repository.ReLoad();
             Assert.Equal("A1", repository.GetDefaultConfig().Item.ConfigurationName);
+        }
+
+        [Fact]
+        public void ANameThatCannotNameAFileLosesNoConfiguration()
+        {
+            var repository = new SMConfigRepository(_folder, Model.Category(BuiltInCategory.OST_Walls), "SortMark", false);
+            var a = repository.New(repository.Configurations.Single(), "A");
+
+            Assert.NotSame(a, repository.New(a, "A/B"));
+            repository.Rename(a, "A/C");
+            Assert.True(File.Exists(Path.Combine(_folder, "OST_Walls", "A.xml")));
         }
 
         [Fact]
