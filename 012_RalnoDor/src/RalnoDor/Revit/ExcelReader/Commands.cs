@@ -14,11 +14,6 @@ using RalnoDor.Revit.ExcelReader;
 using RalnoDor.Revit.ExcelReader.Servises.ExcelTextUtils;
 using RalnoDor.Revit.ExcelReader.Servises.ExcelSizeConverter;
 using DataTable = System.Data.DataTable;
-using EReaderPack = OfficeOpenXml.ExcelPackage;
-using EReaderWsheet = OfficeOpenXml.ExcelWorksheet;
-using EReaderRow = OfficeOpenXml.ExcelRow;
-using EReaderCol = OfficeOpenXml.ExcelColumn;
-using EReaderRange = OfficeOpenXml.ExcelRange;
 
 namespace RalnoDor.Revit.ExcelReader
 {
@@ -32,9 +27,9 @@ namespace RalnoDor.Revit.ExcelReader
         /// Returns null when the file can't be opened, saved or loaded; each failure is shown to
         /// the user in a message box instead of being thrown.
         /// </summary>
-        public static EReaderPack OpenExcel(string source)
+        public static ExcelPackage OpenExcel(string source)
         {
-            EReaderPack excelPack = null;
+            ExcelPackage excelPack = null;
             // The target path is computed and any stale copy there is deleted before Excel is
             // started, so SaveAs never meets an existing file.
             string newFile = PrepareFileName(source);
@@ -130,7 +125,7 @@ namespace RalnoDor.Revit.ExcelReader
                 {
                     using (FileStream newstream = new FileStream(newFile, FileMode.Open, FileAccess.Read))
                     {
-                        excelPack = new EReaderPack(newstream);
+                        excelPack = new ExcelPackage(newstream);
                     }
                 }
             }
@@ -194,10 +189,10 @@ namespace RalnoDor.Revit.ExcelReader
         /// Returns one row per visible, non-empty or bordered or filled cell; an unknown sheet name
         /// yields a table with no columns.
         /// </summary>
-        public static DataTable GetAllFromExcelSheet(EReaderPack ep, string sheet)
+        public static DataTable GetAllFromExcelSheet(ExcelPackage ep, string sheet)
         {
             DataTable myTable = new DataTable();
-            EReaderWsheet ws = ep.Workbook.Worksheets[sheet];
+            ExcelWorksheet ws = ep.Workbook.Worksheets[sheet];
             if (ws != null)
             {
                 int startCol = ws.Dimension.Start.Column;
@@ -260,7 +255,7 @@ namespace RalnoDor.Revit.ExcelReader
 
                 for (int row = startRow; row <= excelRow; row++)
                 {
-                    EReaderRow vRow = ws.Row(row);
+                    ExcelRow vRow = ws.Row(row);
                     // Hidden rows are skipped entirely and do not advance topSum.
                     if (!vRow.Hidden)
                     {
@@ -277,10 +272,10 @@ namespace RalnoDor.Revit.ExcelReader
                         {
                             for (int col = startCol; col <= excelCol; col++)
                             {
-                                EReaderCol vCol = ws.Column(col);
+                                ExcelColumn vCol = ws.Column(col);
                                 if (!vCol.Hidden)
                                 {
-                                    EReaderRange c = ws.Cells[row, col];
+                                    ExcelRange c = ws.Cells[row, col];
 
                                     string value = "";
                                     if (c.Value != null)
@@ -390,7 +385,7 @@ namespace RalnoDor.Revit.ExcelReader
                                                         mergedFirstAddress = c.Address;
                                                         mergedcell = true;
 
-                                                        EReaderRange rr = ws.Cells[mergedCell];
+                                                        ExcelRange rr = ws.Cells[mergedCell];
 
                                                         // Example: range B2:D3 gives 3 columns and 2 rows.
                                                         mergedColumns = (rr.End.Column - rr.Start.Column + 1).ToString();
