@@ -165,11 +165,11 @@ namespace RalnoDor.ElementUtils.GeometryUtils
                         oGeometryElement = gInst.GetSymbolGeometry();
                         if (oGeometryElement != null)
                         {
-                            foreach (GeometryObject gObtempject in oGeometryElement)
+                            foreach (GeometryObject geometryObject in oGeometryElement)
                             {
-                                if (gObtempject is Solid)
+                                if (geometryObject is Solid)
                                 {
-                                    var s = (Solid)gObtempject;
+                                    var s = (Solid)geometryObject;
                                     // The non-short-circuit & still reads Volume when Faces is
                                     // null.
                                     if (s.Faces is not null & s.Volume > 0)
@@ -197,9 +197,9 @@ namespace RalnoDor.ElementUtils.GeometryUtils
                                 }
                                 // This check sits outside the Solid branch, so lines from inside
                                 // instances are added too.
-                                if (gObtempject is Line && _getLines)
+                                if (geometryObject is Line && _getLines)
                                 {
-                                    Lines.Add(gObtempject as Line);
+                                    Lines.Add(geometryObject as Line);
                                 }
                             }
                         }
@@ -321,11 +321,11 @@ namespace RalnoDor.ElementUtils.GeometryUtils
                         var oGeometryElement = gInst.GetSymbolGeometry();
                         if (oGeometryElement != null)
                         {
-                            foreach (GeometryObject gObtempject in oGeometryElement)
+                            foreach (GeometryObject geometryObject in oGeometryElement)
                             {
-                                if (gObtempject is Solid)
+                                if (geometryObject is Solid)
                                 {
-                                    var s = (Solid)gObtempject;
+                                    var s = (Solid)geometryObject;
                                     if (s.Faces is not null)
                                     {
                                         var iterFaces = s.Faces.ForwardIterator();
