@@ -302,20 +302,20 @@ namespace RalnoDor.Revit.ExcelReader
                                         string fUnderline = c.Style.Font.UnderLine.ToString();
                                         string fSize = c.Style.Font.Size.ToString();
 
-                                        string fColor = c.Style.Fill.BackgroundColor.Rgb;
+                                        string fillColor = c.Style.Fill.BackgroundColor.Rgb;
 
                                         // When no explicit RGB fill is set, the fill is derived
                                         // from the theme colour and tint; any failure leaves the
                                         // colour empty.
                                         try
                                         {
-                                            if (string.IsNullOrWhiteSpace(fColor))
+                                            if (string.IsNullOrWhiteSpace(fillColor))
                                             {
                                                 if (!string.IsNullOrWhiteSpace(c.Style.Fill.BackgroundColor.Theme))
                                                 {
                                                     if (ep.Workbook.ThemesXml != null)
                                                     {
-                                                        fColor = ep.Workbook.CalculateRGB(c.Style.Fill.BackgroundColor.Theme, c.Style.Fill.BackgroundColor.Tint);
+                                                        fillColor = ep.Workbook.CalculateRGB(c.Style.Fill.BackgroundColor.Theme, c.Style.Fill.BackgroundColor.Tint);
                                                     }
                                                 }
                                             }
@@ -327,10 +327,10 @@ namespace RalnoDor.Revit.ExcelReader
                                         {
                                             fSize = "49.75";
                                         }
-                                        string fColor2 = c.Style.Font.Color.Rgb;
-                                        if (string.IsNullOrWhiteSpace(fColor2))
+                                        string fontColor = c.Style.Font.Color.Rgb;
+                                        if (string.IsNullOrWhiteSpace(fontColor))
                                         {
-                                            fColor2 = ExcekReaderConstants.Color_Black;
+                                            fontColor = ExcekReaderConstants.Color_Black;
                                         }
 
                                         bool wrap = c.Style.WrapText;
@@ -538,9 +538,9 @@ namespace RalnoDor.Revit.ExcelReader
                                         }
 
                                         // Font colour falls back to black when none is set.
-                                        if (fColor2 == string.Empty)
+                                        if (fontColor == string.Empty)
                                         {
-                                            fColor2 = ExcekReaderConstants.Color_Black;
+                                            fontColor = ExcekReaderConstants.Color_Black;
                                         }
 
                                         string cFormula = c.Formula;
@@ -573,14 +573,14 @@ namespace RalnoDor.Revit.ExcelReader
                                         }
                                         myTable.Rows.Add(row, col, cAddress, cText, wrap.ToString(), vLines, nFormat, value,
                                             cFormula, myCellHeight, cellWidthMM, topSum, leftSum,
-                                            font, fColor2, fSize,
+                                            font, fontColor, fSize,
                                             fStyle, fBold, fItalic, fUnderline, orientation.ToString(),
                                             va, ha, indent,
                                             merge, mergedColumns, mergedRows, mergedcell, mergedFirst,
                                             centeredSelection, centeredSelectionFirst, centeredSelectionFirstAdrress,
                                             brr, brl, brt, brb, brdd, brdt,
                                             bsr, bsl, bst, bsb, bsd, bsdd,
-                                            wrapped, fColor);
+                                            wrapped, fillColor);
                                         leftSum += cellWidthMM;
                                     }
                                 }
