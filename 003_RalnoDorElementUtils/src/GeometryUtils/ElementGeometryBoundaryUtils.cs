@@ -36,9 +36,9 @@ namespace RalnoDor.ElementUtils.GeometryUtils
                 // curves, not their endpoints.
                 List<XYZ> points2 = new List<XYZ>() { CurveUtils.GetEndPoint(edgeCurves.First(), 0), CurveUtils.GetEndPoint(edgeCurves.First(), 1), CurveUtils.GetEndPoint(edgeCurves.Last(), 0), CurveUtils.GetEndPoint(edgeCurves.Last(), 1) };
 
-                XYZ_ByDirectionComparer xYZ_ByDirectionComparer1 = new XYZ_ByDirectionComparer(vector);
+                XYZ_ByDirectionComparer pointComparer = new XYZ_ByDirectionComparer(vector);
 
-                points2.Sort(xYZ_ByDirectionComparer1);
+                points2.Sort(pointComparer);
 
                 // The first point after sorting is the extreme one at that end of the comparer's
                 // order.
@@ -88,16 +88,16 @@ namespace RalnoDor.ElementUtils.GeometryUtils
 
                 List<XYZ> points = new List<XYZ>() { CurveUtils.GetEndPoint(edgeCurves.First(), 0), CurveUtils.GetEndPoint(edgeCurves.First(), 1), CurveUtils.GetEndPoint(edgeCurves.Last(), 0), CurveUtils.GetEndPoint(edgeCurves.Last(), 1) };
 
-                XYZ_ByDirectionComparer xYZ_ByDirectionComparer1 = new XYZ_ByDirectionComparer(vector);
+                XYZ_ByDirectionComparer pointComparer = new XYZ_ByDirectionComparer(vector);
 
-                points.Sort(xYZ_ByDirectionComparer1);
+                points.Sort(pointComparer);
                 firstPoint = points.First();
 
                 // Sorting again with the negated direction brings the opposite extreme to the
                 // front, so a single comparer direction yields both ends.
-                xYZ_ByDirectionComparer1 = new XYZ_ByDirectionComparer(vector.Negate());
+                pointComparer = new XYZ_ByDirectionComparer(vector.Negate());
 
-                points.Sort(xYZ_ByDirectionComparer1);
+                points.Sort(pointComparer);
                 lastPoint = points.First();
             }
             catch
@@ -113,8 +113,8 @@ namespace RalnoDor.ElementUtils.GeometryUtils
         {
             List<XYZ> points2 = points.GetDistinctPoints();
 
-            XYZ_ByDirectionComparer xYZ_ByDirectionComparer1 = new XYZ_ByDirectionComparer(direction);
-            points2.Sort(xYZ_ByDirectionComparer1);
+            XYZ_ByDirectionComparer pointComparer = new XYZ_ByDirectionComparer(direction);
+            points2.Sort(pointComparer);
 
             firstPoint = points2.First();
             lastPoint = points2.LastOrDefault();
