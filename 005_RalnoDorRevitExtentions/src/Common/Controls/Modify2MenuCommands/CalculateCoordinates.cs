@@ -9,7 +9,6 @@ using RalnoDor.Utilities;
 using RalnoDor.Geometry;
 using RalnoDor.Revit.Extentions.Utilities;
 using RalnoDor.ElementExtentions;
-using MySharedParameters_vz = RalnoDor.Revit.Extentions.Utilities.SharedParameters;
 
 namespace RalnoDor.Revit.Extentions.Common.Controls.Modify2MenuCommands
 {
@@ -827,20 +826,20 @@ namespace RalnoDor.Revit.Extentions.Common.Controls.Modify2MenuCommands
                     return true;
                 }
 
-                Dictionary<string, MySharedParameters_vz.Definition> dic = new Dictionary<string, MySharedParameters_vz.Definition>();
+                Dictionary<string, SharedParameters.Definition> dic = new Dictionary<string, SharedParameters.Definition>();
                 Category category = _application.ActiveUIDocument.Document.Settings.Categories.get_Item(BuiltInCategory.OST_ProjectInformation);
                 CategorySet categorySet = _application.Application.Create.NewCategorySet();
                 categorySet.Insert(category);
                 if (_application.ActiveUIDocument.Document.ProjectInformation.GetParameter(_tmpLengthParameterName) == null)
                 {
-                    dic[_tmpLengthParameterName] = new MySharedParameters_vz.Definition(_tmpLengthParameterName, SpecTypeId.Length, categorySet, false);
+                    dic[_tmpLengthParameterName] = new SharedParameters.Definition(_tmpLengthParameterName, SpecTypeId.Length, categorySet, false);
                 }
                 // Creation runs only when the dictionary holds the missing definition. It has to
                 // happen inside whatever transaction the caller holds, because it changes the
                 // document.
                 if (dic.Count > 0)
                 {
-                    MySharedParameters_vz.CreateSharedParameters(_application, "BID_Coordinates.txt", "BID_Coordinates", dic, null, false);
+                    SharedParameters.CreateSharedParameters(_application, "BID_Coordinates.txt", "BID_Coordinates", dic, null, false);
                     Parameter parameter = _application.ActiveUIDocument.Document.ProjectInformation.GetParameter(_tmpLengthParameterName);
                     return true;
                 }
