@@ -87,9 +87,9 @@ namespace RalnoDor.Revit.Extentions.Export
                     }
                     price = job.GetPrice(amount);
                     Hours = job.GetHours(amount);
-                    price1 = job.GetResourcePrice(amount, 1);
-                    price70 = job.GetResourcePrice(amount, 70);
-                    price20 = job.GetResourcePrice(amount, 20);
+                    price1 = job.GetResourcePrice(amount, Resource.HUMAN);
+                    price70 = job.GetResourcePrice(amount, Resource.MACHINERY);
+                    price20 = job.GetResourcePrice(amount, Resource.MATERIALS);
                 }
                 // Elements without a matching job keep zero values. These zeros are still written
                 // below and replace earlier results.

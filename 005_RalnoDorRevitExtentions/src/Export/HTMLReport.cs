@@ -289,9 +289,8 @@ namespace RalnoDor.Revit.Extentions.Export
                     td = new HtmlTableCell();
                     //Darbas
                     td.Align = "right";
-                    // The literals 1, 20 and 70 match Resource.HUMAN, MATERIALS and MACHINERY.
                     // Each resource cost lands in at most one of the three columns.
-                    if (r.Type == 1)
+                    if (r.Type == Resource.HUMAN)
                     {
                         td.InnerText = $"{Math.Round(r.Norm * amount * r.Price, 2)}";
                     }
@@ -304,7 +303,7 @@ namespace RalnoDor.Revit.Extentions.Export
                     td = new HtmlTableCell();
                     //medžiagos
                     td.Align = "right";
-                    if (r.Type == 20)
+                    if (r.Type == Resource.MATERIALS)
                     {
                         td.InnerText = $"{Math.Round(r.Norm * amount * r.Price, 2)}";
                     }
@@ -317,7 +316,7 @@ namespace RalnoDor.Revit.Extentions.Export
                     td = new HtmlTableCell();
                     //mechanizmai
                     td.Align = "right";
-                    if (r.Type == 70)
+                    if (r.Type == Resource.MACHINERY)
                     {
                         td.InnerText = $"{Math.Round(r.Norm * amount * r.Price, 2)}";
                     }

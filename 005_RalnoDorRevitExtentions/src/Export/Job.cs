@@ -27,7 +27,7 @@ namespace RalnoDor.Revit.Extentions.Export
             double price = 0;
             foreach (Resource r in Resources)
             {
-                if (r.Type == 1)
+                if (r.Type == Resource.HUMAN)
                 {
                     price += r.Norm * amount;
                 }
