@@ -512,36 +512,36 @@ namespace RalnoDor.ElementExtentions
                     var defFamilyLoadOptions = new SampleFamilyLoadOptions();
                     // EditFamily opens a separate family document that must be closed; the finally
                     // block below does this even on failure.
-                    var emud = family.Document.EditFamily(family);
-                    if (emud != null)
+                    var familyDocument = family.Document.EditFamily(family);
+                    if (familyDocument != null)
                     {
                         try
                         {
-                            using (var t = new Transaction(emud, "Edit Family"))
+                            using (var t = new Transaction(familyDocument, "Edit Family"))
                             {
                                 t.Start();
                                 // Adding and then removing a throwaway parameter with a unique
                                 // GUID name marks the family as changed while leaving it the same,
                                 // so Revit reloads it into the target.
-                                FamilyParameter insertChangerParam = emud.FamilyManager.AddParameter(Guid.NewGuid().ToString(), GroupTypeId.AdskModelProperties, SpecTypeId.Boolean.YesNo, true);
+                                FamilyParameter insertChangerParam = familyDocument.FamilyManager.AddParameter(Guid.NewGuid().ToString(), GroupTypeId.AdskModelProperties, SpecTypeId.Boolean.YesNo, true);
                                 t.Commit();
 
                                 // The transaction is started again after its commit because the
                                 // removal needs its own transaction.
                                 t.Start(); 
-                                emud.FamilyManager.RemoveParameter(insertChangerParam);
+                                familyDocument.FamilyManager.RemoveParameter(insertChangerParam);
                                 t.Commit();
                             }
 
                             // Loads into the target with overwrite options; returns the family now
                             // in the target document.
-                            return emud.LoadFamily(loadToDocument, defFamilyLoadOptions);
+                            return familyDocument.LoadFamily(loadToDocument, defFamilyLoadOptions);
                         }
                         finally
                         {
                             // Closes the family document without saving, so the temporary edit
                             // never touches the source file.
-                            emud.Close(false);
+                            familyDocument.Close(false);
                         }
                     }
                 }
