@@ -12,8 +12,6 @@ namespace RalnoDor.Revit.Extentions.Forms {
         /// Единоразовые предупреждения
         /// </summary>
         public FailureProcessingResult PreprocessFailures(FailuresAccessor failuresAccessor) {
-            IList<string> ids = new List<FailureResolutionType>() as IList<string>;
-            IList<FailureMessageAccessor> fa = new List<FailureMessageAccessor>();
             IList<FailureMessageAccessor> failures = failuresAccessor.GetFailureMessages();
             string transactionName = failuresAccessor.GetTransactionName();
 
