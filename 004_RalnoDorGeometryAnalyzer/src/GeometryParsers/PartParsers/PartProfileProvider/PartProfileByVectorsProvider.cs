@@ -209,7 +209,7 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.PartParsers.PartProfileProvi
                                 // candidate lines lie on one plane and can be compared along the
                                 // inward direction.
                                 xedddgeLine =
-                                    PlaneExtensions.Project(frontPlane, (xedddgeLine as Line).Origin)?.NewLine(xedddgeLine.Direction(), false);
+                                    PlaneExtensions.Project(frontPlane, xedddgeLine.Origin)?.NewLine(xedddgeLine.Direction(), false);
                                 var direction = c.DirectionToLine(xedddgeLine);
 
                                 // Of the two candidate lines, the one furthest along the inward
