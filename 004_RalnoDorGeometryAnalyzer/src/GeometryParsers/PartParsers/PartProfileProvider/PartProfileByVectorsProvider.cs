@@ -201,20 +201,20 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.PartParsers.PartProfileProvi
                         var directionLines = new List<Tuple<XYZ, XYZ, Curve>>();
                         foreach (var ci in cutInfo)
                         {
-                            var xedddgeLine = ci.PlaneByCenter.Intersect(backPlane);
+                            var backEdge = ci.PlaneByCenter.Intersect(backPlane);
                             var topEdge = ci.PlaneByCenter.Intersect(frontPlane);
-                            if (xedddgeLine != null && topEdge != null)
+                            if (backEdge != null && topEdge != null)
                             {
                                 // The back-plane line is moved onto the front plane, so both
                                 // candidate lines lie on one plane and can be compared along the
                                 // inward direction.
-                                xedddgeLine =
-                                    PlaneExtensions.Project(frontPlane, xedddgeLine.Origin)?.NewLine(xedddgeLine.Direction(), false);
-                                var direction = c.DirectionToLine(xedddgeLine);
+                                backEdge =
+                                    PlaneExtensions.Project(frontPlane, backEdge.Origin)?.NewLine(backEdge.Direction(), false);
+                                var direction = c.DirectionToLine(backEdge);
 
                                 // Of the two candidate lines, the one furthest along the inward
                                 // direction is kept.
-                                var topEdgeY = new List<Curve> { topEdge, xedddgeLine }
+                                var topEdgeY = new List<Curve> { topEdge, backEdge }
                                   .OrderCurvesByDirection(direction, true).LastOrDefault();
 
                                 var projectedCenter = ProjectionUtils.GetPointProjectedPerpendicular(topEdgeY, ci.C);
