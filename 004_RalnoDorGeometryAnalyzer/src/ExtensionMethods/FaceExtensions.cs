@@ -50,8 +50,7 @@ namespace RalnoDor.GeometryAnalyzer.ExtensionMethods
                         var originBottonPlane = facePlane.YVec.NewPlane(sortedPoints.Last());
 
 
-                        var origiMaterialBasedBoundingPlanes = new BoundingPlanes(originLeftPlane, originRightPlane, originBottonPlane, originTopPlane, null, null);
-                        var boundingPlanes = origiMaterialBasedBoundingPlanes;
+                        var boundingPlanes = new BoundingPlanes(originLeftPlane, originRightPlane, originBottonPlane, originTopPlane, null, null);
 
 
                         var cornerPoints = boundingPlanes.GetCornerPointsOfPlanesIntersectingPlane(facePlane);
