@@ -307,9 +307,9 @@ namespace RalnoDor.GeometryAnalyzer.Analyzers
                         // closes it, either a second cutting curve or a top plane curve that is
                         // not the opener.
                         var itsCut = !countMe && curve.IsCurvesSubsetOrEqual(cutWith);
-                        var topPlanesCut = PlaneUtils.IsCurveOnPlane(topPlane, curve, 0.017);
+                        var topPlanesCut = PlaneUtils.IsCurveOnPlane(topPlane, curve, PlaneUtils.TRESHOLD);
                         var mustCut = (countMe && curve.IsCurvesSubsetOrEqual(cutWith)) || (topPlanesCut && !itsCut);
-                        var bottomPlanesCut = PlaneUtils.IsCurveOnPlane(bottomPlane, curve, 0.017);
+                        var bottomPlanesCut = PlaneUtils.IsCurveOnPlane(bottomPlane, curve, PlaneUtils.TRESHOLD);
 
                         // Reaching the bottom plane ends the search, so only cut-outs met before
                         // the bottom edge are reported.
@@ -428,9 +428,9 @@ namespace RalnoDor.GeometryAnalyzer.Analyzers
                     {
                         var isSubSetOrEqual = curve.IsCurvesSubsetOrEqual(cutWith);
                         var itsCut = !countMe && isSubSetOrEqual;
-                        var topPlanesCut = PlaneUtils.IsCurveOnPlane(topPlane, curve, 0.017);
+                        var topPlanesCut = PlaneUtils.IsCurveOnPlane(topPlane, curve, PlaneUtils.TRESHOLD);
                         var mustCut = (countMe && isSubSetOrEqual) || (topPlanesCut && !itsCut);
-                        var bottomPlanesCut = PlaneUtils.IsCurveOnPlane(bottomPlane, curve, 0.017);
+                        var bottomPlanesCut = PlaneUtils.IsCurveOnPlane(bottomPlane, curve, PlaneUtils.TRESHOLD);
 
                         if (bottomPlanesCut)
                         {
@@ -586,31 +586,31 @@ namespace RalnoDor.GeometryAnalyzer.Analyzers
                 var pcm = new RalnoDor.Geometry.DataClasses.ProfileCurveModel();
 
                 //first get curve on left plane
-                pcm.LeftSideCurves = curves.FindAll(x => PlaneUtils.IsCurveOnPlane(BP.Left, x, 0.017));
+                pcm.LeftSideCurves = curves.FindAll(x => PlaneUtils.IsCurveOnPlane(BP.Left, x, PlaneUtils.TRESHOLD));
                 if (CollectionUtils.IsNullOrEmptyIList(pcm.LeftSideCurves))//check also the touch of curve on left plane
                 {
                     // Fallback for a side that only touches the plane: one end on the side plane
                     // and one on top or bottom, while the curve does not lie on top or bottom.
-                    pcm.LeftSideCurves = curves.FindAll(x => PlaneUtils.IsCurveOnPlaneByAtleasOneEndPoint(BP.Left, x, 0.017) &&
-                                                             (PlaneUtils.IsCurveOnPlaneByAtleasOneEndPoint(BP.Bottom, x, 0.017) || PlaneUtils.IsCurveOnPlaneByAtleasOneEndPoint(BP.Top, x, 0.017)) &&
-                                                             !(PlaneUtils.IsCurveOnPlane(BP.Bottom, x, 0.017) || PlaneUtils.IsCurveOnPlane(BP.Top, x, 0.017)));
+                    pcm.LeftSideCurves = curves.FindAll(x => PlaneUtils.IsCurveOnPlaneByAtleasOneEndPoint(BP.Left, x, PlaneUtils.TRESHOLD) &&
+                                                             (PlaneUtils.IsCurveOnPlaneByAtleasOneEndPoint(BP.Bottom, x, PlaneUtils.TRESHOLD) || PlaneUtils.IsCurveOnPlaneByAtleasOneEndPoint(BP.Top, x, PlaneUtils.TRESHOLD)) &&
+                                                             !(PlaneUtils.IsCurveOnPlane(BP.Bottom, x, PlaneUtils.TRESHOLD) || PlaneUtils.IsCurveOnPlane(BP.Top, x, PlaneUtils.TRESHOLD)));
                 }
                 //remove the found line from the mix as we dont need it anymore
                 curves.RemoveAll(x => pcm.LeftSideCurves.Any(c => c.IsCurvesEqualAnyDirection(x, curvesTolerance)));
 
                 //right
-                pcm.RightSideCurves = curves.FindAll(x => PlaneUtils.IsCurveOnPlane(BP.Right, x, 0.017));
+                pcm.RightSideCurves = curves.FindAll(x => PlaneUtils.IsCurveOnPlane(BP.Right, x, PlaneUtils.TRESHOLD));
                 if (CollectionUtils.IsNullOrEmptyIList(pcm.RightSideCurves))//check also the touch of curve on right plane
                 {
-                    pcm.RightSideCurves = curves.FindAll(x => PlaneUtils.IsCurveOnPlaneByAtleasOneEndPoint(BP.Right, x, 0.017) &&
-                                                              (PlaneUtils.IsCurveOnPlaneByAtleasOneEndPoint(BP.Bottom, x, 0.017) || PlaneUtils.IsCurveOnPlaneByAtleasOneEndPoint(BP.Top, x, 0.017)) &&
-                                                              !(PlaneUtils.IsCurveOnPlane(BP.Bottom, x, 0.017) || PlaneUtils.IsCurveOnPlane(BP.Top, x, 0.017)));
+                    pcm.RightSideCurves = curves.FindAll(x => PlaneUtils.IsCurveOnPlaneByAtleasOneEndPoint(BP.Right, x, PlaneUtils.TRESHOLD) &&
+                                                              (PlaneUtils.IsCurveOnPlaneByAtleasOneEndPoint(BP.Bottom, x, PlaneUtils.TRESHOLD) || PlaneUtils.IsCurveOnPlaneByAtleasOneEndPoint(BP.Top, x, PlaneUtils.TRESHOLD)) &&
+                                                              !(PlaneUtils.IsCurveOnPlane(BP.Bottom, x, PlaneUtils.TRESHOLD) || PlaneUtils.IsCurveOnPlane(BP.Top, x, PlaneUtils.TRESHOLD)));
                 }
                 //remove the found line from the mix as we dont need it anymore
                 curves.RemoveAll(x => pcm.RightSideCurves.Any(c => c.IsCurvesEqualAnyDirection(x, curvesTolerance)));
 
                 //bottom/top
-                if (curves.Any(x => PlaneUtils.IsCurveOnPlaneByAtleasOneEndPoint(BP.Bottom, x, 0.017)))
+                if (curves.Any(x => PlaneUtils.IsCurveOnPlaneByAtleasOneEndPoint(BP.Bottom, x, PlaneUtils.TRESHOLD)))
                 {
                     pcm.BottomCurves = curves.Select(x => x).ToList();
                 }
