@@ -1060,7 +1060,7 @@ namespace RalnoDor.GeometryAnalyzer.Analyzers
                                     {
                                         // A fixed 0.0001 tolerance is used here instead of the
                                         // tolerance parameter.
-                                        contourLoop.RemoveAll(c => x.Any(inner => c.IsCurvesEqual(inner, 0.0001)));
+                                        contourLoop.RemoveAll(c => x.Any(inner => c.IsCurvesEqual(inner, CurveUtils.Tolerance)));
                                     });
                                 }
 

@@ -266,7 +266,7 @@ namespace RalnoDor.GeometryAnalyzer.Analyzers
             return curves is object
                 && existingLoop is object
                 && curves.Count == existingLoop.Count
-                && curves.All(c => existingLoop.Any(cc => c.IsCurvesEqualAnyDirection(cc, 0.0001)));
+                && curves.All(c => existingLoop.Any(cc => c.IsCurvesEqualAnyDirection(cc, CurveUtils.Tolerance)));
         }
 
         /// <summary>
