@@ -175,13 +175,13 @@ namespace RalnoDor.GeometryAnalyzer.Analyzers.PositionAnalyzers.RafterBeamsHostL
 
             projectRoofsFilter.Filters.Add(notEmptyMarkFilter);
 
-            var mmultiCategoryFilter = new MultiCompositeElementFilter()
+            var multiRoofsFilter = new MultiCompositeElementFilter()
             {
                 Name = "Project Roofs",
                 Guid = "9A397B78-24EA-4D8E-9AA8-196AA9F4FD1A"
             };
-            mmultiCategoryFilter.Filters.Add(projectRoofsFilter);
-            return mmultiCategoryFilter;
+            multiRoofsFilter.Filters.Add(projectRoofsFilter);
+            return multiRoofsFilter;
         }
 
     }

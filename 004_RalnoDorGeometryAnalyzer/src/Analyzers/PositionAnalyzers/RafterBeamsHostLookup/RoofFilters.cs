@@ -53,8 +53,8 @@ namespace RalnoDor.GeometryAnalyzer.Analyzers.PositionAnalyzers.RafterBeamsHostL
 
                 // Both sphere filters are combined with AND, so touching only one end is not
                 // enough.
-                var orFl = new LogicalAndFilter(fl1, fl2);
-                return orFl.PassesFilter(roof);
+                var bothEndsFilter = new LogicalAndFilter(fl1, fl2);
+                return bothEndsFilter.PassesFilter(roof);
             }
             catch { }
             // Any exception from the geometry or the filter counts as "does not belong".
