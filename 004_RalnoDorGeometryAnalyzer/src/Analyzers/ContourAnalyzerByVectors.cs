@@ -836,9 +836,7 @@ namespace RalnoDor.GeometryAnalyzer.Analyzers
             DefineGeneralBoundings();
 
             List<Edge> allUnderlyingEdges = FilterOutJoinedEdges();
-            var allUnderlyingCurves = allUnderlyingEdges.GetEdgesAsCurves();
-
-            var initialCurves = allUnderlyingCurves;
+            var initialCurves = allUnderlyingEdges.GetEdgesAsCurves();
             List<Curve> notDefinedCurves = new List<Curve>();
 
             var arrayList = FindLoops(initialCurves, ref notDefinedCurves);
