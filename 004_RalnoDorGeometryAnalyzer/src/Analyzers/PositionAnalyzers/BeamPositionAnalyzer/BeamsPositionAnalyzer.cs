@@ -106,40 +106,40 @@ namespace RalnoDor.GeometryAnalyzer.Analyzers.PositionAnalyzers.BeamPositionAnal
                     {
                         if (!markings.IsNullOrEmptyIList())
                         {
-                            List<Tuple<int, double>> twls = new List<Tuple<int, double>>();
+                            List<Tuple<int, double>> sideDistances = new List<Tuple<int, double>>();
 
                             foreach (var marking in markings)
                             {
                                 // Each marking becomes a pair of its reference side number and its
                                 // signed distance from the beam's left bounding plane.
-                                twls.Add(Tuple.Create(RalnoDor.GeometryAnalyzer.GeometryParsers.Cuts.CutParsingHelperUtils.GetRederenceSide(marking.Position), PlaneUtils.GetDistanceToPlaneWithRegardOfPlaneNormal(marking.Point, beam.BP.Left, 1, -1)));
+                                sideDistances.Add(Tuple.Create(RalnoDor.GeometryAnalyzer.GeometryParsers.Cuts.CutParsingHelperUtils.GetRederenceSide(marking.Position), PlaneUtils.GetDistanceToPlaneWithRegardOfPlaneNormal(marking.Point, beam.BP.Left, 1, -1)));
 
                             }
                             // Groups are ordered by side number so the text lists sides in a fixed
                             // order on every run.
-                            var stlg = twls.GroupBy(x => x.Item1).OrderBy(x => x.Key);
+                            var sideGroups = sideDistances.GroupBy(x => x.Item1).OrderBy(x => x.Key);
 
-                            List<string> st = new List<string>();
+                            List<string> sideTexts = new List<string>();
 
-                            foreach (var twlGrp in stlg)
+                            foreach (var sideGroup in sideGroups)
                             {
                                 // Distances within a side are sorted ascending before being turned
                                 // into text.
-                                var itms = twlGrp.ToList().Select(x => x.Item2).ToList().OrderBy(x => x).ToList();
+                                var distances = sideGroup.ToList().Select(x => x.Item2).ToList().OrderBy(x => x).ToList();
 
-                                List<Object> rsal = new List<object>() { twlGrp.Key };
+                                List<Object> sideValues = new List<object>() { sideGroup.Key };
 
-                                itms.ForEach(x => rsal.Add(MyUnit.ConvertLengthFromApiToVisibleStringValue(x, beam.E.Document)));
+                                distances.ForEach(x => sideValues.Add(MyUnit.ConvertLengthFromApiToVisibleStringValue(x, beam.E.Document)));
 
                                 // One group reads as the side number followed by its distances,
                                 // all joined by ";", e.g. side 1 with 250 and 900 gives
                                 // "1;250;900" in the document's display units.
-                                st.Add(String.Join<Object>(";", rsal));
+                                sideTexts.Add(String.Join<Object>(";", sideValues));
                             }
 
                             // Side groups are joined by "; ", so a beam with sides 1 and 3 gives
                             // "1;250;900; 3;400".
-                            var res = string.Join("; ", st);
+                            var res = string.Join("; ", sideTexts);
                             done = PostionParameterProvider.SetValue(beam.E, res);
                         }
                     }
