@@ -108,19 +108,19 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.PartParsers.PartProfileProvi
                                         try
                                         {
                                             var middlePoint = innerOfClosed.MiddlePoint();
-                                            XYZ hT = null;
+                                            XYZ stepDirection = null;
                                             if (innerOfClosed is Arc)
                                             {
                                                 // For an arc, the step runs from the arc centre
                                                 // towards the loop centre. Other curves step from
                                                 // the edge towards the loop centre.
-                                                hT = (innerOfClosed as Arc).Center.GetVector(centerOfInner);
+                                                stepDirection = (innerOfClosed as Arc).Center.GetVector(centerOfInner);
                                             }
                                             else
                                             {
-                                                hT = centerOfInner.DirectionToLine(innerOfClosed)?.Negate();
+                                                stepDirection = centerOfInner.DirectionToLine(innerOfClosed)?.Negate();
                                             }
-                                            if (hT != null)
+                                            if (stepDirection != null)
                                             {
                                                 var offsetDist = 0.00985d;
                                                 if (innerOfClosed is Arc)
@@ -129,7 +129,7 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.PartParsers.PartProfileProvi
                                                     // 0.013123359580052493 ≈ 0.02297 units.
                                                     offsetDist = offsetDist + 0.013123359580052493d;
                                                 }
-                                                middlePoint = middlePoint + hT * offsetDist;
+                                                middlePoint = middlePoint + stepDirection * offsetDist;
                                                 if (LineUtils.NewLineBound(middlePoint + planeDir * 100000d, middlePoint + planeDir.Negate() * 100000d)
                                                    .GetIntersectingFaces(faces).IsNullOrEmptyIList() == false)
                                                 {
