@@ -303,8 +303,8 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.TenonCuts
                                                 seatCut2.RightSidePlane = rightSidePlane;
                                                 seatCut2.CenterFace = sideF;
                                                 // CutLenght is the distance from the farthest side
-                                                // face vertex to the shared edge, the same value as
-                                                // normalToPlaneDist's length.
+                                                // face vertex to the shared edge, the length by which
+                                                // the unit vector normalToPlaneDist is scaled.
                                                 seatCut2.CutLenght = tolTB;
                                                 seatCut2.CutDepth = p22.DistanceTo(posPlane, false);
                                                 seatCut2.DistanceFromStart1 = p22.DistanceTo(beamM.BP.StartPlaneForDistance, true);
