@@ -420,12 +420,12 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.TenonCuts
                                                 Line splitPlaneLine = baseFace.P.Intersect(posPlane);
                                                 if (splitPlaneLine != null)
                                                 {
-                                                    XYZ fpp0 = (splitPlaneLine as Curve).Intersect(leftSidePlane, true);
-                                                    XYZ fpp1 = (splitPlaneLine as Curve).Intersect(rightSidePlane, true);
+                                                    XYZ fpp0 = splitPlaneLine.Intersect(leftSidePlane, true);
+                                                    XYZ fpp1 = splitPlaneLine.Intersect(rightSidePlane, true);
                                                     fpp0 = sideF.P.Project(fpp0);
                                                     fpp1 = sideF.P.Project(fpp1);
-                                                    var lloo = fpp0.NewLine(fpp1, true);
-                                                    var ll = lloo.Clone();
+                                                    var sideFaceLine = fpp0.NewLine(fpp1, true);
+                                                    var ll = sideFaceLine.Clone();
                                                     ll.MakeUnbound();
 
                                                     double toll = vertP.DistanceTo(commonOrP);
