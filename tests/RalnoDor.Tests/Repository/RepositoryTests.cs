@@ -174,7 +174,7 @@ namespace RalnoDor.Tests.Repository
             repository = new ConfigurationFilesRepositorySimple<Layout>(_folder);
             Assert.Equal(2, repository.Configurations.Count());
             Assert.Equal(PathOf("b.xml"), repository.GetDefaultConfig().FileInformation.FullName);
-            Assert.Equal("B", repository.GetDefaultConfiggg().ConfigurationName);
+            Assert.Equal("B", repository.GetDefaultConfigItem().ConfigurationName);
 
             // Updating changes the loaded configuration, not the file.
             repository.UpdateConfigs(new Layout() { ConfigurationName = "B", Width = 9 });
@@ -189,7 +189,7 @@ namespace RalnoDor.Tests.Repository
             LayoutFolderRepository.Folder = PathOf("layouts");
             var repository = new LayoutFolderRepository();
             Assert.True(Directory.Exists(PathOf("layouts")));
-            Assert.Null(repository.GetDefaultConfiggg().ConfigurationName);
+            Assert.Null(repository.GetDefaultConfigItem().ConfigurationName);
 
             new XmlFullReader<Layout>(PathOf(@"layouts/Walls.xml")).SerializeItem(new Layout() { ConfigurationName = "Walls", Width = 4 });
             Assert.Null(repository.GetConfiguration("Walls"));

@@ -133,7 +133,7 @@ namespace RalnoDor.Repository.Repositories.Implementations
             }
         }
 
-        public T GetDefaultConfiggg()
+        public T GetDefaultConfigItem()
         {
             try
             {

@@ -133,7 +133,7 @@ namespace RalnoDor.Repository.Repositories.Implementations
             return Configurations?.FirstOrDefault(x => x.Item != null && x.Item.ConfigurationName != "-1");
         }
 
-        public T GetDefaultConfiggg()
+        public T GetDefaultConfigItem()
         {
             try
             {
