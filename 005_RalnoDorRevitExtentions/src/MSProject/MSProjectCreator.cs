@@ -211,14 +211,14 @@ namespace RalnoDor.Revit.Extentions.MSProject
 
                 int parentPhase = phases[phases.IndexOf(phase) - 1];
 
-                var predist = new List<ProjectTaskPredecessorLink>();
+                var predecessorLinks = new List<ProjectTaskPredecessorLink>();
                 foreach (ProjectTaskNode pnode in phaseList[parentPhase])
                 {
                     var plink = new ProjectTaskPredecessorLink();
                     plink.PredecessorUID = pnode.UID;
-                    predist.Add(plink);
+                    predecessorLinks.Add(plink);
                 }
-                node.PredecessorLink = predist.ToArray();
+                node.PredecessorLink = predecessorLinks.ToArray();
             }
         }
 

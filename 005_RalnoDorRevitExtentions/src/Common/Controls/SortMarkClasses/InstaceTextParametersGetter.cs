@@ -893,16 +893,16 @@ namespace RalnoDor.Revit.Extentions.Common.Controls.SortMarkClasses
             {
                 try
                 {
-                    var rr = ParameterInfo.GetSharedParametersAsParameterInfo(doc, category.Id.IntegerValue, parameterType, true);
-                    if (rr != null)
+                    var sharedParameters = ParameterInfo.GetSharedParametersAsParameterInfo(doc, category.Id.IntegerValue, parameterType, true);
+                    if (sharedParameters != null)
                     {
-                        foreach (var ri in rr)
+                        foreach (var sharedParameter in sharedParameters)
                         {
-                            if (ri != null)
+                            if (sharedParameter != null)
                             {
-                                if (!parameters.ContainsKey(ri.Name))
+                                if (!parameters.ContainsKey(sharedParameter.Name))
                                 {
-                                    parameters.Add(ri.Name, ri);
+                                    parameters.Add(sharedParameter.Name, sharedParameter);
                                 }
                             }
                         }

@@ -257,12 +257,12 @@ namespace RalnoDor.Revit.Extentions.Common.Controls.Modify2.Controllers
             {
                 var eInfo = new ElementInfoCS(e, true);
 
-                var exitElIs =  allItems.Where(item => item.FullId == eInfo.FullId).ToList();
+                var matchingItems =  allItems.Where(item => item.FullId == eInfo.FullId).ToList();
 
-                if (exitElIs.Count != 1)
+                if (matchingItems.Count != 1)
                     continue;
 
-                var foundItem = exitElIs.FirstOrDefault();
+                var foundItem = matchingItems.FirstOrDefault();
 
                 _elementBrowser.selectedElements.Add(foundItem);
             }

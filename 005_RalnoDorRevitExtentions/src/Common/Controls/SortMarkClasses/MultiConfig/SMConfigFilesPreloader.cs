@@ -109,11 +109,11 @@ namespace RalnoDor.Revit.Extentions.Common.Controls.SortMarkClasses.MultiConfig
                   /// Get existing configurations guids
                   ExistingConfigurationsInDir existingConfigurationsInDirection = ExistingConfigurationsInDir.GetFromDirectory(destinationRevitCategoryPath);
                   SerializedTypeProvider tp = new SerializedTypeProvider(sourceCategoryPath);
-                  // gg can be null, and then the GUID list is not persisted either.
-                  var gg = tp.GetObjectsAndFileInfoFromPath<Config.SMConfig>(false);
-                  if (gg != null)
+                  // templateConfigs can be null, and then the GUID list is not persisted either.
+                  var templateConfigs = tp.GetObjectsAndFileInfoFromPath<Config.SMConfig>(false);
+                  if (templateConfigs != null)
                   {
-                     foreach (var config in gg)
+                     foreach (var config in templateConfigs)
                      {
                         // A failure on one template file is swallowed so that the remaining
                         // templates are still copied.
