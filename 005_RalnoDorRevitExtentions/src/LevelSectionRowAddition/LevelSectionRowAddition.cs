@@ -45,7 +45,7 @@ namespace RalnoDor.Revit.Extentions.LevelSectionRowAddition
                 {
                     // Rows without LevelSection take the element's own level, so that level is not
                     // added again below.
-                    dtInput.Rows[DataCount]["LevelSection"] = ((Element)element.GetLevel(false)).Name;
+                    dtInput.Rows[DataCount]["LevelSection"] = element.GetLevel(false).Name;
                 }
 
 
