@@ -68,9 +68,9 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.SeatCuts
 
                             if (position is not CutPosition.None)
                             {
-                                element.BP.FindLeftRightSidePlanesForCutPossition(topOrBottomSidePlane, out var refSidePlane, out var ntSidePlane);
+                                element.BP.FindLeftRightSidePlanesForCutPossition(topOrBottomSidePlane, out var leftSidePlane, out var rightSidePlane);
 
-                                if (refSidePlane is not null && ntSidePlane is not null)
+                                if (leftSidePlane is not null && rightSidePlane is not null)
                                 {
                                     var depthPoint = insertionPoint;
 
@@ -97,9 +97,9 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.SeatCuts
 
                                             CutPositionPlane = topOrBottomSidePlane,
 
-                                            LeftSidePlane = refSidePlane,
+                                            LeftSidePlane = leftSidePlane,
 
-                                            RightSidePlane = ntSidePlane,
+                                            RightSidePlane = rightSidePlane,
 
                                             DepthPoint = depthPoint,
 
@@ -111,20 +111,20 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.SeatCuts
 
                                             DistanceFromStart1 = insertionPoint.DistanceFromStart(element.BP.StartPlaneForDistance),
                                             
-                                            DistanceFromReferenceSide = insertionPoint.DistanceTo(ntSidePlane.PointProjectionOnPlane(insertionPoint)),
+                                            DistanceFromReferenceSide = insertionPoint.DistanceTo(rightSidePlane.PointProjectionOnPlane(insertionPoint)),
 
-                                            Angle = AngleUtils.GetAngleOnPlane(dirLength, refSidePlane.Normal, topOrBottomSidePlane.Normal, false, false, true),
+                                            Angle = AngleUtils.GetAngleOnPlane(dirLength, leftSidePlane.Normal, topOrBottomSidePlane.Normal, false, false, true),
 
                                             Bevel = 0,
 
                                             AngleDir = dirLength
                                         };
 
-                                        // Rotation is measured on the reference side plane, from
+                                        // Rotation is measured on the left side plane, from
                                         // the beam's Right normal to the detail's length
                                         // direction. Results above a quarter turn are shifted down
                                         // by a full turn, so for example 3π/4 becomes -5π/4.
-                                        var ang = AngleUtils.GetAngleOnPlane(element.BP.Right.Normal, dirLength, refSidePlane.Normal, false, true, false);
+                                        var ang = AngleUtils.GetAngleOnPlane(element.BP.Right.Normal, dirLength, leftSidePlane.Normal, false, true, false);
 
                                         if (ang > Math.PI / 2)
                                         {
@@ -144,15 +144,15 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.SeatCuts
                                             // the curve stays unset.
                                             Curve curve = insertionPoint.NewLine(dirWidth, false);
 
-                                            var ip3D = curve.CurvePlaneIntersection(refSidePlane, true);
-                                            var ip3D1 = curve.CurvePlaneIntersection(ntSidePlane, true);
+                                            var ip3D = curve.CurvePlaneIntersection(leftSidePlane, true);
+                                            var ip3D1 = curve.CurvePlaneIntersection(rightSidePlane, true);
 
                                             if (ip3D is null && ip3D1 is null)
                                             {
                                                 curve = insertionPoint.NewLine(dirLength, false);
 
-                                                ip3D = curve.CurvePlaneIntersection(refSidePlane, true);
-                                                ip3D1 = curve.CurvePlaneIntersection(ntSidePlane, true);
+                                                ip3D = curve.CurvePlaneIntersection(leftSidePlane, true);
+                                                ip3D1 = curve.CurvePlaneIntersection(rightSidePlane, true);
                                             }
 
                                             if (ip3D is not null && ip3D1 is not null)
