@@ -292,7 +292,7 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.TenonCuts
                                             {
                                                 double tolTB = commonOrP.DistanceTo(vertP);
                                                 XYZ pp1 = comPRightResolve + normalToPlaneDist * tolTB;
-                                                XYZ p22 = orientation == VectorDirection.Left ? pp1 : comPRightResolve;
+                                                XYZ startPoint = orientation == VectorDirection.Left ? pp1 : comPRightResolve;
 
                                                 SeatCut seatCut2 = new SeatCut(new CutInfo() { CutFaces = new List<FaceInfo>() { sideF } });
                                                 seatCut2.CutData.AddedFacesDuringParse.Add(baseFace);
@@ -306,8 +306,8 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.TenonCuts
                                                 // face vertex to the shared edge, the length by which
                                                 // the unit vector normalToPlaneDist is scaled.
                                                 seatCut2.CutLenght = tolTB;
-                                                seatCut2.CutDepth = p22.DistanceTo(posPlane, false);
-                                                seatCut2.DistanceFromStart1 = p22.DistanceTo(beamM.BP.StartPlaneForDistance, true);
+                                                seatCut2.CutDepth = startPoint.DistanceTo(posPlane, false);
+                                                seatCut2.DistanceFromStart1 = startPoint.DistanceTo(beamM.BP.StartPlaneForDistance, true);
                                                 seatCut2.DistanceFromReferenceSide = 0;
 
                                                 if (orientation == VectorDirection.Left)
@@ -331,7 +331,7 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.TenonCuts
                                             {
                                                 double tolTB = commonOrP.DistanceTo(vertP);
                                                 XYZ pp1 = comPRightResolve + normalToPlaneDist * tolTB;
-                                                XYZ p22 = orientation == VectorDirection.Left ? pp1 : comPRightResolve;
+                                                XYZ startPoint = orientation == VectorDirection.Left ? pp1 : comPRightResolve;
 
                                                 SeatCut seatCut2 = new SeatCut(new CutInfo() { CutFaces = new List<FaceInfo>() { sideF } });
                                                 seatCut2.CutData.AddedFacesDuringParse.Add(baseFace);
@@ -342,11 +342,11 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.TenonCuts
                                                 seatCut2.RightSidePlane = rightSidePlane;
                                                 seatCut2.CenterFace = sideF;
                                                 seatCut2.CutLenght = tolTB;
-                                                seatCut2.CutDepth = p22.DistanceTo(posPlane, false);
-                                                seatCut2.DistanceFromStart1 = p22.DistanceTo(beamM.BP.StartPlaneForDistance, true);
+                                                seatCut2.CutDepth = startPoint.DistanceTo(posPlane, false);
+                                                seatCut2.DistanceFromStart1 = startPoint.DistanceTo(beamM.BP.StartPlaneForDistance, true);
                                                 // Unlike the perpendicular case, the reference-side
                                                 // offset here is measured to the right side plane.
-                                                seatCut2.DistanceFromReferenceSide = p22.DistanceTo(rightSidePlane, false);
+                                                seatCut2.DistanceFromReferenceSide = startPoint.DistanceTo(rightSidePlane, false);
                                                 if (orientation == VectorDirection.Left)
                                                 {
                                                     seatCut2.Angle = normalToPlaneDist.GetAngleOnPlane(rightSidePlane.Normal, posPlane.Normal, false, false, true);
@@ -389,9 +389,9 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.TenonCuts
                                                                 // start point, so both describe the same tenon
                                                                 // shoulder from two faces.
                                                                 seatCut22.CutLenght = seatCut2.CutLenght;
-                                                                seatCut22.CutDepth = p22.DistanceTo(posPlane11Rev, false);
-                                                                seatCut22.DistanceFromStart1 = p22.DistanceTo(beamM.BP.StartPlaneForDistance, true);
-                                                                seatCut22.DistanceFromReferenceSide = p22.DistanceTo(leftSidePlane11, false);
+                                                                seatCut22.CutDepth = startPoint.DistanceTo(posPlane11Rev, false);
+                                                                seatCut22.DistanceFromStart1 = startPoint.DistanceTo(beamM.BP.StartPlaneForDistance, true);
+                                                                seatCut22.DistanceFromReferenceSide = startPoint.DistanceTo(leftSidePlane11, false);
                                                                 if (orientation == VectorDirection.Left)
                                                                 {
                                                                     seatCut22.Angle = baseFace.N.GetAngleOnPlane(rightSidePlane11.Normal, posPlane11.Normal, false, false, true);
@@ -420,11 +420,11 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.TenonCuts
                                                 Line splitPlaneLine = baseFace.P.Intersect(posPlane);
                                                 if (splitPlaneLine != null)
                                                 {
-                                                    XYZ fpp0 = splitPlaneLine.Intersect(leftSidePlane, true);
-                                                    XYZ fpp1 = splitPlaneLine.Intersect(rightSidePlane, true);
-                                                    fpp0 = sideF.P.Project(fpp0);
-                                                    fpp1 = sideF.P.Project(fpp1);
-                                                    var sideFaceLine = fpp0.NewLine(fpp1, true);
+                                                    XYZ leftEnd = splitPlaneLine.Intersect(leftSidePlane, true);
+                                                    XYZ rightEnd = splitPlaneLine.Intersect(rightSidePlane, true);
+                                                    leftEnd = sideF.P.Project(leftEnd);
+                                                    rightEnd = sideF.P.Project(rightEnd);
+                                                    var sideFaceLine = leftEnd.NewLine(rightEnd, true);
                                                     var ll = sideFaceLine.Clone();
                                                     ll.MakeUnbound();
 
@@ -433,7 +433,7 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.TenonCuts
                                                     // foot on the edge. The point is then dropped onto
                                                     // the chosen position plane, so the start distance
                                                     // and reference offset are measured in that plane.
-                                                    XYZ p22 = orientation == VectorDirection.Left ? vertP : commonOrP;
+                                                    XYZ startPoint = orientation == VectorDirection.Left ? vertP : commonOrP;
 
                                                     var plPosL = beamM.BP.FindSidePlaneBySmallestAngleToDir(mL3.Negate(), beamM.BP.Right.Normal);
                                                     if (plPosL != null)
@@ -446,7 +446,7 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.TenonCuts
                                                             beamM.BP.FindLeftRightSidePlanesForCutPossition(plPosL, ref leftSidePlane11, ref rightSidePlane11);
                                                             if (leftSidePlane11 != null && rightSidePlane11 != null)
                                                             {
-                                                                p22 = p22.GetOnPlane(plPosL);
+                                                                startPoint = startPoint.GetOnPlane(plPosL);
                                                                 Plane plPosLRev = beamM.BP.FindPlaneByNormal(plPosL.Normal.Negate(), false);
                                                                 SeatCut seatCutREV = new SeatCut(new CutInfo() { CutFaces = new List<FaceInfo>() { sideF } });
                                                                 seatCutREV.CutData.AddedFacesDuringParse.Add(baseFace);
@@ -457,9 +457,9 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.TenonCuts
                                                                 seatCutREV.RightSidePlane = rightSidePlane11;
                                                                 seatCutREV.CenterFace = sideF;
                                                                 seatCutREV.CutLenght = toll;
-                                                                seatCutREV.CutDepth = p22.DistanceTo(plPosLRev, false);
-                                                                seatCutREV.DistanceFromStart1 = p22.DistanceTo(beamM.BP.StartPlaneForDistance, true);
-                                                                seatCutREV.DistanceFromReferenceSide = p22.DistanceTo(leftSidePlane11, false);
+                                                                seatCutREV.CutDepth = startPoint.DistanceTo(plPosLRev, false);
+                                                                seatCutREV.DistanceFromStart1 = startPoint.DistanceTo(beamM.BP.StartPlaneForDistance, true);
+                                                                seatCutREV.DistanceFromReferenceSide = startPoint.DistanceTo(leftSidePlane11, false);
                                                                 if (orientation == VectorDirection.Left)
                                                                 {
                                                                     seatCutREV.Angle = baseFace.N.GetAngleOnPlane(rightSidePlane11.Normal, plPosL.Normal, false, false, true);
