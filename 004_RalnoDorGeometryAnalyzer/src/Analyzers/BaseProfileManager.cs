@@ -646,7 +646,7 @@ namespace RalnoDor.GeometryAnalyzer.Analyzers
 					{
 						leftIndex = newList.FindIndex(x =>
 						{
-							return CurveUtils.IsCurvesEqual(x, leftSide, 0.0001);
+							return CurveUtils.IsCurvesEqual(x, leftSide, CurveUtils.Tolerance);
 						});
 					}
 					catch { }
@@ -657,7 +657,7 @@ namespace RalnoDor.GeometryAnalyzer.Analyzers
 					{
 						rightIndex = newList.FindIndex(x =>
 						{
-							return CurveUtils.IsCurvesEqual(x, rightSide, 0.0001);
+							return CurveUtils.IsCurvesEqual(x, rightSide, CurveUtils.Tolerance);
 						});
 					}
 					catch { }

@@ -726,7 +726,7 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts
                                             // of 0.0001, then a bounding face matched by any edge,
                                             // and then the same two searches on the cut's own
                                             // faces.
-                                            mainFace = bf.AllBoundingFaces.Find(f => arcEdges.Any(e => FaceUtils.IsOnFace(f.F, e.AsCurve(), 0.0001)));
+                                            mainFace = bf.AllBoundingFaces.Find(f => arcEdges.Any(e => FaceUtils.IsOnFace(f.F, e.AsCurve(), CurveUtils.Tolerance)));
 
                                             //exten search for the main faces for cut (real cases showed the sketch is on cound points where arc region is started and ended and no concrete ege sketch is found but something near)
                                             if (mainFace == null)
@@ -735,7 +735,7 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts
 
                                                 if (mainFace == null)
                                                 {
-                                                    mainFace = cut.CutFaces.Find(f => arcEdges.Any(e => FaceUtils.IsOnFace(f.F, e.AsCurve(), 0.0001)));
+                                                    mainFace = cut.CutFaces.Find(f => arcEdges.Any(e => FaceUtils.IsOnFace(f.F, e.AsCurve(), CurveUtils.Tolerance)));
 
                                                     if (mainFace == null)
                                                     {

@@ -435,7 +435,7 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.SeatCuts.Hun
                                             // Duplicate projections are skipped whichever way they
                                             // run, so that connecting collinear pieces does not
                                             // double-count length.
-                                            if (!mainSideCurves.Any(x => RalnoDor.Geometry.CurveUtils.IsCurvesEqualAnyDirection(x, projected, 0.0001)))
+                                            if (!mainSideCurves.Any(x => RalnoDor.Geometry.CurveUtils.IsCurvesEqualAnyDirection(x, projected, RalnoDor.Geometry.CurveUtils.Tolerance)))
                                             {
                                                 mainSideCurves.Add(projected);
                                             }
