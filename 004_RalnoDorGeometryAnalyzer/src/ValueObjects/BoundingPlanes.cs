@@ -502,8 +502,8 @@ namespace RalnoDor.GeometryAnalyzer.ValueObjects
 
 		public bool LiesCompletelyOnSidePlane(Curve c)
 		{
-			return PlaneUtils.IsCurveOnPlane(Left, c, 0.017) || PlaneUtils.IsCurveOnPlane(Right, c, 0.017) || 
-				PlaneUtils.IsCurveOnPlane(Bottom, c, 0.017) || PlaneUtils.IsCurveOnPlane(Top, c, 0.017);
+			return PlaneUtils.IsCurveOnPlane(Left, c, PlaneUtils.TRESHOLD) || PlaneUtils.IsCurveOnPlane(Right, c, PlaneUtils.TRESHOLD) || 
+				PlaneUtils.IsCurveOnPlane(Bottom, c, PlaneUtils.TRESHOLD) || PlaneUtils.IsCurveOnPlane(Top, c, PlaneUtils.TRESHOLD);
 		}
 
 		/// <summary>
@@ -656,7 +656,7 @@ namespace RalnoDor.GeometryAnalyzer.ValueObjects
 				if (Bottom != null)
 				{
 					if (faces.Any(x => PlaneUtils.IsFaceOnPlane(x.F, Bottom, false, 0.001)) ||
-						faces.Any(x => PlaneUtils.IsPointInFrontOfPlaneByNormal(x.C, Bottom, false, 0.017)))
+						faces.Any(x => PlaneUtils.IsPointInFrontOfPlaneByNormal(x.C, Bottom, false, PlaneUtils.TRESHOLD)))
 					{
 						// A face lying on the plane is preferred. Only when no face does is a face
 						// accepted whose point C lies within TRESHOLD of the plane.
@@ -665,7 +665,7 @@ namespace RalnoDor.GeometryAnalyzer.ValueObjects
 						if (fI == null)
 						{
 							fI = faces
-								.Find(x => PlaneUtils.IsPointInFrontOfPlaneByNormal(x.C, Bottom, false, 0.017) && ProjectionUtils.PointProjectionOnPlane(Bottom, x.C).DistanceTo(x.C) < PlaneUtils.TRESHOLD);
+								.Find(x => PlaneUtils.IsPointInFrontOfPlaneByNormal(x.C, Bottom, false, PlaneUtils.TRESHOLD) && ProjectionUtils.PointProjectionOnPlane(Bottom, x.C).DistanceTo(x.C) < PlaneUtils.TRESHOLD);
 						}
 
 						if (fI != null)
@@ -680,13 +680,13 @@ namespace RalnoDor.GeometryAnalyzer.ValueObjects
 				if (Top != null)
 				{
 					if (faces.Any(x => PlaneUtils.IsFaceOnPlane(x.F, Top, false, 0.001)) ||
-					    faces.Any(x => PlaneUtils.IsPointInFrontOfPlaneByNormal(x.C, Top, false, 0.017)))
+					    faces.Any(x => PlaneUtils.IsPointInFrontOfPlaneByNormal(x.C, Top, false, PlaneUtils.TRESHOLD)))
 					{
 						fI = faces.Find(x => PlaneUtils.IsFaceOnPlane(x.F, Top, false, 0.001));
 
 						if (fI == null)
 						{
-							fI = faces.Find(x => PlaneUtils.IsPointInFrontOfPlaneByNormal(x.C, Top, false, 0.017) && ProjectionUtils.PointProjectionOnPlane(Top, x.C).DistanceTo(x.C) < PlaneUtils.TRESHOLD);
+							fI = faces.Find(x => PlaneUtils.IsPointInFrontOfPlaneByNormal(x.C, Top, false, PlaneUtils.TRESHOLD) && ProjectionUtils.PointProjectionOnPlane(Top, x.C).DistanceTo(x.C) < PlaneUtils.TRESHOLD);
 						}
 
 						if (fI != null)
@@ -701,13 +701,13 @@ namespace RalnoDor.GeometryAnalyzer.ValueObjects
 				if (Back != null)
 				{
 					if (faces.Any(x => PlaneUtils.IsFaceOnPlane(x.F, Back, false, 0.001)) ||
-						faces.Any(x => PlaneUtils.IsPointInFrontOfPlaneByNormal(x.C, Back, false, 0.017)))
+						faces.Any(x => PlaneUtils.IsPointInFrontOfPlaneByNormal(x.C, Back, false, PlaneUtils.TRESHOLD)))
 					{
 						fI = faces.Find(x => PlaneUtils.IsFaceOnPlane(x.F, Back, false, 0.001));
 
 						if (fI == null)
 						{
-							fI = faces.Find(x => PlaneUtils.IsPointInFrontOfPlaneByNormal(x.C, Back, false, 0.017) && ProjectionUtils.PointProjectionOnPlane(Back, x.C).DistanceTo(x.C) < PlaneUtils.TRESHOLD);
+							fI = faces.Find(x => PlaneUtils.IsPointInFrontOfPlaneByNormal(x.C, Back, false, PlaneUtils.TRESHOLD) && ProjectionUtils.PointProjectionOnPlane(Back, x.C).DistanceTo(x.C) < PlaneUtils.TRESHOLD);
 						}
 
 						if (fI != null)
@@ -722,13 +722,13 @@ namespace RalnoDor.GeometryAnalyzer.ValueObjects
 				if (Front != null)
 				{
 					if (faces.Any(x => PlaneUtils.IsFaceOnPlane(x.F, Front, false, 0.001)) ||
-						faces.Any(x => PlaneUtils.IsPointInFrontOfPlaneByNormal(x.C, Front, false, 0.017)))
+						faces.Any(x => PlaneUtils.IsPointInFrontOfPlaneByNormal(x.C, Front, false, PlaneUtils.TRESHOLD)))
 					{
 						fI = faces.Find(x => PlaneUtils.IsFaceOnPlane(x.F, Front, false, 0.001));
 
 						if (fI == null)
 						{
-							fI = faces.Find(x => PlaneUtils.IsPointInFrontOfPlaneByNormal(x.C, Front, false, 0.017) && ProjectionUtils.PointProjectionOnPlane(Front, x.C).DistanceTo(x.C) < PlaneUtils.TRESHOLD);
+							fI = faces.Find(x => PlaneUtils.IsPointInFrontOfPlaneByNormal(x.C, Front, false, PlaneUtils.TRESHOLD) && ProjectionUtils.PointProjectionOnPlane(Front, x.C).DistanceTo(x.C) < PlaneUtils.TRESHOLD);
 						}
 
 						if (fI != null)
@@ -873,8 +873,8 @@ namespace RalnoDor.GeometryAnalyzer.ValueObjects
 
 		public bool LineLiesOnSidePlane(Curve c)
 		{
-					return PlaneUtils.IsCurveOnPlane(Back, c, 0.017) || PlaneUtils.IsCurveOnPlane(Front, c, 0.017) || 
-						PlaneUtils.IsCurveOnPlane(Bottom, c, 0.017) || PlaneUtils.IsCurveOnPlane(Top, c, 0.017);
+					return PlaneUtils.IsCurveOnPlane(Back, c, PlaneUtils.TRESHOLD) || PlaneUtils.IsCurveOnPlane(Front, c, PlaneUtils.TRESHOLD) || 
+						PlaneUtils.IsCurveOnPlane(Bottom, c, PlaneUtils.TRESHOLD) || PlaneUtils.IsCurveOnPlane(Top, c, PlaneUtils.TRESHOLD);
 		}
 
 		public Curve FindOuterCurveByPriority(List<Curve> curves)
@@ -918,7 +918,7 @@ namespace RalnoDor.GeometryAnalyzer.ValueObjects
 				// The hit point must lie behind both perpendicular planes, and within
 				// distanceTolerance of each of them. With the default tolerance of 0, it must lie
 				// on both planes.
-				tableSideIntersection = !PlaneUtils.IsPointInFrontOfPlaneByNormal(inPt, Top, true, 0.017) && !PlaneUtils.IsPointInFrontOfPlaneByNormal(inPt, Bottom, true, 0.017);
+				tableSideIntersection = !PlaneUtils.IsPointInFrontOfPlaneByNormal(inPt, Top, true, PlaneUtils.TRESHOLD) && !PlaneUtils.IsPointInFrontOfPlaneByNormal(inPt, Bottom, true, PlaneUtils.TRESHOLD);
 				if (tableSideIntersection)
 				{
 					tableSideIntersection = DoubleUtilities.IsLessOrEqual(ProjectionUtils.PointProjectionOnPlane(Top, inPt).DistanceTo(inPt), distanceTolerance) && DoubleUtilities.IsLessOrEqual(ProjectionUtils.PointProjectionOnPlane(Bottom, inPt).DistanceTo(inPt), distanceTolerance);
@@ -933,7 +933,7 @@ namespace RalnoDor.GeometryAnalyzer.ValueObjects
 				{
 					inPt = intTop != null ? intTop : intBottom;
 
-					tableSideIntersection = !PlaneUtils.IsPointInFrontOfPlaneByNormal(inPt, Back, true, 0.017) && !PlaneUtils.IsPointInFrontOfPlaneByNormal(inPt, Front, true, 0.017);
+					tableSideIntersection = !PlaneUtils.IsPointInFrontOfPlaneByNormal(inPt, Back, true, PlaneUtils.TRESHOLD) && !PlaneUtils.IsPointInFrontOfPlaneByNormal(inPt, Front, true, PlaneUtils.TRESHOLD);
 
 					if (tableSideIntersection)
 					{
@@ -1016,7 +1016,7 @@ namespace RalnoDor.GeometryAnalyzer.ValueObjects
 				{
 					// Returns the first point that satisfies the per-plane test for every plane.
 					// An empty or null list gives null.
-					return points.Find(p => AllPlanes.All(plane => !PlaneUtils.IsPointInFrontOfPlaneByNormal(p, plane, false, 0.017)));
+					return points.Find(p => AllPlanes.All(plane => !PlaneUtils.IsPointInFrontOfPlaneByNormal(p, plane, false, PlaneUtils.TRESHOLD)));
 				}
 			}
 			catch
@@ -1031,7 +1031,7 @@ namespace RalnoDor.GeometryAnalyzer.ValueObjects
 		/// A point counts as inside when it is in front of none of the planes. An empty plane set
 		/// therefore accepts any non-null point, while a null point, or any exception, gives false.
 		/// </summary>
-		public bool IsPointInside(XYZ p, bool checkOnPlane = true, double treshold = 0.017)
+		public bool IsPointInside(XYZ p, bool checkOnPlane = true, double treshold = PlaneUtils.TRESHOLD)
         {
 			try
             {
