@@ -220,7 +220,7 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.BeamParsers
                 // are kept.
                 List<Element> elements = parsedElement.FindElementsByBeamBoundingBox();
                 if (!elements.IsNullOrEmptyIList())
-                    return elements.FindAll(e => parsedElement.BP.IsPointInside(e.GetLocationPointPoint(), true, 0.017));
+                    return elements.FindAll(e => parsedElement.BP.IsPointInside(e.GetLocationPointPoint(), true, RalnoDor.Geometry.PlaneUtils.TRESHOLD));
             }
             catch { }
             // Reached when the prefilter finds nothing or a location lookup throws, so callers

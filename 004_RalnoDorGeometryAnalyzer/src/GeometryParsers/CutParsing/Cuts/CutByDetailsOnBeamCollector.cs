@@ -72,7 +72,7 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts
                             handledElements.Add(element);
                         }
                         else if (DovtailRectangleMortiseByDetailCutParser.IsDovtailRectangleMortiseElement(element as FamilyInstance)
-                            && (element.HostId() != parsedBeam.E.Id.IntegerValue || parsedBeam.BP.IsPointInside((element as FamilyInstance).GetLocationPointByConnector(), true, 17.0 / 1000.0)))
+                            && (element.HostId() != parsedBeam.E.Id.IntegerValue || parsedBeam.BP.IsPointInside((element as FamilyInstance).GetLocationPointByConnector(), true, PlaneUtils.TRESHOLD)))
                         {
                             XYZ detailLocationPoint = (element as FamilyInstance).GetLocationPointByConnector();
                             XYZ detailNormal = (element as FamilyInstance).GetDetailNormal();

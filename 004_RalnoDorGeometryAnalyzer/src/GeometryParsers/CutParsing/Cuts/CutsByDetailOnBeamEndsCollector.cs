@@ -93,7 +93,7 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts
                             // 0.0170 is the tolerance passed to the bounding-shape containment
                             // test, in Revit internal units (feet). A detail hosted elsewhere is
                             // kept only if its point lies within this beam's shape.
-                            if (location != null && parsedBeam.BP.IsPointInside(location, true, 0.0170))
+                            if (location != null && parsedBeam.BP.IsPointInside(location, true, PlaneUtils.TRESHOLD))
                             {
                                 //Определяем левый деталь или правый;
 
@@ -163,7 +163,7 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts
                             // Rectangle dovetails and tenon mortises take their point from a
                             // connector. The other families use the instance's location point.
                             XYZ location = fi.GetLocationPointByConnector();
-                            if (location != null && parsedBeam.BP.IsPointInside(location, true, 0.0170))
+                            if (location != null && parsedBeam.BP.IsPointInside(location, true, PlaneUtils.TRESHOLD))
                             {
                                 //определим левый или правый конец
                                 CutsByDetailsHelperUtils.GetDetailLenghtDirection(fi);
@@ -227,7 +227,7 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts
                         if (fi.Host?.Id != parsedBeam.E.Id)
                         {
                             XYZ location = fi.GetLocationPointByConnector();
-                            if (location != null && parsedBeam.BP.IsPointInside(location, true, 0.0170))
+                            if (location != null && parsedBeam.BP.IsPointInside(location, true, PlaneUtils.TRESHOLD))
                             {
                                 //Определяем левый деталь или правый;
 

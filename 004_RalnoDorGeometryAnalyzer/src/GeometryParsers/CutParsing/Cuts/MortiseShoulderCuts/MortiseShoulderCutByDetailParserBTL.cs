@@ -67,7 +67,7 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.MortiseShoul
                                 XYZ cutAxisPoint = geometryElement.GetLocationPointByConnector();
                                 // The connector location must lie inside the beam, with a
                                 // tolerance of 0.017, or the detail is skipped.
-                                if (cutAxisPoint != null && element.BP.IsPointInside(cutAxisPoint, true, 0.017))
+                                if (cutAxisPoint != null && element.BP.IsPointInside(cutAxisPoint, true, PlaneUtils.TRESHOLD))
                                 {
                                     XYZ cutLengthDirection = geometryElement.GetDetailLenghtDirection();
                                     // A CNC Angle of π means the detail runs the other way along
@@ -286,7 +286,7 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.MortiseShoul
                             {
                                 double bevel = cncDepth * Math.Tan(Math.Abs(cncRotation));
                                 XYZ cutAxisPoint = geometryElement.GetLocationPointByConnector();
-                                if (cutAxisPoint != null && element.BP.IsPointInside(cutAxisPoint, true, 0.017))
+                                if (cutAxisPoint != null && element.BP.IsPointInside(cutAxisPoint, true, PlaneUtils.TRESHOLD))
                                 {
                                     XYZ cutLengthDirection = geometryElement.GetDetailLenghtDirection();
                                     if (DoubleUtilities.IsDoublesEqual(cncAngle, Math.PI))

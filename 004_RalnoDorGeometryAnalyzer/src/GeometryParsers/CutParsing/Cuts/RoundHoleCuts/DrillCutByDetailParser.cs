@@ -52,7 +52,7 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.RoundHoleCut
                     {
                         // Check if detail is inside parent element
                         // or it is sub component of other element
-                        if (element.BP.IsPointInside(detailLocation, true, 0.017)
+                        if (element.BP.IsPointInside(detailLocation, true, PlaneUtils.TRESHOLD)
                             ||
                             SubComponentsUtils.IsSubcomponent(element.E as FamilyInstance, drillDetail))
                         {

@@ -47,7 +47,7 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.SeatCuts
                     // The detail must sit on or inside the beam, with a tolerance of 0.017 in
                     // model units. Points on the faces count as inside, since a lap detail is
                     // usually placed on a face.
-                    if (insertionPoint is not null && element.BP.IsPointInside(insertionPoint, detectOnPlanes: true, tolerance: 0.017))//sheck if have right coordinates
+                    if (insertionPoint is not null && element.BP.IsPointInside(insertionPoint, detectOnPlanes: true, tolerance: PlaneUtils.TRESHOLD))//sheck if have right coordinates
                     {
                         var dirLength = transform.OfVector(CutsByDetailsHelperUtils.GetDetailLenghtDirection(cutting));
                         var dirWidth = transform.OfVector(CutsByDetailsHelperUtils.GetDetailWidthDirection(cutting));

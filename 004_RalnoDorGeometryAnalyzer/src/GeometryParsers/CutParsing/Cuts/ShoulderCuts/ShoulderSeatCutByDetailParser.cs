@@ -40,7 +40,7 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.ShoulderCuts
                 }
 
                 XYZ dP_lp = CutsByDetailsHelperUtils.GetLocationPointByConnector(fi);
-                if(dP_lp == null || !element.BP.IsPointInside(dP_lp, true, 0.017))
+                if(dP_lp == null || !element.BP.IsPointInside(dP_lp, true, PlaneUtils.TRESHOLD))
                 {
                     return res;
                 }

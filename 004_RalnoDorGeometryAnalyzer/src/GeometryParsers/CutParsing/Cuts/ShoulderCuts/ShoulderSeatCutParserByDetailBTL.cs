@@ -54,7 +54,7 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.ShoulderCuts
                 XYZ dP_lp = CutsByDetailsHelperUtils.GetLocationPointByConnector(fi);
                 // The detail point must lie inside the beam, within a tolerance of 0.017 in model
                 // units.
-                if (dP_lp == null || !element.BP.IsPointInside(dP_lp, true, 0.017))
+                if (dP_lp == null || !element.BP.IsPointInside(dP_lp, true, PlaneUtils.TRESHOLD))
                 {
                     return res;
                 }

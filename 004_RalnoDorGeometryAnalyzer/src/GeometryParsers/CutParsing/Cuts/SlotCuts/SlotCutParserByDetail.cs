@@ -65,7 +65,7 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.SlotCuts
 
                         // The 0.017 tolerance lets a point lying just on the beam surface still
                         // count as inside.
-                        if (cutLocal != null && element.BP.IsPointInside(cutLocal, true, 0.017))
+                        if (cutLocal != null && element.BP.IsPointInside(cutLocal, true, PlaneUtils.TRESHOLD))
                         {
                             // The slot's feed direction is Facing crossed with Hand; a zero result
                             // means the two vectors are parallel, so the orientation is unusable.
