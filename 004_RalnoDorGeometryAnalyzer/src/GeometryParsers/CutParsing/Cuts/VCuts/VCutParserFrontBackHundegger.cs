@@ -80,33 +80,33 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.VCuts
 
                                     // FenceSide and FenceOpSide both map to a FenceSide reference;
                                     // every other position maps to TableSide.
-                                    CutPosition AstreahSide1 = position == CutPosition.FenceOpSide || (CutPosition.FenceSide == position) ? CutPosition.FenceSide : CutPosition.TableSide;
+                                    CutPosition referenceSide1 = position == CutPosition.FenceOpSide || (CutPosition.FenceSide == position) ? CutPosition.FenceSide : CutPosition.TableSide;
                                     // The second reference side is taken at right angles to the
                                     // first: TopSide for TableSide, FenceSide otherwise.
-                                    CutPosition side1 = AstreahSide1 == CutPosition.TableSide ? CutPosition.TopSide : CutPosition.FenceSide;
+                                    CutPosition side1 = referenceSide1 == CutPosition.TableSide ? CutPosition.TopSide : CutPosition.FenceSide;
 
-                                    Plane AstreahSide1Plane = beamM.BP.GetBoundingPlaneByPosition(AstreahSide1);
-                                    Plane AstreahSide1PlaneOp = beamM.BP.FindPlaneByNormal(AstreahSide1Plane.Normal.Negate());
+                                    Plane referenceSide1Plane = beamM.BP.GetBoundingPlaneByPosition(referenceSide1);
+                                    Plane referenceSide1PlaneOp = beamM.BP.FindPlaneByNormal(referenceSide1Plane.Normal.Negate());
                                     Plane Side1Plane = beamM.BP.GetBoundingPlaneByPosition(side1);
                                     Plane Side1PlaneOp = beamM.BP.FindPlaneByNormal(Side1Plane.Normal.Negate());
 
-                                    if (AstreahSide1Plane != null && Side1Plane != null)
+                                    if (referenceSide1Plane != null && Side1Plane != null)
                                     {
                                         // Faces are re-ordered along the reference-side normal so
                                         // that index 0 is always the reference face and index 1
                                         // the side face, whatever order the input had.
-                                        cut.CutFaces = FaceInfo.OrderFacesByDirectionByFaceCenterCorrect(cut.CutFaces, beamM.Start_P_by_Solids(), AstreahSide1Plane.Normal);
-                                        FaceInfo fiAstreah = cut.CutFaces[0];
+                                        cut.CutFaces = FaceInfo.OrderFacesByDirectionByFaceCenterCorrect(cut.CutFaces, beamM.Start_P_by_Solids(), referenceSide1Plane.Normal);
+                                        FaceInfo fiReference = cut.CutFaces[0];
                                         FaceInfo fiSide1 = cut.CutFaces[1];
                                         XYZ normalFrontSect = null;
                                         XYZ normalBackSect = null;
-                                        FaceInfo.GetVectorsOnConnectedFaces(fiAstreah, fiSide1, out normalFrontSect, out normalBackSect, beamM.E.Document.Application.ShortCurveTolerance);
+                                        FaceInfo.GetVectorsOnConnectedFaces(fiReference, fiSide1, out normalFrontSect, out normalBackSect, beamM.E.Document.Application.ShortCurveTolerance);
 
                                         VCutOperation rc = new VCutOperation(cut);
                                         // Orientation points away from the cut end: a Left-end cut
                                         // gets Right, and a Right-end cut gets Left.
                                         rc.Orientation = cutEndPatch == CutPosition.Left ? VectorDirection.Right : VectorDirection.Left;
-                                        rc.ReferenceSide1 = AstreahSide1;
+                                        rc.ReferenceSide1 = referenceSide1;
 
                                         // The edge is extended to meet Side1; that meeting point
                                         // is the cut centre used for every distance below.
@@ -114,7 +114,7 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.VCuts
                                         if (cutCenter != null)
                                         {
                                             rc.DistanceFromStart1 = cutCenter.DistanceFromStart(beamM.BP.StartPlaneForDistance);
-                                            rc.CutCenterDistanceFromRightSide = cutCenter.DistanceTo(ProjectionUtils.PointProjectionOnPlane(AstreahSide1Plane, cutCenter));
+                                            rc.CutCenterDistanceFromRightSide = cutCenter.DistanceTo(ProjectionUtils.PointProjectionOnPlane(referenceSide1Plane, cutCenter));
 
                                             Line cutLine = LineUtils.LengthenLineToPoint(edge.AsCurve() as Line, cutCenter);
                                             if (cutLine != null)
@@ -128,13 +128,13 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.VCuts
                                                     // sense.
                                                     if (cutEndPatch == CutPosition.Left)
                                                     {
-                                                        rc.Angle1 = planeEndPatch.Normal.Negate().AngleOnPlaneTo(direction, AstreahSide1Plane.Normal);
-                                                        rc.Angle2 = planeEndPatch.Normal.Negate().AngleOnPlaneTo(direction, AstreahSide1Plane.Normal);
+                                                        rc.Angle1 = planeEndPatch.Normal.Negate().AngleOnPlaneTo(direction, referenceSide1Plane.Normal);
+                                                        rc.Angle2 = planeEndPatch.Normal.Negate().AngleOnPlaneTo(direction, referenceSide1Plane.Normal);
                                                     }
                                                     else
                                                     {
-                                                        rc.Angle1 = planeEndPatch.Normal.AngleOnPlaneTo(direction.Negate(), AstreahSide1Plane.Normal.Negate());
-                                                        rc.Angle2 = planeEndPatch.Normal.AngleOnPlaneTo(direction.Negate(), AstreahSide1Plane.Normal.Negate());
+                                                        rc.Angle1 = planeEndPatch.Normal.AngleOnPlaneTo(direction.Negate(), referenceSide1Plane.Normal.Negate());
+                                                        rc.Angle2 = planeEndPatch.Normal.AngleOnPlaneTo(direction.Negate(), referenceSide1Plane.Normal.Negate());
                                                     }
 
                                                     // A second reference direction is taken where the
