@@ -170,9 +170,8 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.RectangularH
                 if (!CollectionUtils.IsNullOrEmptyIList(curvesOnCutPositionPlane)
                     && CurveUtils.IsRectangular(curvesOnCutPositionPlane))
                 {
-                    var cpP = ProjectionUtils
+                    curvesOnCutPositionPlane = ProjectionUtils
                     .CurvesProjectionOnPlane(cutPositionPlane, curvesOnCutPositionPlane);
-                    curvesOnCutPositionPlane = cpP;
                     return curvesOnCutPositionPlane;
                 }
             }
