@@ -105,7 +105,7 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.Cuts
                 {
                     if (detailFi.Symbol.Family.Name.ToLower() == "cnc command")
                     {
-                        if (host.BP.IsPointInside(GetLocationPointByConnector(detailFi), true, 0.017))
+                        if (host.BP.IsPointInside(GetLocationPointByConnector(detailFi), true, PlaneUtils.TRESHOLD))
                         {
                             return true;
                         }
