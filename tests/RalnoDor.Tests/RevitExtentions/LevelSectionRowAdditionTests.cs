@@ -13,6 +13,23 @@ namespace RalnoDor.Tests.RevitExtentions
     /// </summary>
     public class LevelSectionRowAdditionTests
     {
+        /// <summary>
+        /// A table of the elements with their level sections, after the document's level rows are added to it.
+        /// </summary>
+        private static DataTable AddLevelSectionRows(Document document, params (Element Element, string Section)[] rows)
+        {
+            var table = new DataTable();
+            table.Columns.Add("ElementObject", typeof(object));
+            table.Columns.Add("LevelSection");
+            foreach (var row in rows)
+                table.Rows.Add(row.Element, row.Section);
+            var uiApp = new UIApplication();
+            uiApp.ActiveUIDocument = new UIDocument(uiApp, document);
+
+            RowAddition.AddLevelSelectionRows(ref table, uiApp);
+            return table;
+        }
+
         [Fact]
         public void AnElementGetsARowForEachFurtherLevelItSpans()
         {
@@ -21,15 +38,8 @@ namespace RalnoDor.Tests.RevitExtentions
             document.AddElement(new View3D());
             var low = document.AddElement(new Wall() { LevelId = levels[1].Id }).WithBox(XYZ.Zero, new XYZ(5, 1, 15));
             var high = document.AddElement(new Wall() { LevelId = levels[1].Id }).WithBox(new XYZ(0, 0, 12), new XYZ(5, 1, 25));
-            var table = new DataTable();
-            table.Columns.Add("ElementObject", typeof(object));
-            table.Columns.Add("LevelSection");
-            table.Rows.Add(low, "");
-            table.Rows.Add(high, "L10");
-            var uiApp = new UIApplication();
-            uiApp.ActiveUIDocument = new UIDocument(uiApp, document);
 
-            RowAddition.AddLevelSelectionRows(ref table, uiApp);
+            var table = AddLevelSectionRows(document, (low, ""), (high, "L10"));
 
             // A row without a section takes the element's level; a copy naming the row's own section is dropped.
             Assert.Equal(new[] { "0 L0", "1 L10", "0 L10", "1 L20" }, table.Rows.Cast<DataRow>().Select(x => (x[0] == high ? 1 : 0) + " " + x[1]));
@@ -43,15 +53,8 @@ namespace RalnoDor.Tests.RevitExtentions
             document.AddElement(new View3D());
             var hidden = document.AddElement(new Wall() { LevelId = levels[0].Id });
             var wall = document.AddElement(new Wall() { LevelId = levels[0].Id }).WithBox(XYZ.Zero, new XYZ(5, 1, 15));
-            var table = new DataTable();
-            table.Columns.Add("ElementObject", typeof(object));
-            table.Columns.Add("LevelSection");
-            table.Rows.Add(hidden, "");
-            table.Rows.Add(wall, "");
-            var uiApp = new UIApplication();
-            uiApp.ActiveUIDocument = new UIDocument(uiApp, document);
 
-            RowAddition.AddLevelSelectionRows(ref table, uiApp);
+            var table = AddLevelSectionRows(document, (hidden, ""), (wall, ""));
 
             Assert.Equal(new[] { "1 L0", "0 L0", "0 L10" }, table.Rows.Cast<DataRow>().Select(x => (x[0] == hidden ? 1 : 0) + " " + x[1]));
         }
