@@ -376,8 +376,9 @@ namespace RalnoDor.ElementUtils
                         }
                         catch
                         {
-                            // Added in case current culture gives error
-                            dictionary = GetFloorTypesDictionary(doc);
+                            // Where the alphanumeric sort fails, the keys are sorted by their
+                            // characters' codes, which cannot fail.
+                            dictionary = dictionary.OrderBy(x => x.Key, StringComparer.Ordinal).ToDictionary(x => x.Key, y => y.Value);
                         }
 
                     }

@@ -188,6 +188,9 @@ namespace RalnoDor.Tests.ElementUtils
             _document.AddElement(new FloorType() { Name = "Base", IsFoundationSlab = true });
 
             Assert.Equal(new[] { "Slab 2", "Slab 10" }, FloorUtils.GetFloorTypesDictionary(_document).Keys);
+            // A number too long for the alphanumeric sort: the names are sorted by their characters.
+            _document.AddElement(new FloorType() { Name = "Slab 100000000000000000000000000000" });
+            Assert.Equal(new[] { "Slab 10", "Slab 100000000000000000000000000000", "Slab 2" }, FloorUtils.GetFloorTypesDictionary(_document).Keys);
         }
 
         [Fact]
