@@ -35,7 +35,7 @@ namespace RalnoDor.Tests.GeometryAnalyzer
     {
         private const double W = 0.1, H = 0.15;
 
-        private static IParsedElement CutBeam(out List<FaceInfo> faces, double tip, bool blind = false)
+        private static IParsedElement CutBeam(out List<FaceInfo> faces, double tip, bool blind = false, bool halves = false)
         {
             var document = new Document();
             var beam = Framing.Beam(document, P(0, 0, 0), P(4, 0, 0));
@@ -52,9 +52,11 @@ namespace RalnoDor.Tests.GeometryAnalyzer
             var vDown = Face(P(0, -W, tip), P(0, W, tip), P(0.1, W, -H), P(0.1, -W, -H));
             var end = Face(P(3.8, -W, -H), P(3.8, W, -H), P(4, W, H), P(4, -W, H));
             var drill = new CylindricalFace(P(2.5, 0, 0), XYZ.BasisZ, P(0.04, 0, 0), Circle(H), Circle(blind ? 0 : -H));
+            CylindricalFace Half(double y) => new CylindricalFace(P(2.5, 0, 0), XYZ.BasisZ, P(0.04, 0, 0), CurveLoop.Create(new List<Curve>() { Arc.Create(P(2.46, 0, H), P(2.54, 0, H), P(2.5, y, H)),
+                Line.CreateBound(P(2.54, 0, H), P(2.54, 0, 0)), Arc.Create(P(2.54, 0, 0), P(2.46, 0, 0), P(2.5, y, 0)), Line.CreateBound(P(2.46, 0, 0), P(2.46, 0, H)) }));
             var floor = new PlanarFace(CurveLoop.Create(new List<Curve>() { Arc.Create(P(2.54, 0, 0), P(2.46, 0, 0), P(2.5, 0.04, 0)), Arc.Create(P(2.46, 0, 0), P(2.54, 0, 0), P(2.5, -0.04, 0)) }));
             var pocket = Walls(3, 3.3, 0.1, H).Append(Face(P(3, -0.05, 0.1), P(3.3, -0.05, 0.1), P(3.3, 0.05, 0.1), P(3, 0.05, 0.1)));
-            beam.SetGeometry(new GeometryElement(new[] { new Solid(new Face[] { top, bottom, front, back, vUp, vDown, end }.Concat(Walls(1, 1.4, -H, H)).Concat(blind ? new Face[] { drill, floor } : new Face[] { drill }).Concat(pocket).ToList()) }));
+            beam.SetGeometry(new GeometryElement(new[] { new Solid(new Face[] { top, bottom, front, back, vUp, vDown, end }.Concat(Walls(1, 1.4, -H, H)).Concat(halves ? new Face[] { Half(0.04), Half(-0.04), floor } : blind ? new Face[] { drill, floor } : new Face[] { drill }).Concat(pocket).ToList()) }));
 
             var parsed = Framing.Parse(beam);
             faces = parsed.Faces.ToList();
@@ -111,10 +113,10 @@ namespace RalnoDor.Tests.GeometryAnalyzer
 
         private static double R(double value) => System.Math.Round(value, 6);
 
-        private static List<CutInfo> PreCollected(out IParsedElement parsed, bool lap = false, bool acrossTop = false, bool slot = false, double tip = 0, bool blind = false)
+        private static List<CutInfo> PreCollected(out IParsedElement parsed, bool lap = false, bool acrossTop = false, bool slot = false, double tip = 0, bool blind = false, bool halves = false)
         {
             List<FaceInfo> faces = null;
-            var element = parsed = slot ? SlotBeam(out faces, acrossTop) : lap ? LapBeam(out faces, acrossTop) : CutBeam(out faces, tip, blind);
+            var element = parsed = slot ? SlotBeam(out faces, acrossTop) : lap ? LapBeam(out faces, acrossTop) : CutBeam(out faces, tip, blind, halves);
             var cuts = new CutsPrecollector(new DocumentContainer(parsed.Doc)).CollectPossibleCuts(parsed, faces);
             cuts.ForEach(x => x.HostSolidData = element);
             return cuts;
@@ -204,6 +206,27 @@ namespace RalnoDor.Tests.GeometryAnalyzer
             var hundegger = (DrillCut)new RoundCutParserHundeggerWithLeftRight().Calculate(parsed, hole).Single();
 
             Assert.Equal(new[] { (CutType.RoundHole, 0.08, H), (CutType.RoundHole, 0.08, H) }, new[] { general, hundegger }.Select(x => (x.Type, R(x.Diameter), R(x.Depth))));
+        }
+
+        [Fact]
+        public void AHoleOfTwoHalfCylindersIsSplitFromItsCutAndTheCutIsKeptOnce()
+        {
+            var cuts = PreCollected(out _, blind: true, halves: true);
+
+            Assert.Equal(2, cuts.Single(x => x.Type == CutType.RoundHole).CutFaces.Count);
+            Assert.Equal(cuts.Count, cuts.Distinct().Count());
+        }
+
+        [Fact]
+        public void TwoFacesOfNoKnownSideMakingAVKeepTheirFaces()
+        {
+            var parsed = CutBeam(out var faces, 0);
+            // The V's faces, at the left end, slanted up and down.
+            parsed.BF.UndefinedSideBoundingFaces.AddRange(faces.FindAll(x => x.F is PlanarFace p && System.Math.Abs(p.FaceNormal.X) > 0.1 && p.Origin.X < 1));
+
+            var cuts = new CutsPrecollector(new DocumentContainer(parsed.Doc)).CollectPossibleCuts(parsed, faces);
+
+            Assert.Equal((CutPosition.Left, 2), cuts.Where(x => x.Type == CutType.VCut).Select(x => (x.Position, x.CutFaces.Count)).Single());
         }
         [Fact]
         public void CleanCutVendorsMeasureTheSlantedEndAndNotALap()

@@ -230,10 +230,9 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts
                                 cutInfo.Position = CutPosition.Right;
                             }
                             cutInfo.MainFace = bf.UndefinedSideBoundingFaces[0];
-                            // The cut shares the very list object held by
-                            // bf.UndefinedSideBoundingFaces. Later RemoveAll and Clear calls on
-                            // that list therefore change this cut's faces too.
-                            cutInfo.CutFaces = bf.UndefinedSideBoundingFaces;
+                            // The cut takes a copy of the list, so the later RemoveAll and
+                            // Clear calls on bf.UndefinedSideBoundingFaces leave its faces.
+                            cutInfo.CutFaces = bf.UndefinedSideBoundingFaces.ToList();
                             result.Add(cutInfo);
                         }
                     }
@@ -865,9 +864,8 @@ namespace RalnoDor.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts
 
                                     cut.CutFaces.RemoveAll(x => oFaces.Any(y => y.GUID == x.GUID));
 
-                                    // The parent cut is added once for each hole group found, and
-                                    // once more by the caller after this method returns.
-                                    newCuts.Add(cut);
+                                    // The parent cut is added once, by the caller after this
+                                    // method returns.
                                 }
                             }
                         }
