@@ -136,6 +136,10 @@ namespace RalnoDor.Tests.Repository
 
             repository.Delete(null);
             Assert.Empty(repository.Get("layout"));
+
+            // A file that cannot be written is reported, not taken for saved.
+            Directory.CreateDirectory(PathOf("taken.xml"));
+            Assert.ThrowsAny<Exception>(() => new XmlFileRepositoryWithMaybe<Layout>(PathOf("taken.xml"), new XmlFullReaderWithMaybe<Layout>(PathOf("taken.xml"))).Save(new Layout()));
         }
 
         [Fact]

@@ -50,15 +50,15 @@ namespace RalnoDor.Repository.Data.Xml.Implemantations
             return Maybe<T>.Some(item);
         }
 
+        /// <summary>
+        /// A write that fails is thrown to the caller.
+        /// </summary>
         public void SerializeItem(T item, string fullPath)
         {
             var path = fullPath;
             CreateDirectoryIfNotExist(path);
 
-            try
-            {
-                Serializer.SerializeXml(item, path);
-            } catch { }
+            Serializer.SerializeXml(item, path);
         }
 
         void CreateDirectoryIfNotExist(string fullPath)
