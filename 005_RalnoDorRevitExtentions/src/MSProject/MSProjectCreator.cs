@@ -64,8 +64,10 @@ namespace RalnoDor.Revit.Extentions.MSProject
             {
                 string pathKey = null;
                 // Hours to whole minutes, truncated: 2.75 gives 165. Parsing relies on the culture
-                // set in Create. Rows under one minute are skipped entirely.
-                int duration = (int)(double.Parse(dr["Duration"].ToString()) * 60.0);
+                // set in Create. Rows under one minute, or with no number of hours, are skipped
+                // entirely.
+                double.TryParse(dr["Duration"].ToString(), out double durationHours);
+                int duration = (int)(durationHours * 60.0);
                 if (duration <= 0)
                 {
                     continue;
@@ -114,14 +116,16 @@ namespace RalnoDor.Revit.Extentions.MSProject
                                 int hours = duration / 60;
                                 int minutes = duration % 60;
                                 newNode.RemainingDuration = "PT" + hours.ToString() + "H" + minutes.ToString() + "M" + "0S";
+                                // A row with no number for its cost costs nothing.
+                                decimal.TryParse(dr["Cost"].ToString(), out decimal cost);
                                 newNode.RemainingCostSpecified = true;
-                                newNode.RemainingCost = (decimal.Parse(dr["Cost"].ToString()) * 100);
+                                newNode.RemainingCost = (cost * 100);
 
                                 newNode.CostSpecified = true;
-                                newNode.Cost = (decimal.Parse(dr["Cost"].ToString())) * 100;
+                                newNode.Cost = cost * 100;
 
                                 newNode.FixedCostSpecified = true;
-                                newNode.FixedCost = ((float.Parse(dr["Cost"].ToString()))) * 100;
+                                newNode.FixedCost = (float)cost * 100;
                             }
                             else
                             {

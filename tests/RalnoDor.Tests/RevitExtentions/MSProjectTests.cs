@@ -63,6 +63,19 @@ namespace RalnoDor.Tests.RevitExtentions
         }
 
         [Fact]
+        public void ARowWithoutADurationIsLeftOutAndOneWithoutACostCostsNothing()
+        {
+            var creator = new MSProjectCreator(Table(
+                new object[] { "L1", "Walls", "Basic", "W1", "200", "", "10", "1" },
+                new object[] { "L1", "Walls", "Basic", "W2", "200", "1", "", "1" }), new[] { "Level", "Category", "Family", "Mark+Type" });
+
+            var project = creator.Create();
+
+            Assert.Equal(new[] { "L1", "Walls", "Basic", "W2 200" }, project.Tasks.Select(x => x.Name));
+            Assert.Equal(0m, project.Tasks[3].Cost);
+        }
+
+        [Fact]
         public void ATableWithoutTheGroupingColumnsIsRefused()
         {
             var table = Table();
