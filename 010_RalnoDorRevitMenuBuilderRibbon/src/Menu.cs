@@ -206,8 +206,12 @@ namespace RalnoDor.Revit.MenuBuilder.Ribbon
                     {
                         var pulldowItem = GetPullDownItem(item);
 
-                        // The name from the rebuilt pull-down is used. This is null if that
-                        // pull-down had no name.
+                        // A pull-down without a name is not built, so it is left out of the
+                        // stack and takes no slot.
+                        if (pulldowItem == null)
+                            continue;
+
+                        // The name from the rebuilt pull-down is used.
                         parentName = pulldowItem.Name;
 
                         result.Items.Add(pulldowItem);

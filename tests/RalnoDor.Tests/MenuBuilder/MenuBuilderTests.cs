@@ -90,7 +90,8 @@ namespace RalnoDor.Tests.MenuBuilder
             {
                 Name = "Stack",
                 ShowMenuItemTitle = false,
-                Items = new List<IMenuItem>() { _menu.CreatePushItem<PrintCommand>(), _menu.CreatePushItem<SaveCommand>() }
+                // A pull-down without a name is left out.
+                Items = new List<IMenuItem>() { new PulldownMenuItem(), _menu.CreatePushItem<PrintCommand>(), _menu.CreatePushItem<SaveCommand>() }
             }));
 
             var items = Build().GetItems();
