@@ -113,6 +113,7 @@ namespace RalnoDor.Tests.ExcelReader
         [InlineData("ab cd ef", 15, "ab cd ef", 1, "True")]    // a row too low for two lines keeps one
         [InlineData("ab\ncd", 15, "ab\ncd", 2, "True")]        // its own line breaks count in a low row too
         [InlineData("abcdefghijklmnop", 45, "abcdefghijklmnop", 1, "False")] // one word is never wrapped
+        [InlineData("аб вг W1", 45, "аб\nвг\nW1", 3, "True")] // words of any alphabet count
         public void TextIsWrappedToTheCell(string text, double rowHeight, string expectedText, int expectedLines, string expectedWrap)
         {
             var cell = Read(ws =>

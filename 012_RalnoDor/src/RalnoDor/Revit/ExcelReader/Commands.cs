@@ -463,7 +463,7 @@ namespace RalnoDor.Revit.ExcelReader
                                             // A single word is never wrapped, since there is
                                             // nowhere to break it.
                                             var myCount =
-                                                Regex.Replace(c.Text, "[^a-zA-Z0-9_]+", " ").Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Length;
+                                                Regex.Replace(c.Text, @"\W+", " ").Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Length;
                                             if (myCount == 1)
                                             {
                                                 isPassWrapped = false;
